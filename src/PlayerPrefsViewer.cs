@@ -1,0 +1,11 @@
+using com.quaretra.superstar.app.control.contents;
+using com.quaretra.util;
+using UnityEngine;
+
+
+/// <summary>
+/// Has no fields or behaviour.
+/// </summary>
+public class PlayerPrefsViewer : MonoBehaviour
+{
+}

@@ -1,0 +1,153 @@
+using UnityEngine;
+using System;
+using com.quaretra.superstar.app.control;
+using com.quaretra.superstar.app.control.contents;
+using com.quaretra.superstar.app.view;
+using com.quaretra.superstar.client.model.asset;
+using com.quaretra.superstar.client.model.type;
+
+namespace com.quaretra.superstar.app.popup
+{
+    /// <summary>
+    /// Account deletion that is only allowed after the user retypes their current nickname.
+    /// </summary>
+    public class LeaveMemberPopup : Popup
+    {
+        public UIInput NicknameInput;
+        public UILabel NicknameLabel;
+        public UILabel NicknameDummy;
+        public UILabel Verify;
+        public CommonButton BtnLeave;
+
+        protected override void OnAwake()
+        {
+            // Every label update on the input re-runs validation, so the Leave button state
+            // follows the typed text. The handler is detached again in OnDestroy.
+            NicknameInput.onUpdateLabel += OnUpdateValidation;
+        }
+
+        void OnDestroy()
+        {
+            NicknameInput.onUpdateLabel -= OnUpdateValidation;
+        }
+
+        public class Params : Popup.Params
+        {
+            public string btnDeleteText;
+        }
+
+        protected override void OnBuild()
+        {
+            base.OnBuild();
+
+            // ParamBuffer must be a LeaveMemberPopup.Params, or reading btnDeleteText throws.
+            Params param = ParamBuffer as Params;
+
+            NicknameInput.text = string.Empty;
+            NicknameDummy.text = LocaleControl.GetString(112203002);
+            BtnLeave.Text = param.btnDeleteText;
+        }
+
+        #region Validation
+
+        /// <summary>
+        /// Checks run in order: empty, length outside the nickname limits, then contains a space.
+        /// Only input that passes all three enables the Leave button, and empty input shows no
+        /// error text.
+        /// </summary>
+        private void OnUpdateValidation(UILabel lb)
+        {
+            if (string.IsNullOrEmpty(NicknameInput.text))
+            {
+                Verify.text = string.Empty;
+                BtnLeave.IsEnable = false;
+            }
+            else if (!MUtilString.IsValidLengthEx(NicknameInput.text, LoginControl.NicknameMinLength, LoginControl.NicknameMaxLength))
+            {
+                Verify.text = LocaleControl.GetString(113303001);
+                BtnLeave.IsEnable = false;
+            }
+            else if (NicknameInput.text.Contains(" "))
+            {
+                Verify.text = LocaleControl.GetString(113303002);
+                BtnLeave.IsEnable = false;
+            }
+            else
+            {
+                Verify.text = string.Empty;
+                BtnLeave.IsEnable = true;
+            }
+        }
+
+        #endregion Validation
+
+        #region Event Trigger
+
+        void OnLeave(GameObject go)
+        {
+            SoundFx.Play(AssetControl.SOUND_SELECT);
+
+            // The comparison uses the label's text, not NicknameInput.text, and it must equal
+            // UserControl.Nickname exactly, case included.
+            string userName = NicknameLabel.text;
+            // Hidden before the server call. The Ok path leaves it hidden until OnComplete, and
+            // the mismatch path calls Show again from its notice callback.
+            Hide();
+            if (UserControl.Nickname.Equals(userName))
+            {
+                LoadingIndicator.Active();
+                LoginControl.Delete((result) =>
+                {
+                    LoadingIndicator.Complete();
+
+                    // Only Ok shows feedback. On the other results the popup stays hidden and the
+                    // loading indicator is already complete.
+                    switch (result)
+                    {
+                        case LoginControl.DELETE_RESULT.Ok:
+                            {
+                                Popup.Params param2 = new Popup.Params();
+                                param2.icon = LocaleControl.GetString(112001001);
+                                param2.title = LocaleControl.GetString(112002001);
+                                param2.message = LocaleControl.GetString(112003001);
+                                param2.btnOkText = LocaleControl.GetString(112004001);
+                                Popup.Open("Popup_Notice_1Btn", param2, (pop2, btn2) =>
+                                {
+                                    OnComplete();
+                                });
+                            }
+                            break;
+                        case LoginControl.DELETE_RESULT.InvalidSession:
+                            break;
+                        case LoginControl.DELETE_RESULT.NotMatchPassword:
+                            break;
+                        case LoginControl.DELETE_RESULT.Unknown:
+                            break;
+                    }
+                });
+            }
+            else
+            {
+                Popup.Params param = new Popup.Params();
+                param.icon = LocaleControl.GetString(112301001);
+                param.title = LocaleControl.GetString(112302001);
+                param.btnOkText = LocaleControl.GetString(112304001);
+                param.message = LocaleControl.GetString(112303001);
+                Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
+                {
+                    Show();
+                    // The input is cleared after a mismatch so the user must type the nickname
+                    // again.
+                    NicknameInput.text = string.Empty;
+                });
+            }
+        }
+
+        void OnComplete()
+        {
+            Ok();
+        }
+
+        #endregion Event Trigger
+    }
+}

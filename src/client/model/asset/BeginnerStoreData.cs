@@ -1,0 +1,40 @@
+namespace com.quaretra.superstar.client.model.asset
+{
+    /// <summary>
+    /// 초보자 이벤트 상점 에셋.
+    /// </summary>
+    public class BeginnerStoreData : IOrderedStoreRealMoneyAsset
+    {
+        /// <summary>
+        /// 생성자: ORMLiteDataSchema 사용.
+        /// </summary>
+        public BeginnerStoreData() { }
+
+        /// <summary>
+        /// Image paths for the large and small product views.
+        /// </summary>
+        public string productImage { get; set; }
+        public string productSmallImage { get; set; }
+
+
+        /// <summary>
+        /// iOS, AOS - 마켓 상품 식별.
+        /// </summary>
+        public string productCode { get; set; }
+
+        /// <summary>
+        /// 로컬화 키.
+        /// </summary>
+        public int productName { get; set; }
+
+        /// <summary>
+        /// 로컬화 키-IAP 1.
+        /// </summary>
+        public int productNameForIap1 { get; set; }
+
+        /// <summary>
+        /// 로컬화 키-IAP 2.
+        /// </summary>
+        public int productNameForIap2 { get; set; }
+    }
+}
