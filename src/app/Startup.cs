@@ -1,4 +1,3 @@
-using Common;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.check;
 using com.quaretra.superstar.app.control.contents;
@@ -6,7 +5,6 @@ using com.quaretra.superstar.app.define;
 using com.quaretra.superstar.app.ny;
 using com.quaretra.superstar.app.util;
 using com.quaretra.superstar.app.view;
-using Localization;
 using sdkplugin;
 using UnityEngine;
 using com.quaretra.util;

@@ -2,8 +2,6 @@ using UnityEngine;
 
 using com.quaretra.superstar.app.control;
 using Locale = com.quaretra.superstar.app.control.LocaleControl;
-using Req = com.quaretra.superstar.client.dao.request;
-using Res = com.quaretra.superstar.client.dao.response;
 
 namespace com.quaretra.superstar.app.popup
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Res = com.quaretra.superstar.client.dao.response;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.view;
 using Locale = com.quaretra.superstar.app.control.LocaleControl;

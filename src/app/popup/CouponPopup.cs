@@ -6,22 +6,11 @@ using System;
 namespace com.quaretra.superstar.app.popup
 {
 	using ContentsControl = com.quaretra.superstar.app.control.contents.PromotionControl;
-	using AppControl = control.AppControl;
 	using AssetControl = control.AssetControl;
-	using ReportControl = control.ReportControl;
-	using DataControl = control.DataControl;
-	using ContentsDataControl = control.ContentsDataControl;
-	using DataManager = control.DataManager;
 	using ViewControl = control.ViewControl;
-	using LayoutControl = control.LayoutControl;
 	using LocaleControl = control.LocaleControl;
-	using SceneController = control.SceneController;
-	using PopupController = control.PopupController;
 	using CommonButton = view.CommonButton;
 	using LoadingIndicator = view.LoadingIndicator;
-	using LoadedMarkInformation = view.LoadedMarkInformation;
-	using Formation = view.Formation;
-	using DirectFormation = view.DirectFormation;
 
 	/// <summary>
 	/// Coupon entry pop-up: the code is typed across several input boxes, sent as one string, and

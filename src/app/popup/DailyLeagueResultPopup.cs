@@ -3,21 +3,12 @@ using UnityEngine;
 namespace com.quaretra.superstar.app.popup
 {
 	using UserControl = control.contents.UserControl;
-	using AppControl = control.AppControl;
 	using AssetControl = control.AssetControl;
-	using ReportControl = control.ReportControl;
-	using DataControl = control.DataControl;
-	using ContentsDataControl = control.ContentsDataControl;
-	using DataManager = control.DataManager;
 	using ViewControl = control.ViewControl;
-	using LayoutControl = control.LayoutControl;
 	using LocaleControl = control.LocaleControl;
-	using SceneController = control.SceneController;
-	using PopupController = control.PopupController;
 	using Profile = view.Profile;
 	using CommonButton = view.CommonButton;
 	using LoadingIndicator = view.LoadingIndicator;
-	using LoadedMarkInformation = view.LoadedMarkInformation;
 
 	/// <summary>
 	/// Shows the daily league winner's face, mark, nickname and rank badge from the values passed

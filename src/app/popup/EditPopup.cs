@@ -3,29 +3,19 @@ using UnityEngine;
 
 namespace com.quaretra.superstar.app.popup
 {
-	using ReportControl = control.ReportControl;
 	using ApiExceptControl = control.ApiExceptControl;
 	using UserControl = control.contents.UserControl;
 	using ArtistControl = control.contents.ArtistControl;
 	using DiamondStoreControl = control.contents.DiamondStoreControl;
-	using PopupController = control.PopupController;
 	using LoginControl = control.LoginControl;
-	using SceneController = control.SceneController;
-	using AppControl = control.AppControl;
 	using AssetControl = control.AssetControl;
-	using DataControl = control.DataControl;
-	using ContentsDataControl = control.ContentsDataControl;
-	using DataManager = control.DataManager;
 	using ViewControl = control.ViewControl;
 	using TutorialControl = control.contents.TutorialControl;
-	using LayoutControl = control.LayoutControl;
 	using LocaleControl = control.LocaleControl;
 	using Profile = view.Profile;
 	using CommonButton = view.CommonButton;
 	using LoadingIndicator = view.LoadingIndicator;
-	using LoadedMarkInformation = view.LoadedMarkInformation;
 	using System;
-	using TextButton = view.TextButton;
 
 	/// <summary>
 	/// Profile edit pop-up: changes the nickname (free ticket or diamonds) and picks a profile

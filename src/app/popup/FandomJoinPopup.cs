@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using fenmevan.ui;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.net.message;
 using com.quaretra.superstar.app.view;

@@ -1,4 +1,3 @@
-using SmartLibrary;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -11,7 +10,6 @@ using com.quaretra.superstar.common.util;
 using com.quaretra.superstar.app.popup;
 using com.quaretra.superstar.app.scene;
 using com.quaretra.superstar.client.audience;
-using Neverlate.User;
 using com.quaretra.superstar.app.attach.mascot.process;
 using com.quaretra.superstar.app.chat;
 using com.quaretra.superstar.client.model.asset;

@@ -15,7 +15,6 @@ using com.quaretra.superstar.client.model.type;
 using com.quaretra.superstar.client.core.table;
 using com.quaretra.superstar.app.control.based;
 using com.quaretra.superstar.app.control.model.cloudsave;
-using GamePackage;
 
 namespace com.quaretra.superstar.app.scene
 {

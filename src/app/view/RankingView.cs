@@ -2,7 +2,6 @@ using System.Text;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.popup;
-using Debug = MUtility.MLog;
 
 namespace com.quaretra.superstar.app.view
 {
