@@ -34,6 +34,8 @@ public static class SSFiveRocks {
 
 	public static void SetUserCohortVariable(int variableIndex, string value) {}
 
+	public static class UserCohortCustom { public const int SF_USER_COHORTVARIABLE_6 = 6; }
+
 	public static void SetUserFriendCount(int friendCount) {}
 
 	public static void SetUserId(string userId) {}

@@ -12,6 +12,60 @@ namespace com.quaretra.superstar.app.control
 	{
 		private const string CLASSNAME = "LocaleControl";
 
+		/// <summary>
+		/// Locale codes the music selection reads: SET_<n> is code n.
+		/// </summary>
+		public static class LANGUAGE_KEY
+		{
+			public const int SET_10600101 = LocaleCodes.THEME_RAVE_1;
+			public const int SET_10600102 = LocaleCodes.THEME_RAVE_2;
+			public const int SET_10600103 = LocaleCodes.THEME_RAVE_3;
+			public const int SET_41403002 = LocaleCodes.USER_GRADE_SPECIAL_MEMBER;
+			public const int SET_41403003 = LocaleCodes.USER_GRADE_SUPER_MEMBER;
+			public const int SET_60101001 = LocaleCodes.SHOP_POP_ICON;
+			public const int SET_60102001 = LocaleCodes.SHOP_POP_TITLE;
+			public const int SET_60201001 = LocaleCodes.BUY_SHOP_POP_ICON;
+			public const int SET_60202001 = LocaleCodes.BUY_SHOP_POP_TITLE;
+			public const int SET_60204001 = LocaleCodes.BUY_SHOP_POP_BTN1;
+			public const int SET_60401001 = LocaleCodes.FAILED_BUY_POP_ICON;
+			public const int SET_60402001 = LocaleCodes.FAILED_BUY_POP_TITLE;
+			public const int SET_60403003 = LocaleCodes.FAILED_BUY_POP_MSG_TICKET;
+			public const int SET_60404001 = LocaleCodes.FAILED_BUY_POP_BTN1;
+			public const int SET_62701001 = LocaleCodes.ITEM_BUY_CONFIRM_POP_ICON;
+			public const int SET_62702001 = LocaleCodes.ITEM_BUY_CONFIRM_POP_TITLE;
+			public const int SET_62703001 = LocaleCodes.ITEM_BUY_CONFIRM_POP_MSG;
+			public const int SET_62704001 = LocaleCodes.ITEM_BUY_CONFIRM_POP_BTN1;
+			public const int SET_62704002 = LocaleCodes.ITEM_BUY_CONFIRM_POP_BTN2;
+			public const int SET_80104001 = LocaleCodes.SELECT_MUSIC_BTN_START;
+			public const int SET_80303001 = LocaleCodes.RECORD_TEXT_NO_USER;
+			public const int SET_80303002 = LocaleCodes.RECORD_TEXT_NO_RECORD;
+			public const int SET_80401001 = LocaleCodes.MUSIC_RANKING_POP_ICON;
+			public const int SET_80402001 = LocaleCodes.MUSIC_RANKING_POP_TITLE;
+			public const int SET_80404001 = LocaleCodes.MUSIC_RANKING_POP_BTN1;
+			public const int SET_80604001 = LocaleCodes.SELECT_MUSIC_BTN_CANCEL_GEM;
+			public const int SET_80604003 = LocaleCodes.SELECT_MUSIC_BTN_USE_GEM;
+			public const int SET_80604004 = LocaleCodes.SELECT_MUSIC_BTN_UNLOCK;
+			public const int SET_80604005 = LocaleCodes.SELECT_MUSIC_BTN_SHOP;
+			public const int SET_80703003 = LocaleCodes.SELECT_MUSIC_CHAPTER_TEXT;
+			public const int SET_80703004 = LocaleCodes.SELECT_MUSIC_TEXT_HEADER1;
+			public const int SET_80703005 = LocaleCodes.SELECT_MUSIC_TEXT_HEADER2;
+			public const int SET_80703006 = LocaleCodes.SELECT_MUSIC_TEXT_REWARD;
+			public const int SET_90103001 = LocaleCodes.INGAME_LOADING_TEXT_DIFFICULT_EASY;
+			public const int SET_90103002 = LocaleCodes.INGAME_LOADING_TEXT_DIFFICULT_NORMAL;
+			public const int SET_90103003 = LocaleCodes.INGAME_LOADING_TEXT_DIFFICULT_HARD;
+			public const int SET_120701001 = LocaleCodes.INSTALL_MUSIC_POP_ICON;
+			public const int SET_120702001 = LocaleCodes.INSTALL_MUSIC_POP_TITLE;
+			public const int SET_120704001 = LocaleCodes.INSTALL_MUSIC_POP_BTN2;
+			public const int SET_120801001 = LocaleCodes.SUCCEED_INSTALL_POP_ICON;
+			public const int SET_120802001 = LocaleCodes.SUCCEED_INSTALL_POP_TITLE;
+			public const int SET_120804001 = LocaleCodes.SUCCEED_INSTALL_POP_BTN1;
+			public const int SET_120901001 = LocaleCodes.FAILED_INSTALL_POP_ICON;
+			public const int SET_120902001 = LocaleCodes.FAILED_INSTALL_POP_TITLE;
+			public const int SET_120903001 = LocaleCodes.FAILED_INSTALL_POP_MSG;
+			public const int SET_120904001 = LocaleCodes.FAILED_INSTALL_POP_BTN1;
+			public const int SET_120904002 = LocaleCodes.FAILED_INSTALL_POP_BTN2;
+		}
+
 		public static bool IsOpened
 		{
 			get;

@@ -640,6 +640,8 @@ namespace com.quaretra.superstar.app.control
 		{
 			Ok,
 			Except,
+			InvalidSession,
+			NotMatchPassword,
 		}
 
 		public static void Delete(Action<DELETE_RESULT> callback)

@@ -4,7 +4,7 @@ using System.Collections;
 
 using com.quaretra.superstar.client;
 using Client = com.quaretra.superstar.client.Client;
-using Type = com.quaretra.superstar.app.SceneControl.SCENE_TYPE;
+using Type = com.quaretra.superstar.app.control.SceneControl.SCENE_TYPE;
 using com.quaretra.superstar.app.view;
 using com.quaretra.superstar.app.control.external;
 using com.quaretra.superstar.app.control.contents;

@@ -31,6 +31,11 @@ namespace com.quaretra.superstar.app.control
             Result
         }
 
+        public enum STATE
+        {
+            NONE = -1,
+        }
+
         public delegate void OnOpenChanging();
         public delegate void OnOpenChangingListener();
         public delegate void OnOpenComplete();

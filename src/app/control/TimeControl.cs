@@ -17,6 +17,8 @@ namespace com.quaretra.superstar.app.control
 
         #region VAR 변수선언
         private const String CLASSNAME = "TimeControl";
+        public const long MILLISECONDS_PER_S = 1000;
+        public const long SECONDS_PER_MINUTE = 60;
         #endregion
 
         public static bool IsOpened { get; private set; }

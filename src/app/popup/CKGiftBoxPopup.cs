@@ -59,7 +59,7 @@ namespace com.quaretra.superstar.app.popup
 
                 // A missing icon type falls back to the package icon, and a missing quantity shows
                 // empty text.
-                p.giftType = item.IconType.HasValue ? (IconType)item.IconType.Value : IconType.IT_ITEM_PACKAGE;
+                p.giftType = item.IconType.HasValue ? (IconType)item.IconType.Value : IconType.GIFT_BOX;
                 p.giftCount = item.Quantity.HasValue ? item.Quantity.Value.ToCommaSeparatedString() : string.Empty;
                 p.texturePath = item.IconDownloadPath;
                 rewards[i].Refresh(p);

@@ -245,9 +245,9 @@ namespace com.quaretra.superstar.app.popup {
 		private void NextBack(int maxCount) {
 			switch (this.Type) {
 				case TYPE.One: {
-					// While the front layout is still Empty, the tap is forwarded to it so it can
+					// While the front layout is still in its Loop state, the tap is forwarded to it so it can
 					// play its opening step, and no card is revealed yet.
-					if (this.CardGet.State == CardGetObject.STATE.Empty) {
+					if (this.CardGet.State == CardGetObject.STATE.Loop) {
 						this.CardGet.OnNext();
 						return;
 					} else {
@@ -256,7 +256,7 @@ namespace com.quaretra.superstar.app.popup {
 					break;
 				}
 				case TYPE.Normal: {
-					if (this.CardPackOpenNormal.State == CardPackOpenObject.STATE.Empty) {
+					if (this.CardPackOpenNormal.State == CardPackOpenObject.STATE.Loop) {
 						this.CardPackOpenNormal.OnNext();
 						return;
 					} else {
@@ -265,7 +265,7 @@ namespace com.quaretra.superstar.app.popup {
 					break;
 				}
 				case TYPE.Premium: {
-					if (this.CardPackOpenPremium.State == CardPackOpenObject.STATE.Empty) {
+					if (this.CardPackOpenPremium.State == CardPackOpenObject.STATE.Loop) {
 						this.CardPackOpenPremium.OnNext();
 						return;
 					} else {

@@ -211,7 +211,7 @@ namespace com.quaretra.superstar.app.popup
 			Params param = (Params)ParamBuffer;
 
 			CardIntensifyResult result = ResultContext[MaterialIndex];
-			if (result == CardIntensifyResult.SUCCEED)
+			if (result == CardIntensifyResult.SUCCESS)
 			{
 				SoundFx.Play(AssetControl.SOUND_POWERUPSUCCESS);
 				ResultSucceed();

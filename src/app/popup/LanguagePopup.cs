@@ -89,12 +89,12 @@ namespace com.quaretra.superstar.app.popup
             if (go.name.Equals(EnglishBase.gameObject.name))
             {
                 SoundFx.Play(AssetControl.SOUND_SELECT);
-                Refresh((short)Language.EN);
+                Refresh((short)Language.enUS);
             }
             else if (go.name.Equals(KoreanBase.gameObject.name))
             {
                 SoundFx.Play(AssetControl.SOUND_SELECT);
-                Refresh((short)Language.KO);
+                Refresh((short)Language.koKR);
             }
         }
 
@@ -138,9 +138,9 @@ namespace com.quaretra.superstar.app.popup
                                 }
                             }
                             break;
-                        case UserControl.CHANGE_LANGUAGE_RESULT.InvalidSession:
+                        case UserControl.CHANGE_LANGUAGE_RESULT.NotLogin:
                             break;
-                        case UserControl.CHANGE_LANGUAGE_RESULT.Unknown:
+                        case UserControl.CHANGE_LANGUAGE_RESULT.Except:
                             break;
                     }
 

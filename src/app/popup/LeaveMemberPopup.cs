@@ -121,7 +121,7 @@ namespace com.quaretra.superstar.app.popup
                             break;
                         case LoginControl.DELETE_RESULT.NotMatchPassword:
                             break;
-                        case LoginControl.DELETE_RESULT.Unknown:
+                        case LoginControl.DELETE_RESULT.Except:
                             break;
                     }
                 });

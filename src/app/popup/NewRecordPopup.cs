@@ -6,7 +6,6 @@ using sdkplugin;
 using com.quaretra.superstar.app.view;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
-using LeagueClass  = com.quaretra.superstar.app.control.contents.UserControl.LeagueClass;
 
 namespace com.quaretra.superstar.app.popup
 {

@@ -89,7 +89,7 @@ namespace com.quaretra.superstar.app.scene
 			SetState((int)STATE.Play);
 			MainView.Play = true;
 			
-			SoundFx.Play(AssetControl.SOUND_FENMEVAN_LOGO, 1f, 0.08f);
+			SoundFx.Play(AssetControl.SOUND_DALCOM_LOGO, 1f, 0.08f);
 
 			StateTask(() => {
 				// The view clears Play when the logo animation finishes.

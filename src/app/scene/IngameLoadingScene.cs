@@ -149,7 +149,7 @@ namespace com.quaretra.superstar.app.scene
 			
 			// 이미지 적용
 			var musicData = control.contents.GameControl.SelectedMusic;
-			if(control.contents.GameControl.PlayMode == control.contents.GameControl.PLAYMODE_TYPE.Normal)
+			if(control.contents.GameControl.PlayMode == control.contents.GameControl.PLAYMODE_TYPE.Game)
 			{
 				string difficultRecommandedLevelString = string.Empty;
 				switch(control.contents.GameControl.SelectedDifficult)
@@ -430,7 +430,7 @@ namespace com.quaretra.superstar.app.scene
 							break;
 						}
 					},
-					((control.contents.GameControl.PLAYMODE_TYPE.Normal == control.contents.GameControl.PlayMode) && control.contents.TutorialControl.IsCompleted)
+					((control.contents.GameControl.PLAYMODE_TYPE.Game == control.contents.GameControl.PlayMode) && control.contents.TutorialControl.IsCompleted)
 				);
 			}
 

@@ -506,8 +506,8 @@ namespace com.quaretra.superstar.app.scene
             ScoreGrade selectedGrade = GameControl.ToScoreGrade(results.StarCount, GameControl.SelectedDifficult).Value;
 
             // Only one of the three grades is filled, so SetRecord_ForClient gets null for the
-            // difficulties not played; EASY matches no branch and passes all three as null.
-            if (GameControl.SelectedDifficult == Difficult.TUTORIAL)
+            // difficulties not played.
+            if (GameControl.SelectedDifficult == Difficult.EASY)
             {
                 tutorialGrade = selectedGrade;
             }

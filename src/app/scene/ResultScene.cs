@@ -68,22 +68,22 @@ namespace com.quaretra.superstar.app.scene {
 			BgmPlayer.PlaySingle(AssetControl.BGM_RESULT, true, 1f, true, true);
 
 			MainView = (ResultView)MainViewComponent;
-			MainView.AddEvent((int)ResultView.EVENT.OnBtnCard, (_, __) => {
+			MainView.AddEvent((int)ResultView.EVENT.Card, (_, __) => {
 				OnCard();
 			} );
-			MainView.AddEvent((int)ResultView.EVENT.OnBtnNote, (_, __) => {
+			MainView.AddEvent((int)ResultView.EVENT.Note, (_, __) => {
 				OnNote();
 			} );
-			MainView.AddEvent((int)ResultView.EVENT.OnBtnMenu, (_, __) => {
+			MainView.AddEvent((int)ResultView.EVENT.Menu, (_, __) => {
 				OnMenu();
 			} );
-			MainView.AddEvent((int)ResultView.EVENT.OnBtnNext, (_, __) => {
+			MainView.AddEvent((int)ResultView.EVENT.Next, (_, __) => {
 				OnNext();
 			} );
-			MainView.AddEvent((int)ResultView.EVENT.OnBtnWecht, (_, __) => {
+			MainView.AddEvent((int)ResultView.EVENT.Wechat, (_, __) => {
 				OnWecht();
 			} );
-			MainView.AddEvent((int)ResultView.EVENT.OnBtnFriends, (_, __) => {
+			MainView.AddEvent((int)ResultView.EVENT.Friends, (_, __) => {
 				OnFriends();
 			} );
 			SetStateWait();
@@ -228,7 +228,7 @@ namespace com.quaretra.superstar.app.scene {
 			// active and the state left at CompleteStage.
 			GameControl.CompleteStage((result, list) => {
 				switch(result) {
-				case GameControl.COMPLETESTAGE_RESULT.Succeeded: {
+				case GameControl.COMPLETESTAGE_RESULT.Ok: {
 					// LoadingIndicator
 					LoadingIndicator.Complete();
 
@@ -550,7 +550,7 @@ namespace com.quaretra.superstar.app.scene {
 			// LeagueWeeklyRank with the indicator still active.
 			LeagueWeeklyControl.GetRank((result) => {
 				switch(result) {
-				case LeagueWeeklyControl.LEAGUE_GET_RANK_RESULT.Succeeded: {
+				case LeagueWeeklyControl.LEAGUE_GET_RANK_RESULT.Ok: {
 					SetStateDailyRank(sceneType);
 				} break;
 				}
@@ -564,7 +564,7 @@ namespace com.quaretra.superstar.app.scene {
 			// at LeagueDailyRank.
 			LeagueDailyControl.GetRank((result) => {
 				switch(result) {
-				case LeagueDailyControl.LEAGUE_GET_RANK_RESULT.Succeeded: {
+				case LeagueDailyControl.LEAGUE_GET_RANK_RESULT.Ok: {
 					SetStateRankingReversal(sceneType);
 				} break;
 				}

@@ -94,13 +94,13 @@ namespace com.quaretra.superstar.app.scene
             SFXOpenFastest = SoundFx.Optimize(AssetControl.SOUND_SELECT);
             SFXCloseFastest = SoundFx.Optimize(AssetControl.SOUND_UNEQUIP);
 
-            MainView.AddEvent((int)SelectMusicView.EVT.DIFFICULT, (int evt, GameObject go) => {
+            MainView.AddEvent((int)SelectMusicView.EVENT.Difficult, (int evt, GameObject go) => {
                 // The button's GameObject name is parsed as the difficulty index: 0, 1 or 2,
                 // matching the cases in OnDifficult.
                 OnDifficult(int.Parse(go.name));
             });
 
-            MainView.AddEvent((int)SelectMusicView.EVT.SELECT, (int evt, GameObject go) => {
+            MainView.AddEvent((int)SelectMusicView.EVENT.Select, (int evt, GameObject go) => {
                 // The button's GameObject name holds the on-screen item number. Subtracting the
                 // panel's ItemOffsetCount turns it into an index into
                 // SelectMusicControl.DisplayList. For example, name "7" with an offset of 2
@@ -108,23 +108,23 @@ namespace com.quaretra.superstar.app.scene
                 OnSelect(int.Parse(go.name) - MainView.MusicListPanel.ItemOffsetCount);
             });
 
-            MainView.AddEvent((int)SelectMusicView.EVT.MUSIC_RANK, (int evt, GameObject go) => {
+            MainView.AddEvent((int)SelectMusicView.EVENT.MusicRecord, (int evt, GameObject go) => {
                 OnMusicRank();
             });
 
-            MainView.AddEvent((int)SelectMusicView.EVT.INFO, (int evt, GameObject go) => {
+            MainView.AddEvent((int)SelectMusicView.EVENT.Info, (int evt, GameObject go) => {
                 OnInfo();
             });
 
-            MainView.AddEvent((int)SelectMusicView.EVT.NEXT, (int evt, GameObject go) => {
+            MainView.AddEvent((int)SelectMusicView.EVENT.Next, (int evt, GameObject go) => {
                 OnNext();
             });
 
-            MainView.AddEvent((int)SelectMusicView.EVT.SHOP, (int evt, GameObject go) => {
+            MainView.AddEvent((int)SelectMusicView.EVENT.Shop, (int evt, GameObject go) => {
                 OnShop();
             });
 
-            MainView.AddEvent((int)SelectMusicView.EVT.UNLOCK, (int evt, GameObject go) => {
+            MainView.AddEvent((int)SelectMusicView.EVENT.Unlock, (int evt, GameObject go) => {
                 OnUnlock();
             });
 

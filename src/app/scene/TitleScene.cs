@@ -247,7 +247,7 @@ namespace com.quaretra.superstar.app.scene
                 // The listener is added only once per view. If the terms are shown again, the
                 // handlers from the first pass are reused, and currentTermsPage is reset just
                 // above so they start again from page 0.
-                if (null == MainView.FindEvent((int)TitleView.STATE_EVENT.TERMS_CHECK))
+                if (null == MainView.FindEvent((int)TitleView.EVENT.CheckTerms))
                 {
                     // One listener serves all four terms events and tells them apart by event id.
                     // The check and uncheck events only play the select sound.
@@ -257,13 +257,13 @@ namespace com.quaretra.superstar.app.scene
 
                         switch (evt)
                         {
-                            case (int)TitleView.STATE_EVENT.TERMS_CHECK:
-                            case (int)TitleView.STATE_EVENT.TERMS_UNCHECK:
+                            case (int)TitleView.EVENT.CheckTerms:
+                            case (int)TitleView.EVENT.UncheckTerms:
                                 break;
-                            case (int)TitleView.STATE_EVENT.TERMS_WEB:
+                            case (int)TitleView.EVENT.VisitTerms:
                                 ViewControl.OpenWebBrowser(termsUrls[currentTermsPage], 1, true);
                                 break;
-                            case (int)TitleView.STATE_EVENT.TERMS_AGREE:
+                            case (int)TitleView.EVENT.AgreeTerms:
                                 currentTermsPage++;
                                 // There are two terms pages, matching the two-element terms
                                 // arrays. Agreeing on page 0 shows page 1, and agreeing on page 1
@@ -285,10 +285,10 @@ namespace com.quaretra.superstar.app.scene
                         }
                     };
 
-                    MainView.AddEvent((int)TitleView.STATE_EVENT.TERMS_CHECK,eventListener);
-                    MainView.AddEvent((int)TitleView.STATE_EVENT.TERMS_UNCHECK, eventListener);
-                    MainView.AddEvent((int)TitleView.STATE_EVENT.TERMS_WEB, eventListener);
-                    MainView.AddEvent((int)TitleView.STATE_EVENT.TERMS_AGREE, eventListener);
+                    MainView.AddEvent((int)TitleView.EVENT.CheckTerms,eventListener);
+                    MainView.AddEvent((int)TitleView.EVENT.UncheckTerms, eventListener);
+                    MainView.AddEvent((int)TitleView.EVENT.VisitTerms, eventListener);
+                    MainView.AddEvent((int)TitleView.EVENT.AgreeTerms, eventListener);
                 }
             }
         }
@@ -308,7 +308,7 @@ namespace com.quaretra.superstar.app.scene
             // uses the first-download style. It may switch to Updating later, once storage opens.
             MainView.ShowLoadingGauge(
                   AssetControl.InstalledAssetVersion == 0
-                ? TitleView.LOADING_TYPE.FirstDownload
+                ? TitleView.LOADING_TYPE.First
                 : TitleView.LOADING_TYPE.Loading
             );
 
@@ -457,21 +457,21 @@ namespace com.quaretra.superstar.app.scene
             // Same one-time registration as for the terms handlers. The menu state is entered many
             // times after cancels and failures, and registering every time would stack duplicate
             // handlers.
-            if (null == MainView.FindEvent((int)TitleView.STATE_EVENT.CLICK_ANYSDK))
+            if (null == MainView.FindEvent((int)TitleView.EVENT.NewGame))
             {
                 System.Action<int, GameObject> eventListener = delegate (int evt, GameObject go)
                 {
                     switch (evt)
                     {
-                        case (int)TitleView.STATE_EVENT.CLICK_ANYSDK:
+                        case (int)TitleView.EVENT.NewGame:
                             SoundFx.Play(AssetControl.SOUND_SELECT);
                             SetStateAnySdkLogin();
                             break;
-                        case (int)TitleView.STATE_EVENT.CLICK_SSNET:
+                        case (int)TitleView.EVENT.SSNetLogin:
                             SoundFx.Play(AssetControl.SOUND_DECIDE);
                             SetStateSSNetPopup();
                             break;
-                        case ((int)TitleView.STATE_EVENT.CLICK_TUTORIAL):
+                        case ((int)TitleView.EVENT.TriggerTutorial):
                             SoundFx.Play(AssetControl.SOUND_DECIDE);
                             // This only sets the skip flag and hides the button. The flag takes
                             // effect later, when the next scene is chosen.
@@ -481,9 +481,9 @@ namespace com.quaretra.superstar.app.scene
                     }
                 };
 
-                MainView.AddEvent((int)TitleView.STATE_EVENT.CLICK_ANYSDK, eventListener);
-                MainView.AddEvent((int)TitleView.STATE_EVENT.CLICK_SSNET, eventListener);                
-                MainView.AddEvent((int)TitleView.STATE_EVENT.CLICK_TUTORIAL, eventListener);
+                MainView.AddEvent((int)TitleView.EVENT.NewGame, eventListener);
+                MainView.AddEvent((int)TitleView.EVENT.SSNetLogin, eventListener);                
+                MainView.AddEvent((int)TitleView.EVENT.TriggerTutorial, eventListener);
             }
         }
 

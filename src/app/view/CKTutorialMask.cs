@@ -727,7 +727,7 @@ namespace com.quaretra.superstar.app.view
 				return MASKSTEP.None;
 			}
 		
-			if( TutorialControl.Step == TutorialStep.Step1 ){
+			if( TutorialControl.Step == TutorialStep.AUTOSYNC_PLAY ){
 				// step 0
 				return MASKSTEP.None;
 			}else if( TutorialControl.Step == TutorialStep.PROFILE_SETTING ){

@@ -12,6 +12,21 @@ namespace com.quaretra.superstar.app.control.based {
         private const String CLASSNAME = "ObserverMap";
 
         /// <summary>
+        /// Keys the music selection registers; apart from the Define.VIEW_EVENT values.
+        /// </summary>
+        public static class TYPE {
+            public const int USER_INVENTORY_CHANGE_CARD_INFO = 601;
+            public const int USER_INVENTORY_CHANGE_CARD_AWAKEN = 602;
+            public const int USER_INVENTORY_CHANGE_THEME_INFO = 603;
+            public const int UPDATE_SELECT_MUSIC_SLOT = 604;
+            public const int SENSE_SPRITE_LOAD_DONE = 605;
+            public const int UPDATE_RESULT_DATA = 606;
+            public const int UPDATE_SIMPLE_LIVE_RESULT_DATA = 607;
+            public const int UPDATE_EXTRA_RESOURCE_BY_MUSIC_RESULT = 608;
+            public const int UPDATE_SIMPLE_LIVE_EXTRA_RESOURCE_BY_MUSIC_RESULT = 609;
+        }
+
+        /// <summary>
         /// (타입, 액션) Map 테이블
         /// </summary>
         public static Dictionary<int, LinkedList<Action<int, Object>>> Map { get; private set; }

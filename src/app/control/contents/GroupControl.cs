@@ -13,7 +13,7 @@ namespace com.quaretra.superstar.app.control.contents
     using GROUP_CODE = System.Int16;
 
     /// <summary>
-    /// Static cache of group rows built from Storage_GROUP. Open must run after ArtistControl is
+    /// Static cache of group rows built from the GroupData storage. Open must run after ArtistControl is
     /// filled, because each Data reads ArtistControl.Map while it is built.
     /// </summary>
     public static class GroupControl
@@ -65,9 +65,9 @@ namespace com.quaretra.superstar.app.control.contents
 
             // Map, OrderList and emblems are sized from the storage count, so with an empty
             // storage all three stay empty.
-            var count = com.quaretra.superstar.client.storage.Storage_GROUP.Count;
+            var count = com.quaretra.superstar.client.storage.Storage<short, com.quaretra.superstar.client.model.asset.GroupData>.Count;
             Map = new Dictionary<short, Data>(count);
-            foreach (var kvPair in com.quaretra.superstar.client.storage.Storage_GROUP.KeyValues)
+            foreach (var kvPair in com.quaretra.superstar.client.storage.Storage<short, com.quaretra.superstar.client.model.asset.GroupData>.KeyValues)
             {
                 var control = new Data(kvPair.Value);
                 Map.Add(kvPair.Key, control);

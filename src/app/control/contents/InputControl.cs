@@ -16,9 +16,9 @@ namespace com.quaretra.superstar.app.control.contents
             Close();
             IsOpened = true;
             // If the range storage is not open, no range is added.
-            if (com.quaretra.superstar.client.storage.Storage_INPUTCHARRANGE.IsOpened)
+            if (com.quaretra.superstar.client.storage.Storage<short, com.quaretra.superstar.client.model.asset.InputCharRangeData>.IsOpened)
             {
-                foreach (var data in com.quaretra.superstar.client.storage.Storage_INPUTCHARRANGE.Values)
+                foreach (var data in com.quaretra.superstar.client.storage.Storage<short, com.quaretra.superstar.client.model.asset.InputCharRangeData>.Values)
                 {
                     // min and max are hexadecimal code-point strings. For example, "AC00" gives
                     // 44032. A row with 0 as either bound, or with min > max, is ignored.

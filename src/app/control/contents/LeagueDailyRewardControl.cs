@@ -30,10 +30,10 @@ namespace com.quaretra.superstar.app.control.contents
             Close();
             IsOpened = true;
 
-            var count = com.quaretra.superstar.client.storage.Storage_LEAGUEDAILYREWARD.Count;
+            var count = com.quaretra.superstar.client.storage.Storage<short, com.quaretra.superstar.client.model.asset.LeagueDailyRewardData>.Count;
             Map = new Dictionary<short, Data>(count);
             // Map.Add throws on a duplicate key, but storage keys are used as they come.
-            foreach (var kvPair in com.quaretra.superstar.client.storage.Storage_LEAGUEDAILYREWARD.KeyValues)
+            foreach (var kvPair in com.quaretra.superstar.client.storage.Storage<short, com.quaretra.superstar.client.model.asset.LeagueDailyRewardData>.KeyValues)
             {
                 var control = new Data(kvPair.Value);
                 Map.Add(kvPair.Key, control);

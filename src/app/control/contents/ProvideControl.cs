@@ -504,7 +504,7 @@ namespace com.quaretra.superstar.app.control.contents
 				{
 					LoadingIndicator.Complete();
 					
-					if( result == MessageControl.GET_MESSAGE_LIST_RESULT.SUCCELL )
+					if( result == MessageControl.GET_MESSAGE_LIST_RESULT.Ok )
 					{
 						OpenPopup();
 					}

@@ -441,7 +441,7 @@ namespace com.quaretra.superstar.app.control.contents
 				}
 				
 				// なんらかの理由で、まだ購入されてない(保留中)
-				if (status == PurchaseStatus.PROCESSING)
+				if (status == PurchaseStatus.BEGIN)
 				{
 					// 3回やってダメなら、ダイアログだす
 					if (count < 3)

@@ -6,7 +6,7 @@ using com.quaretra.superstar.app.model;
 using com.quaretra.superstar.client.model.account;
 using com.quaretra.superstar.client.model.type;
 using com.quaretra.superstar.client.command;
-using com.quaretra.superstar.client.Client;
+using static com.quaretra.superstar.client.Client;
 using com.quaretra.superstar.json;
 using com.quaretra.superstar.app.control.based;
 using com.quaretra.superstar.app.popup;
@@ -326,8 +326,8 @@ namespace com.quaretra.superstar.app.control.contents
 				
 				bool b = true;
 				// Completion needs both the final step reached and no mini step pending; setting
-				// miniStep to false keeps the tutorial open even at PLAY_BOA_PACK.
-				return TutorialStep.PLAY_BOA_PACK <= Step && miniStep == b;
+				// miniStep to false keeps the tutorial open even at CARD_NORMAL_PACK_10.
+				return TutorialStep.CARD_NORMAL_PACK_10 <= Step && miniStep == b;
 
 			} 
 		}

@@ -24,6 +24,32 @@ namespace com.quaretra.superstar.app.control.contents
 {
     public class UserControl
     {
+        /// <summary>
+        /// The Define.VIEW_EVENT values this control notifies.
+        /// </summary>
+        public static class EVENT
+        {
+            public const int USER_OPEN = (int)Define.VIEW_EVENT.User;
+            public const int USER_NICKNAME_CHANGED = (int)Define.VIEW_EVENT.Nickname;
+            public const int USER_NICKNAME_CHANGER = (int)Define.VIEW_EVENT.NicknameChanger;
+            public const int USER_STARS = (int)Define.VIEW_EVENT.CollectStars;
+            public const int CURRENCY_USED_BY_NICKNAME = (int)Define.VIEW_EVENT.EventConsumeDiamond;
+            public const int USER_SUBSCRIBE_EXPIRED = (int)Define.VIEW_EVENT.SubscribeExpired;
+            public const int USER_SUBSCRIBE = (int)Define.VIEW_EVENT.Subscribe;
+            public const int USER_SUBSCRIBE_REMOVED = (int)Define.VIEW_EVENT.SubscribeExpired;
+            public const int USER_LANGUAGE_CHANGED = (int)Define.VIEW_EVENT.Language;
+            public const int USER_PROFILE_IMAGE = (int)Define.VIEW_EVENT.ProfileImage;
+            public const int USER_TUTORIAL_STEP = (int)Define.VIEW_EVENT.TutorialStep;
+            public const int USER_HEADPHONE = (int)Define.VIEW_EVENT.Headphone;
+            public const int USER_RHYTHM_POINT = (int)Define.VIEW_EVENT.RhythmPoint;
+            public const int USER_DIAMOND = (int)Define.VIEW_EVENT.Diamond;
+            public const int USER_CARD_INVEN_EXPAND_COUNT = (int)Define.VIEW_EVENT.CardInvenExpand;
+            public const int MY_CARD_INVEN_MAX_COUNT = (int)Define.VIEW_EVENT.CardMaxCount;
+            public const int USER_EXP = (int)Define.VIEW_EVENT.Exp;
+            public const int USER_LEVEL = (int)Define.VIEW_EVENT.Level;
+            public const int USER_HEADPHONE_REMAINING_TIME = (int)Define.VIEW_EVENT.HeadphoneTime;
+        }
+
         private const string CLASSNAME = "UserControl";
 
       //---------------Value by server-------------//

@@ -414,7 +414,7 @@ namespace com.quaretra.superstar.app.view.ingame {
 						IsTutorialNotRequestLeague = false;
 						IngameView mainView = IngameView.Instance;
 						if (mainView) {
-							mainView.DoEvent((int) IngameView.EVENT.TUTORIAL_REQUEST);
+							mainView.DoEvent((int) IngameView.EVENT.DeprecatedInterface_SendLeague);
 						}
 					}
 					break;
@@ -511,9 +511,9 @@ namespace com.quaretra.superstar.app.view.ingame {
 										int d = (note.JudgeTick - note.TickCali);
 										float deltaSec = mainView.Context.TickToSec(0 < d ? d : -d);
 
-										// Offsets beyond 0.2 s, or a Hit judgement, are excluded
+										// Offsets beyond 0.2 s, or a Miss judgement, are excluded
 										// from the calculation.
-										if(IngameView.JUDGEMENT.Hit == note.Judge || 0.2f < deltaSec || -0.2f > deltaSec) {
+										if(IngameView.JUDGEMENT.Miss == note.Judge || 0.2f < deltaSec || -0.2f > deltaSec) {
 											sn.Invalid();
 										}
 										else {
@@ -661,12 +661,12 @@ namespace com.quaretra.superstar.app.view.ingame {
 							LoadingIndicator.Complete();
 							Wait.Complete(waitData);
 
-							mainView.DoEvent((int) IngameView.EVENT.TUTORIAL_NEXT);
+							mainView.DoEvent((int) IngameView.EVENT.DeprecatedInterface_ClearTutorial);
 						}
 					});
 				}
 				else {
-					mainView.DoEvent((int) IngameView.EVENT.TUTORIAL_NEXT);
+					mainView.DoEvent((int) IngameView.EVENT.DeprecatedInterface_ClearTutorial);
 				}
 			});
 		}
