@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using com.quaretra.superstar.app.view;
-using com.quaretra.ckframework.UI;
-using com.quaretra.ckframework.Patterns;
 
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using com.quaretra.ckframework.UI;
 
 public class InfoDisplayObject : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using com.quaretra.ckframework.UI;
 using com.quaretra.superstar.app.view;
 
 /// <summary>

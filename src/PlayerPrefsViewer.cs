@@ -1,5 +1,4 @@
 using com.quaretra.superstar.app.control.contents;
-using com.quaretra.util;
 using UnityEngine;
 
 

@@ -1,13 +1,9 @@
 using com.quaretra.superstar.app.control;
-using com.quaretra.superstar.app.check;
 using com.quaretra.superstar.app.control.contents;
-using com.quaretra.superstar.app.define;
-using com.quaretra.superstar.app.ny;
 using com.quaretra.superstar.app.util;
 using com.quaretra.superstar.app.view;
 using sdkplugin;
 using UnityEngine;
-using com.quaretra.util;
 
 namespace com.quaretra.superstar.app
 {

@@ -4,9 +4,7 @@ using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.control.external;
 using com.quaretra.superstar.app.popup;
 using com.quaretra.superstar.app.scene;
-using com.quaretra.superstar.app.widget;
 using com.quaretra.superstar.client;
-using com.quaretra.superstar.client.table;
 
 namespace com.quaretra.superstar.app.control
 {

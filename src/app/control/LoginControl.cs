@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.control.external;
-using com.quaretra.superstar.appconsts;
 using com.quaretra.superstar.client.command;
 using com.quaretra.superstar.client.model.type;
 

@@ -6,9 +6,7 @@ using sdkplugin;
 
 using UnityEngine;
 
-using com.quaretra.superstar.platform;
 using com.quaretra.superstar.client;
-using com.quaretra.superstar.client.model.data;
 using com.quaretra.superstar.app.view;
 using com.quaretra.superstar.app.popup;
 using com.quaretra.superstar.app.scene;

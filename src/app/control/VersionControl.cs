@@ -6,7 +6,6 @@ using UnityEngine;
 
 using Newtonsoft.Json;
 
-using com.quaretra.superstar.platform;
 using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.control

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
-using com.quaretra.superstar.app.model.type;
 using com.quaretra.superstar.client.model.type;
 using Locale = com.quaretra.superstar.app.control.LocaleControl;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.view;
-using com.quaretra.superstar.app.view.animation;
 using Locale = com.quaretra.superstar.app.control.LocaleControl;
 using ProvideType = com.quaretra.superstar.app.control.contents.ProvideControl.TYPE;
 

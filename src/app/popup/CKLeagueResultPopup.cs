@@ -3,7 +3,6 @@ using UnityEngine;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.view;
 using Locale = com.quaretra.superstar.app.control.LocaleControl;
-using com.quaretra.superstar.app.view.animation;
 using com.quaretra.superstar.app.control.contents;
 
 namespace com.quaretra.superstar.app.popup

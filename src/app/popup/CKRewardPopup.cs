@@ -2,7 +2,6 @@ using UnityEngine;
 
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
-using com.quaretra.superstar.app.view.animation;
 using Locale = com.quaretra.superstar.app.control.LocaleControl;
 
 namespace com.quaretra.superstar.app.popup

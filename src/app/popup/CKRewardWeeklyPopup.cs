@@ -1,11 +1,8 @@
 using UnityEngine;
 
-using com.quaretra.superstar.app.utility;
-using com.quaretra.superstar.app.context;
 using com.quaretra.superstar.app.view;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
-using com.quaretra.superstar.app.gamedata;
 
 
 namespace com.quaretra.superstar.app.popup {

@@ -1,7 +1,6 @@
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.view;
 using com.quaretra.superstar.client.model.type;
-using com.quaretra.superstar.client.net;
 using System;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using com.quaretra.superstar.app.control;
-using com.quaretra.superstar.app.control.net.message;
 using com.quaretra.superstar.app.view;
 using fandom = com.quaretra.superstar.app.control.contents.FandomControl;
 

@@ -3,19 +3,11 @@ using System.Text;
 using UnityEngine;
 using com.quaretra.superstar.app.view;
 using com.quaretra.superstar.app.control;
-using com.quaretra.superstar.client.util;
 using com.quaretra.superstar.client.model.type;
 using com.quaretra.superstar.app.control.contents;
-using com.quaretra.superstar.common.util;
 using com.quaretra.superstar.app.popup;
 using com.quaretra.superstar.app.scene;
-using com.quaretra.superstar.client.audience;
-using com.quaretra.superstar.app.attach.mascot.process;
-using com.quaretra.superstar.app.chat;
 using com.quaretra.superstar.client.model.asset;
-using com.quaretra.superstar.app.attach.celebrity.emote;
-using com.quaretra.superstar.app.scene.process.box;
-using com.quaretra.superstar.app.scene.popup;
 
 namespace com.quaretra.superstar.app.popup
 {

@@ -2,7 +2,6 @@ using System;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.view;
-using com.quaretra.superstar.client.util;
 using UnityEngine;
 
 namespace com.quaretra.superstar.app.popup

@@ -388,7 +388,7 @@ namespace com.quaretra.superstar.app.popup
 					}
 				}
 
-                Popup.Open(Name: "Popup_Message_Contents", Params: param, OnResult: (Popup pop, Result btn) => {
+                Popup.Open("Popup_Message_Contents", param, (Popup pop, Result btn) => {
                     Show();
                     // Returning from the contents popup redraws from the cached list without a
                     // server fetch.
@@ -456,7 +456,7 @@ namespace com.quaretra.superstar.app.popup
 			param.texture = InventoryControl.InvenFullTexture;
 			param.textureMakePixelPerfect = true;
 			
-			Popup.Open(Name: "Popup_Card_Full", Params: param, OnResult: (Popup pop2, Popup.Result btn2) => {
+			Popup.Open("Popup_Card_Full", param, (Popup pop2, Popup.Result btn2) => {
 				Show();
 			});		
 		}

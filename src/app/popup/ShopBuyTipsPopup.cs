@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using com.quaretra.ckframework.Patterns;
 using com.quaretra.superstar.app.view;
 
 using com.quaretra.superstar.app.control;

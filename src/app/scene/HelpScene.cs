@@ -4,7 +4,6 @@ using com.quaretra.superstar.app.view.main;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.based;
 using com.quaretra.superstar.app.control.contents;
-using com.quaretra.superstar.app.view.contents;
 using com.quaretra.superstar.app.util;
 
 namespace com.quaretra.superstar.app.scene

@@ -12,9 +12,7 @@ using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.client.storage;
 using com.quaretra.superstar.client.model.asset;
 using com.quaretra.superstar.client.model.type;
-using com.quaretra.superstar.client.core.table;
 using com.quaretra.superstar.app.control.based;
-using com.quaretra.superstar.app.control.model.cloudsave;
 
 namespace com.quaretra.superstar.app.scene
 {

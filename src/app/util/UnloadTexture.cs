@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.quaretra.superstar.app.define;
 using System.Collections.Generic;
 
 namespace com.quaretra.superstar.app.util

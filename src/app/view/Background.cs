@@ -1,5 +1,3 @@
-using com.quaretra.superstar.app.define;
-using com.quaretra.superstar.app.ny;
 using com.quaretra.superstar.app.util;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using com.quaretra.superstar.app.model;
 using com.quaretra.superstar.app.control;
 
 namespace com.quaretra.superstar.app.view {

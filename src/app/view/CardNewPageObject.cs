@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.quaretra.superstar.app.model;
 using com.quaretra.superstar.app.control;
 
 namespace com.quaretra.superstar.app.view {

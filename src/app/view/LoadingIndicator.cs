@@ -1,9 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using com.quaretra.superstar.app.define;
 using com.quaretra.superstar.app.util;
-using com.quaretra.util;
 using UnityEngine;
 
 namespace com.quaretra.superstar.app.view

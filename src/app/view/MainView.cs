@@ -1,4 +1,3 @@
-using com.quaretra.superstar.app.resource;
 
 namespace com.quaretra.superstar.app.view {
 	/// <summary>

@@ -1,5 +1,4 @@
-using com.quaretra.superstar.app.definition;
-using com.quaretra.superstar.app.etc;
+using System.Collections.Generic;
 
 namespace com.quaretra.superstar.app.view
 {

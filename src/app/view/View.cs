@@ -1,5 +1,4 @@
 using com.quaretra.superstar.client;
-using com.quaretra.superstar.client.byone;
 using System;
 using System.Collections;
 using System.Collections.Generic;

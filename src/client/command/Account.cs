@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Client;
+using static com.quaretra.superstar.client.Client;
 using com.quaretra.superstar.client.model.account;
 using com.quaretra.superstar.client.model.type;
 using Newtonsoft.Json;

@@ -1,4 +1,5 @@
 using System;
+using static com.quaretra.superstar.client.Client;
 using com.quaretra.superstar.client.model.account;
 using Newtonsoft.Json.Linq;
 

@@ -1,5 +1,5 @@
 using System;
-using Client;
+using static com.quaretra.superstar.client.Client;
 using com.quaretra.superstar.client.model.account;
 using com.quaretra.superstar.client.storage;
 using Newtonsoft.Json;

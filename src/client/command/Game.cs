@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Client;
+using static com.quaretra.superstar.client.Client;
 using com.quaretra.superstar.client.model;
 using com.quaretra.superstar.client.model.account;
 using com.quaretra.superstar.client.model.type;

@@ -1,5 +1,5 @@
 using System;
-using Client;
+using static com.quaretra.superstar.client.Client;
 using com.quaretra.superstar.client.model;
 using com.quaretra.superstar.client.model.asset;
 using Newtonsoft.Json.Linq;

@@ -1,5 +1,4 @@
 using com.quaretra.superstar.app.control.based;
-using com.quaretra.superstar.app.control.inventory;
 using com.quaretra.superstar.app.util;
 using com.quaretra.superstar.client.command;
 using com.quaretra.superstar.client.model.account;

@@ -4,7 +4,6 @@ using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.util;
 using com.quaretra.superstar.client.model.type;
 using com.quaretra.superstar.client.storage;
-using com.quaretra.superstar.client.util;
 using com.quaretra.superstar.client.model.asset;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using com.quaretra.superstar.client.model.type;
-using com.quaretra.superstar.client.util;
 using UnityEngine;
 using com.quaretra.superstar.client.model.asset;
 using com.quaretra.superstar.client.storage;

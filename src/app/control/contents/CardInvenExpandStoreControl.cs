@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using com.quaretra.superstar.app.util;
-using com.quaretra.superstar.app.view.cardinventoryexpand;
 using com.quaretra.superstar.client.model.asset;
 using com.quaretra.superstar.client.model.type;
 using com.quaretra.superstar.client.storage;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using com.quaretra.superstar.client.storage;
-using com.quaretra.superstar.client.util;
-using com.quaretra.superstar.client.model.unit;
 using com.quaretra.superstar.client.model.asset;
 
 namespace com.quaretra.superstar.app.control.contents
@@ -133,7 +131,7 @@ namespace com.quaretra.superstar.app.control.contents
                 }
             }
             
-            public ItemCategory? RewardType
+            public client.model.type.ItemCategory? RewardType
             {
                 get
                 {

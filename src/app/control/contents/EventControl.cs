@@ -5,7 +5,6 @@ namespace com.quaretra.superstar.app.control.contents {
     using com.quaretra.superstar.app.util;
     using com.quaretra.superstar.client.model.asset;
     using com.quaretra.superstar.client.model.type;
-    using com.quaretra.superstar.client.model.value;
     using com.quaretra.superstar.client.storage;
 
     /// <summary>

@@ -6,15 +6,9 @@ using com.quaretra.superstar.client.model.account;
 using com.quaretra.superstar.client.storage;
 using UnityEngine;
 using com.quaretra.superstar.client.model.asset;
-using com.quaretra.superstar.client.Client;
+using static com.quaretra.superstar.client.Client;
 using com.quaretra.superstar.client.command;
-using com.quaretra.superstar.client.Protocol;
 using com.quaretra.superstar.app.control.based;
-using com.quaretra.superstar.app.plugin.battery;
-using com.quaretra.superstar.app.plugin.screentimeout;
-using com.quaretra.superstar.app.plugin.onepush;
-using com.quaretra.superstar.client.model.account.stat;
-using com.quaretra.superstar.app.plugin.hook;
 using m = com.quaretra.superstar.client;
 
 namespace com.quaretra.superstar.app.control.contents {

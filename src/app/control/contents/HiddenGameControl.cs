@@ -67,12 +67,12 @@ namespace com.quaretra.superstar.app.control.contents
             Close();
             IsOpened = true;
 
-            var count = com.quaretra.superstar.client.storage.Storage_HIDDENGAME.Count;
+            var count = com.quaretra.superstar.client.storage.Storage<short, com.quaretra.superstar.client.model.asset.HiddenGameData>.Count;
             Map = new Dictionary<short, Data>(count);
             // Each music's shared image, sound and sequence files are queued once, even when
             // several hidden rows point at the same music.
             var musicCheckList = new HashSet<short>(); // 何回も処理しないように音楽のコードをキャッシュです
-            foreach (var kvPair in com.quaretra.superstar.client.storage.Storage_HIDDENGAME.KeyValues)
+            foreach (var kvPair in com.quaretra.superstar.client.storage.Storage<short, com.quaretra.superstar.client.model.asset.HiddenGameData>.KeyValues)
             {
                 var control = new Data(kvPair.Value);
                 Map.Add(kvPair.Key, control);

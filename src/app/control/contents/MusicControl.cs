@@ -584,17 +584,17 @@ namespace com.quaretra.superstar.app.control.contents {
                 get;
                 private set;
             }
-            private com.quaretra.superstar.app.model.Term OneDayLockTerm_;
-            public com.quaretra.superstar.app.model.Term OneDayLockTerm {
+            private Term OneDayLockTerm_;
+            public Term OneDayLockTerm {
                 get {
                     // Built once and cached. With no publish time the term has no end; with one,
                     // it ends LockTerm after publishedAt. The 5 and -5 are the same margins
                     // NewsControl passes for its display term.
                     if(OneDayLockTerm_ == null) {
                         if(Asset.publishedAt != null)
-                            OneDayLockTerm_ = new com.quaretra.superstar.app.model.Term(Asset.publishedAt, Asset.publishedAt + MusicControl.LockTerm, 5, -5);
+                            OneDayLockTerm_ = new Term(Asset.publishedAt, Asset.publishedAt + MusicControl.LockTerm, 5, -5);
                         else
-                            OneDayLockTerm_ = new com.quaretra.superstar.app.model.Term(Asset.publishedAt, null, 5, -5);
+                            OneDayLockTerm_ = new Term(Asset.publishedAt, null, 5, -5);
                     }
                     return OneDayLockTerm_;
                 }

@@ -1,4 +1,3 @@
-using com.quaretra.superstar.app.model;
 using com.quaretra.superstar.app.util;
 using com.quaretra.superstar.client;
 using com.quaretra.superstar.client.model.asset;

@@ -2,14 +2,9 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using com.quaretra.superstar.app.popup;
-using com.quaretra.superstar.client.asset;
 using com.quaretra.superstar.client.model.type;
 using com.quaretra.superstar.client.model.asset;
 using com.quaretra.superstar.client.storage;
-using com.quaretra.superstar.client.task;
-using com.quaretra.util;
-using com.quaretra.framework.http;
-using com.quaretra.framework.http.json;
 using UnityEngine;
 
 

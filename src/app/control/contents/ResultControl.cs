@@ -1,9 +1,9 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.Text;
 using UnityEngine;
 using com.quaretra.superstar.app.view;
-using com.quaretra.superstar.app.setting;
 
 #pragma warning disable 0168
 #pragma warning disable 1591

@@ -6,8 +6,6 @@ using com.quaretra.superstar.client;
 using com.quaretra.superstar.client.command;
 using com.quaretra.superstar.client.model.account;
 using com.quaretra.superstar.client.model.type;
-using com.quaretra.superstar.client.model.master.common;
-using com.quaretra.superstar.client.model.master.game;
 
 
 using com.quaretra.superstar.app.control.based;
@@ -164,7 +162,7 @@ namespace com.quaretra.superstar.app.control.contents
 			string serverOrderId;
 			try
 			{
-				serverOrderId = System.SystemExtension.ToZeroFilledString(incompObj.objectID, 16, VersionControl.ServerNumber, true);
+				serverOrderId = SystemExtension.ToZeroFilledString(incompObj.objectID, 16, VersionControl.ServerNumber, true);
 			}
 			catch (System.Exception e)
 			{

@@ -7,17 +7,12 @@ using UnityEngine;
 
 using com.quaretra.superstar;
 using com.quaretra.superstar.app.util;
-using com.quaretra.superstar.app.config;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.based;
 using com.quaretra.superstar.client;
 using com.quaretra.superstar.client.command;
-using com.quaretra.superstar.client.helper;
 using com.quaretra.superstar.client.model.account;
-using com.quaretra.superstar.client.model.challenge;
 using com.quaretra.superstar.client.model.type;
-using com.quaretra.superstar.client.model.restriction;
-using com.quaretra.superstar.client.model.common;
 using com.quaretra.superstar.client.storage;
 
 namespace com.quaretra.superstar.app.control.contents

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.quaretra.superstar.client.model.account;
 using com.quaretra.superstar.client.model.type;
 using com.quaretra.superstar.client;
-using com.quaretra.util;
 
 namespace com.quaretra.superstar.app.control.contents {
     /// <summary>

@@ -1,13 +1,8 @@
 using System;
 using System.Text.RegularExpressions;
-using com.quaretra.superstar.client.asset;
 using com.quaretra.superstar.client.model.type;
 using com.quaretra.superstar.client.model.asset;
 using com.quaretra.superstar.client.storage;
-using com.quaretra.superstar.client.task;
-using com.quaretra.util;
-using com.quaretra.framework.http;
-using com.quaretra.framework.http.json;
 using UnityEngine;
 
 namespace com.quaretra.superstar.app.control.contents

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 using com.quaretra.superstar.app.view.main;

@@ -1,5 +1,4 @@
 using com.quaretra.superstar.app.util;
-using com.quaretra.superstar.app.resource;
 using UnityEngine;
 
 namespace com.quaretra.superstar.app.view.main {

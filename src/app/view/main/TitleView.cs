@@ -1,5 +1,4 @@
 using System;
-using com.quaretra.superstar.app.resource;
 using com.quaretra.superstar.app.util;
 using UnityEngine;
 

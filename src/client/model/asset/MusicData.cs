@@ -1,4 +1,3 @@
-using com.quaretra.superstar.client.itf.type;
 using com.quaretra.superstar.client.model.type;
 
 
