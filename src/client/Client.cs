@@ -179,7 +179,7 @@ namespace com.quaretra.superstar.client
 			internal NetworkHandler(RequestInfo request) { this.request = request; }
 
 			/// <summary> Time-out in seconds (0 or less: none); the second value (-1 in every caller) is not used. </summary>
-			public NetworkHandler setTimer(float timeout, float unused)
+			public NetworkHandler setTimer(float timeout, float unused = -1f)
 			{
 				this.timeout = timeout;
 				return this;

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Newtonsoft.Json;
+using com.quaretra.superstar.client;
 
 using com.quaretra.superstar.client.model.type;
 

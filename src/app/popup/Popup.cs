@@ -1211,7 +1211,7 @@ namespace com.quaretra.superstar.app.popup {
 			return popup;
 		}
 		
-		public static Popup Open(string name, Params p, OnResultCallback callback)
+		public static Popup Open(string name, Params p, OnResultCallback callback = null)
 		{
 			Popup popup = Get(name);
 			if (null != popup) {	//あったら
@@ -1221,7 +1221,7 @@ namespace com.quaretra.superstar.app.popup {
 			return null;
 		}
 		
-		public static void OpenByScene(string name, Params p, OnResultCallback callback)
+		public static void OpenByScene(string name, Params p, OnResultCallback callback = null)
 		{
 			Popup popup = null;
 			if (Map.TryGetValue(name, out popup)) {

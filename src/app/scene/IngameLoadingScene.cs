@@ -1495,6 +1495,23 @@ namespace com.quaretra.superstar.app.scene
 			}
 		}
 
+		unsafe void OnLoading_10_PlayNotes_UnsafeCode_Step2(bool[] usedChannels, int index, float noteSync, float cali)
+		{
+			// Notes on the channels Step1 marked are played; the others only keep their timing.
+			SEQ.SEQEvent* raw = Datas.LoadedContext.GetEvent(index);
+			bool isPlayNote = raw->channelId < usedChannels.Length && usedChannels[raw->channelId];
+			var note = new view.main.IngameView.Note(Datas.LoadedContext, raw, isPlayNote, noteSync, cali);
+			Datas.LoadedNotes[index] = note;
+			if(isPlayNote)
+			{
+				++Datas.LoadedPlayNoteCount;
+				if(view.main.IngameView.Note.NOTE_TYPE.Default == note.NoteType)
+				{
+					Datas.LoadedSingleNotes.Add(note);
+				}
+			}
+		}
+
 		IEnumerator OnLoading_10_PlayNotes(CancellableSignal signal)
 		{
 			var wfef = new WaitForEndOfFrame();

@@ -53,7 +53,7 @@ public class EmblemInfo
 												&& !string.IsNullOrEmpty(emblemImageUrl);
 											}}
 	
-	public EmblemInfo(string id, short code, short index, string emblemImageUrl)
+	public EmblemInfo(string id, short code, int index, string emblemImageUrl)
 	{
 		{
 			this.id = id;

@@ -71,7 +71,7 @@ namespace com.quaretra.superstar.app.control.contents {
         /// Each call bumps Generation. The signal cancels a coroutine once a newer Update starts or
         /// the control closes, so only the latest request reaches LoadData.
         /// </summary>
-        public static void Update(string url, string filePath, bool useAssetControl, bool isRequireTryDownload, Action callback) {
+        public static void Update(string url, string filePath, bool useAssetControl, bool isRequireTryDownload, Action callback = null) {
             // When true, the download waits until TryDownload is called; this lets the caller hold
             // back the network fetch.
             IsRequireTryDownload = isRequireTryDownload;

@@ -33,7 +33,7 @@ namespace com.quaretra.superstar.app.control.external
             IsOpened = true;
 
             BindSDKEvents();
-            LoginControl.OpenChannel(channel: Channel);
+            LoginControl.OpenChannel(channelId: Channel);
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace com.quaretra.superstar.app.control.external
             {
                 var orderid = r.stringValue;
                 var objectID = orderid.ToLong();
-                StoreControl.IAP_Done(objectID: objectID, orderid: orderid);
+                StoreControl.IAP_Done(purchaseObjectId: objectID, serverOrderId: orderid);
             });
             EventTunnel<int, PluginResult.SDKResponse>.Regist(10006, (r) =>
             {
@@ -177,11 +177,11 @@ namespace com.quaretra.superstar.app.control.external
                 var resp = JsonConvert.DeserializeObject<extResponse>(jsonString);
                 // The channel account is stored even when no game account exists yet, so the
                 // Create path can use it.
-                LoginControl.SetChannelAccount(authProvider: AuthProvider.ANYSDK, accountCode: resp.userID, authToken: resp.accessToken);
+                LoginControl.SetChannelAccount(auth: AuthProvider.ANYSDK, channelAccountCode: resp.userID, channelAccessToken: resp.accessToken);
 
                 if (resp.isExist)
                 {
-                    LoginControl.SetupAccount(authProvider: AuthProvider.ANYSDK, accountCode: resp.userID, authToken: resp.accessToken);
+                    LoginControl.SetupAccount(auth: AuthProvider.ANYSDK, accountCode: resp.userID, accessToken: resp.accessToken);
                     if (null != keepSdkLoginCallback)
                     {
                         keepSdkLoginCallback(SDK_LOGIN_RESULT.Login);
