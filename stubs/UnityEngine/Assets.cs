@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): assets (TextAsset, Texture, Texture2D, Material, Shader, AnimationClip)
+// Stand-in for the Unity engine (UnityEngine): assets (TextAsset, Texture, Texture2D, AnimationClip)
 using System;
 using System.Text;
 
@@ -7,8 +7,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset() : this(new byte[0]) { }
-		public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text ?? "")) { }
 		internal TextAsset(byte[] data) { this.data = data; }
 		public byte[] bytes { get { return data; } }
 		public string text
@@ -25,36 +23,23 @@ namespace UnityEngine
 	public class Texture : Object
 	{
 		protected int w, h;
-		public virtual int width { get { return w; } set { w = value; } }
-		public virtual int height { get { return h; } set { h = value; } }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; }
+		public int width { get { return w; } }
+		public int height { get { return h; } }
 	}
 
 	public class Texture2D : Texture
 	{
 		Color32[] pixels;
-		byte[] image;
-		public TextureFormat format { get; private set; }
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
-		{
-			w = width; h = height; this.format = format;
-			pixels = new Color32[Math.Max(0, width * height)];
-		}
-		public int mipmapCount { get { return 1; } }
+		public Texture2D(int width, int height) { w = width; h = height; pixels = new Color32[Math.Max(0, width * height)]; }
 
 		public bool LoadImage(byte[] data)
 		{
 			if (data == null || data.Length == 0) return false;
-			image = data;
 			if (!ReadSize(data, out int nw, out int nh)) { nw = 8; nh = 8; }
 			w = nw; h = nh;
 			pixels = new Color32[w * h];
 			return true;
 		}
-		public bool LoadRawTextureData(byte[] data) { image = data; return true; }
 
 		// size from a PNG header or a JPEG frame marker; the pixels themselves are not decoded
 		static bool ReadSize(byte[] d, out int width, out int height)
@@ -81,38 +66,14 @@ namespace UnityEngine
 			return false;
 		}
 
-		public byte[] EncodeToPNG() { return image; }
 		public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
 		public void SetPixels32(Color32[] colors) { pixels = (Color32[])colors.Clone(); }
-		public Color[] GetPixels() { return Array.ConvertAll(pixels, c => (Color)c); }
-		public void SetPixels(Color[] colors) { pixels = Array.ConvertAll(colors, c => (Color32)c); }
-		public Color GetPixel(int x, int y) { return pixels.Length == 0 ? default(Color) : pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)]; }
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = c; }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-		public bool Resize(int width, int height) { w = width; h = height; pixels = new Color32[width * height]; return true; }
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; return Resize(width, height); }
-	}
-
-	public class Shader : Object
-	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
-	}
-
-	public class Material : Object
-	{
-		public Shader shader { get; set; }
-		public Texture mainTexture { get; set; }
-		public Color color { get; set; } = Color.white;
-		public int renderQueue { get; set; }
-		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; name = source.name; }
 	}
 
 	public class AnimationClip : Object
 	{
 		public float length { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public float frameRate { get; set; } = 60f;
 	}
 }

@@ -9,8 +9,7 @@ namespace UnityEngine
 	{
 		internal static readonly List<GameObject> all = new List<GameObject>();
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
-		internal static readonly List<Invocation> invokes = new List<Invocation>();
-		internal class Invocation { public object target; public string method; public Action action; public float at, repeat; }
+		static readonly List<(float at, Action action)> timers = new List<(float, Action)>();
 		internal static string dataPath, resourcesPath, streamingAssetsPath;
 
 		public static bool QuitRequested { get; internal set; }
@@ -36,7 +35,7 @@ namespace UnityEngine
 		}
 		static bool Runs(MonoBehaviour m) { return !m.destroyed && m.enabledFlag && m.gameObject.activeInHierarchy; }
 
-		internal static void Delayed(float t, Action a) { invokes.Add(new Invocation { action = a, at = Time.time + t }); }
+		internal static void Delayed(float t, Action a) { timers.Add((Time.time + t, a)); }
 
 		public static GameObject Build(Type componentType, string name, int depth = 3)
 		{
@@ -50,20 +49,45 @@ namespace UnityEngine
 		static Component Fill(GameObject go, Type type, int depth)
 		{
 			var c = go.AddComponent(type);
-			if (depth <= 0) return c;
-			for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+			FillFields(c, type, typeof(Component), go, depth, 0);
+			return c;
+		}
+
+		// as a scene holds it: component/GameObject references get blank children, [Serializable] classes an instance,
+		// arrays and lists are empty, strings ""
+		static void FillFields(object obj, Type type, Type stop, GameObject owner, int depth, int nesting)
+		{
+			for (var t = type; t != null && t != typeof(MonoBehaviour) && t != stop && t != typeof(object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-					if (f.IsInitOnly || f.IsNotSerialized || f.GetValue(c) != null) continue;
-					var ft = f.FieldType;
-					bool isGo = ft == typeof(GameObject);
-					if (!isGo && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft.ContainsGenericParameters)) continue;
-					var child = new GameObject(f.Name);
-					child.transform.SetParent(go.transform, false);
-					f.SetValue(c, isGo ? child : ft == typeof(Transform) ? child.transform : Fill(child, ft, depth - 1));
+					if (f.IsInitOnly || f.IsNotSerialized || f.GetValue(obj) != null) continue;
+					var v = Value(f.FieldType, f.Name, owner, depth, nesting);
+					if (v != null) f.SetValue(obj, v);
 				}
-			return c;
+		}
+
+		static object Value(Type ft, string name, GameObject owner, int depth, int nesting)
+		{
+			if (ft == typeof(string)) return "";
+			if (ft.IsArray) return ft.GetArrayRank() == 1 ? Array.CreateInstance(ft.GetElementType(), 0) : null;
+			if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+			bool isGo = ft == typeof(GameObject);
+			if (isGo || typeof(Component).IsAssignableFrom(ft))
+			{
+				if (depth <= 0 || ft.IsAbstract || ft.ContainsGenericParameters) return null;
+				var child = new GameObject(name);
+				child.transform.SetParent(owner.transform, false);
+				return isGo ? child : ft == typeof(Transform) ? child.transform : (object)Fill(child, ft, depth - 1);
+			}
+			if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+				&& !(ft.Namespace ?? "").StartsWith("System") && nesting < 7 && ft.GetConstructor(Type.EmptyTypes) != null)
+			{
+				var o = Activator.CreateInstance(ft);
+				FillFields(o, ft, null, owner, depth, nesting + 1);
+				return o;
+			}
+			return null;
 		}
 
 		public static void Frame(float deltaTime = 1f / 60f)
@@ -71,13 +95,7 @@ namespace UnityEngine
 			Time.Advance(deltaTime);
 			foreach (var m in Behaviours())
 				if (!m.started && Runs(m)) { m.started = true; Messages.Send(m, "Start"); }
-			foreach (var i in invokes.ToArray())
-			{
-				if (Time.time < i.at || !invokes.Contains(i)) continue;
-				if (i.repeat > 0f) i.at += i.repeat; else invokes.Remove(i);
-				if (i.action != null) { try { i.action(); } catch (Exception e) { Debug.LogException(e); } }
-				else if (i.target is MonoBehaviour mb && mb && mb.gameObject.activeInHierarchy) Messages.Send(mb, i.method);
-			}
+			foreach (var d in timers.FindAll(d => Time.time >= d.at)) { timers.Remove(d); d.action(); }
 			foreach (var m in Behaviours()) if (m.started && Runs(m)) Messages.Send(m, "Update");
 			RunCoroutines(false);
 			foreach (var m in Behaviours()) if (m.started && Runs(m)) Messages.Send(m, "LateUpdate");
@@ -107,7 +125,7 @@ namespace UnityEngine
 			foreach (var m in Behaviours()) Messages.Send(m, "OnApplicationQuit");
 			foreach (var g in Live()) if (g.transform.parent == null) g.DestroyNow();
 			pendingDestroy.Clear();
-			invokes.Clear();
+			timers.Clear();
 		}
 
 		public static void Pause(bool pause)

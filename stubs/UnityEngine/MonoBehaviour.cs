@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Behaviour, MonoBehaviour, the messages found by name, coroutines and Invoke
+// Stand-in for the Unity engine (UnityEngine): Behaviour, MonoBehaviour, the messages found by name, coroutines
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,7 +20,6 @@ namespace UnityEngine
 				if (value) SendEnable(); else SendDisable(false);
 			}
 		}
-		public bool isActiveAndEnabled { get { return enabledFlag && gameObject != null && gameObject.activeInHierarchy; } }
 
 		internal void Wake() { if (awoken) return; awoken = true; Messages.Send(this, "Awake"); }
 		internal void SendEnable() { if (live) return; live = true; Messages.Send(this, "OnEnable"); }
@@ -35,7 +34,6 @@ namespace UnityEngine
 		{
 			if (!awoken) return;
 			SendDisable(true);
-			(this as MonoBehaviour)?.CancelInvoke();
 			Messages.Send(this, "OnDestroy");
 		}
 	}
@@ -60,30 +58,14 @@ namespace UnityEngine
 			co.Step();
 			return co;
 		}
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			var m = Messages.Find(GetType(), methodName, value != null ? 1 : 0) ?? Messages.Find(GetType(), methodName, 0);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			var co = StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null));
-			if (co != null) co.methodName = methodName;
-			return co;
+			return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null));
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-		public void StopCoroutine(IEnumerator routine) { foreach (var c in routines.ToArray()) if (c.root == routine) c.Stop(); }
 		public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
-		public void StopCoroutine(string methodName) { foreach (var c in routines.ToArray()) if (c.methodName == methodName) c.Stop(); }
 		public void StopAllCoroutines() { foreach (var c in routines.ToArray()) c.Stop(); }
-
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			EngineHost.invokes.Add(new EngineHost.Invocation { target = this, method = methodName, at = Time.time + time, repeat = repeatRate });
-		}
-		public void CancelInvoke() { EngineHost.invokes.RemoveAll(i => i.target == (object)this); }
-		public void CancelInvoke(string methodName) { EngineHost.invokes.RemoveAll(i => i.target == (object)this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return EngineHost.invokes.Exists(i => i.target == (object)this && i.method == methodName); }
-		public bool IsInvoking() { return EngineHost.invokes.Exists(i => i.target == (object)this); }
 	}
 
 	public class YieldInstruction { }
@@ -94,28 +76,17 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		readonly MonoBehaviour owner;
-		internal readonly IEnumerator root;
-		internal string methodName;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		object wait;
 		float waitUntil;
 		int stepFrame = -1;
 		internal bool done, endOfFrame;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; root = routine; stack.Push(routine); }
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
 
 		internal void Stop() { done = true; stack.Clear(); owner.routines.Remove(this); }
 
@@ -188,8 +159,8 @@ namespace UnityEngine
 				var r = m.Invoke(b, m.GetParameters().Length == 1 ? new[] { arg } : null);
 				if (r is IEnumerator e && mb.gameObject.activeInHierarchy) mb.StartCoroutine(e);
 			}
-			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e, b); }
-			catch (ArgumentException e) { Debug.LogException(e, b); }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+			catch (ArgumentException e) { Debug.LogException(e); }
 			return true;
 		}
 	}

@@ -8,13 +8,12 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		internal bool destroyed, destroyPending, dontDestroy;
+		internal bool destroyed, destroyPending;
 		string objName = "";
 		static int nextId;
 		readonly int id = ++nextId;
 
 		public virtual string name { get { return objName; } set { objName = value; } }
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return (objName ?? "") + " (" + GetType().FullName + ")"; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
@@ -32,48 +31,21 @@ namespace UnityEngine
 			obj.destroyPending = true;
 			EngineHost.pendingDestroy.Add(obj);
 		}
-		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { if (!IsNull(obj)) obj.DestroyNow(); }
+		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
 		internal virtual void DestroyNow() { destroyed = true; }
-		public static void DontDestroyOnLoad(Object target)
-		{
-			if (target is Component c) target = c.gameObject;
-			if (!IsNull(target)) target.dontDestroy = true;
-		}
+		// levels load nothing here, so every object already outlives a level load
+		public static void DontDestroyOnLoad(Object target) { }
 
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object FindObjectOfType(Type type) { var a = FindObjectsOfType(type); return a.Length > 0 ? a[0] : null; }
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			var list = new List<Object>();
-			foreach (var go in EngineHost.Live())
-			{
-				if (!go.activeInHierarchy) continue;
-				if (type.IsInstanceOfType(go)) list.Add(go);
-				foreach (var c in go.components) if (type.IsInstanceOfType(c) && !c.destroyed) list.Add(c);
-			}
-			return list.ToArray();
-		}
+		public static Object Instantiate(Object original) { return Clone(original); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original); }
 
-		public static Object Instantiate(Object original) { return Clone(original, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			var o = Clone(original, null);
-			var t = o is GameObject g ? g.transform : (o as Component)?.transform;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return o;
-		}
-		public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
-
-		static Object Clone(Object original, Transform parent)
+		static Object Clone(Object original)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			if (!(original is GameObject) && !(original is Component))
 			{
 				var copy = (Object)original.MemberwiseClone();
-				copy.destroyPending = false; copy.dontDestroy = false;
+				copy.destroyPending = false;
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
@@ -83,15 +55,14 @@ namespace UnityEngine
 			root.name = srcGo.name + "(Clone)";
 			foreach (var kv in map)
 				if (kv.Value is Component c && !(c is Transform)) Remap(c, map);
-			if (parent != null) root.transform.SetParent(parent, false);
 			root.Activate(false);
 			return original is Component ? map[original] : root;
 		}
 
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(src.name, false);
-			go.selfActive = src.selfActive; go.tag = src.tag; go.layer = src.layer;
+			var go = new GameObject(src.name);
+			go.selfActive = src.selfActive; go.tag = src.tag;
 			map[src] = go; map[src.transform] = go.transform;
 			var st = src.transform; var dt = go.transform;
 			dt.localPosition = st.localPosition; dt.localRotation = st.localRotation; dt.localScale = st.localScale;
@@ -140,14 +111,10 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool selfActive = true, isAsset;
 		public string tag = "Untagged";
-		public int layer;
 		public Transform transform { get; private set; }
 		public GameObject gameObject { get { return this; } }
 
-		public GameObject() : this("New Game Object") { }
-		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true) { foreach (var t in components) AddComponent(t); }
-		internal GameObject(string name, bool register)
+		public GameObject(string name)
 		{
 			this.name = name;
 			transform = new Transform();
@@ -158,8 +125,6 @@ namespace UnityEngine
 
 		public bool activeSelf { get { return selfActive; } }
 		public bool activeInHierarchy { get { return !destroyed && !isAsset && selfActive && (transform.parentT == null || transform.parentT.gameObject.activeInHierarchy); } }
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		public bool isStatic { get; set; }
 
 		public void SetActive(bool value)
 		{
@@ -167,11 +132,6 @@ namespace UnityEngine
 			bool was = activeInHierarchy;
 			selfActive = value;
 			Activate(was);
-		}
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform c in transform) c.gameObject.SetActiveRecursively(state);
-			SetActive(state);
 		}
 
 		// sends Awake/OnEnable or OnDisable through the subtree when activeInHierarchy changed from `was`
@@ -212,33 +172,9 @@ namespace UnityEngine
 			foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (var c in components) if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() { var l = new List<T>(); Collect(l, false, false); return l.ToArray(); }
-		public Component[] GetComponents(Type type) { var l = new List<Component>(); Collect(l, type, false, false); return l.ToArray(); }
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive) { var a = GetComponentsInChildren<T>(includeInactive); return a.Length > 0 ? a[0] : default(T); }
-		public Component GetComponentInChildren(Type type) { var a = GetComponentsInChildren(type, false); return a.Length > 0 ? a[0] : null; }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(l, true, includeInactive); return l.ToArray(); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); Collect(result, true, includeInactive); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { var l = new List<Component>(); Collect(l, type, true, includeInactive); return l.ToArray(); }
-		public T GetComponentInParent<T>()
-		{
-			for (var t = transform; t != null; t = t.parentT)
-				if (t.gameObject.activeInHierarchy) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-			return default(T);
-		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var l = new List<T>();
-			for (var t = transform; t != null; t = t.parentT)
-				if (includeInactive || t.gameObject.activeInHierarchy) t.gameObject.Collect(l, false, true);
-			return l.ToArray();
-		}
 
 		void Collect<T>(List<T> l, bool deep, bool inactive)
 		{
@@ -246,18 +182,9 @@ namespace UnityEngine
 			foreach (var c in components) if (!c.destroyed && c is T t) l.Add(t);
 			if (deep) foreach (var ch in transform.children) ch.gameObject.Collect(l, true, inactive);
 		}
-		void Collect(List<Component> l, Type type, bool deep, bool inactive)
-		{
-			if (deep && !inactive && !activeInHierarchy) return;
-			foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) l.Add(c);
-			if (deep) foreach (var ch in transform.children) ch.gameObject.Collect(l, type, true, inactive);
-		}
 
 		public bool CompareTag(string t) { return tag == t; }
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!activeInHierarchy) return;
@@ -266,16 +193,6 @@ namespace UnityEngine
 				if (c is MonoBehaviour mb && !mb.destroyed && Messages.Send(mb, methodName, value, true)) found = true;
 			if (!found && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			for (var t = transform; t != null; t = t.parentT) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			if (!activeInHierarchy) return;
-			SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-			foreach (var ch in transform.children.ToArray()) ch.gameObject.BroadcastMessage(methodName, parameter, options);
 		}
 
 		public static GameObject Find(string name)
@@ -293,7 +210,6 @@ namespace UnityEngine
 			return null;
 		}
 		public static GameObject FindGameObjectWithTag(string tag) { var a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			var l = new List<GameObject>();
@@ -321,33 +237,10 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go?.transform; } }
 		public override string name { get { return go?.name; } set { if (go != null) go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public Component GetComponent(string type) { return go.GetComponent(type); }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return go.GetComponents(type); }
-		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { go.GetComponentsInChildren(includeInactive, result); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return go.GetComponentsInChildren(type, includeInactive); }
-		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
-		public bool CompareTag(string t) { return go.CompareTag(t); }
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessageUpwards(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.BroadcastMessage(methodName, parameter, options); }
 
 		internal override void DestroyNow()
 		{

@@ -14,44 +14,26 @@ namespace UnityEngine
 		{
 			var s = message == null ? "Null" : message.ToString();
 			var w = type == LogType.Log ? Console.Out : Console.Error;
-			lock (w) w.WriteLine(type == LogType.Log ? s : type + ": " + s);
+			lock (w) w.WriteLine(type == LogType.Log ? s : type == LogType.Exception ? s + "\n" + stack : type + ": " + s);
 			Application.Report(s, stack ?? "", type);
 		}
 		public static void Log(object message) { Write(LogType.Log, message, null); }
-		public static void Log(object message, Object context) { Write(LogType.Log, message, null); }
-		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args), null); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message, null); }
-		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message, null); }
 		public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args), null); }
 		public static void LogError(object message) { Write(LogType.Error, message, null); }
-		public static void LogError(object message, Object context) { Write(LogType.Error, message, null); }
-		public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args), null); }
 		public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message, e.StackTrace); }
-		public static void LogException(Exception e, Object context) { LogException(e); }
-		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
-		public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message, null); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-		public static void Break() { }
 	}
 
 	public static class Time
 	{
 		static readonly Stopwatch clock = Stopwatch.StartNew();
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
-		public static float timeSinceLevelLoad { get { return time; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
 		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 		internal static void Advance(float dt)
 		{
-			unscaledDeltaTime = dt; unscaledTime += dt;
-			deltaTime = dt * timeScale; time += deltaTime;
-			frameCount++;
+			deltaTime = dt; time += dt; frameCount++;
 		}
 	}
 
@@ -59,7 +41,6 @@ namespace UnityEngine
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
-		public static void RegisterLogCallback(LogCallback handler) { logMessageReceived = handler; }
 		[ThreadStatic] static bool reporting;
 		internal static void Report(string condition, string stack, LogType type)
 		{
@@ -70,7 +51,6 @@ namespace UnityEngine
 		}
 
 		static string Root { get { return EngineHost.dataPath ?? Path.Combine(Path.GetTempPath(), "unity-standin"); } }
-		public static string dataPath { get { return Root; } }
 		public static string persistentDataPath { get { return Path.Combine(Root, "persistent"); } }
 		public static string temporaryCachePath { get { return Path.Combine(Root, "cache"); } }
 		public static string streamingAssetsPath { get { return EngineHost.streamingAssetsPath ?? Path.Combine(Root, "StreamingAssets"); } }
@@ -78,33 +58,20 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.Korean; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
-		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; } = -1;
-		public static string version { get { return "1.0"; } }
-		public static string unityVersion { get { return "4.6.0"; } }
-		public static string loadedLevelName { get; private set; } = "";
-		public static int loadedLevel { get; private set; }
-		public static bool isLoadingLevel { get { return false; } }
 
 		public static void Quit() { EngineHost.QuitRequested = true; }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
-		public static void LoadLevel(string name) { loadedLevelName = name; }
-		public static void LoadLevel(int index) { loadedLevel = index; }
-		public static void LoadLevelAdditive(string name) { }
-		public static AsyncOperation LoadLevelAsync(string name) { loadedLevelName = name; return new AsyncOperation(); }
-		public static AsyncOperation LoadLevelAsync(int index) { loadedLevel = index; return new AsyncOperation(); }
+		// scenes are not written: loading a level completes at once and loads nothing
+		public static void LoadLevel(string name) { }
+		public static void LoadLevel(int index) { }
+		public static AsyncOperation LoadLevelAsync(string name) { return new AsyncOperation(); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return new AsyncOperation(); }
-		public static AsyncOperation LoadLevelAdditiveAsync(int index) { return new AsyncOperation(); }
 	}
 
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public static class PlayerPrefs
@@ -154,7 +121,6 @@ namespace UnityEngine
 		}
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type type)
 		{
 			if (type == typeof(GameObject))
@@ -179,31 +145,23 @@ namespace UnityEngine
 			return null;
 		}
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-		public static void UnloadAsset(Object asset) { }
 	}
 
 	public static class Screen
 	{
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
-		public static float dpi { get { return 320f; } }
-		public static bool fullScreen { get; set; } = true;
-		public static int sleepTimeout { get; set; }
 		public static bool autorotateToPortrait { get; set; }
 		public static bool autorotateToPortraitUpsideDown { get; set; }
 		public static bool autorotateToLandscapeLeft { get; set; } = true;
 		public static bool autorotateToLandscapeRight { get; set; } = true;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+		public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
 	}
 
 	public struct Touch
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -213,17 +171,7 @@ namespace UnityEngine
 		public static int touchCount { get { return 0; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
 		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException(nameof(index), "Index out of bounds."); }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static bool anyKey { get { return false; } }
-		public static bool anyKeyDown { get { return false; } }
-		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetKeyDown(string name) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
-		public static float GetAxis(string axisName) { return 0f; }
 	}
 
 	public static class SystemInfo
@@ -231,10 +179,5 @@ namespace UnityEngine
 		public static string deviceModel { get { return "StandIn Device"; } }
 		public static string deviceName { get { return Environment.MachineName; } }
 		public static DeviceType deviceType { get { return DeviceType.Handheld; } }
-		public static string deviceUniqueIdentifier { get { return "standin-" + Environment.MachineName.GetHashCode().ToString("x8"); } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static int systemMemorySize { get { return 2048; } }
-		public static int graphicsMemorySize { get { return 512; } }
-		public static int processorCount { get { return Environment.ProcessorCount; } }
 	}
 }
