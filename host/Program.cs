@@ -12,11 +12,14 @@ namespace Host
 {
 	public static class Program
 	{
-		/// <summary>Folders under root: data (documents, prefs, cache), streaming (streaming assets); Resources beside the program.</summary>
-		public static GameObject Start(string root)
+		/// <summary>Folders under folder: data (documents, prefs, cache), streaming (streaming assets); Resources beside the program.</summary>
+		public static GameObject Start(string folder)
 		{
-			EngineHost.Configure(Path.Combine(root, "data"), Path.Combine(AppContext.BaseDirectory, "Resources"), Path.Combine(root, "streaming"));
-			return EngineHost.Build(typeof(Startup), "Startup");
+			EngineHost.Configure(Path.Combine(folder, "data"), Path.Combine(AppContext.BaseDirectory, "Resources"), Path.Combine(folder, "streaming"));
+			var root = EngineHost.Build(typeof(Startup), "Startup", 4);
+			// The scene holds the tutorial mask hidden until the lobby shows it (LobbyScene).
+			root.GetComponent<Startup>().GamePanelObj.tutorialMask.gameObject.SetActive(false);
+			return root;
 		}
 
 		/// <summary>Runs frames at about 60 a second until the program quits, maxFrames have run or until() is true;
