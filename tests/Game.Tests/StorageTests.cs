@@ -2,9 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.client.model.asset;
 using com.quaretra.superstar.client.storage;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Game.Tests
@@ -14,17 +14,16 @@ namespace Game.Tests
         [Fact]
         public void StorageOpenedFromJsonFindsRowsByKeyUntilItsTagIsClosed()
         {
-            // As AssetControl.OpenStorage: parse the table, open it under the "Asset" tag; CloseAssetStorages disposes the tag.
+            UnityEngine.EngineHost.Configure(Path.Combine(Path.GetTempPath(), "storage-test"), null, null);
             string json = "[{\"code\":1,\"exp\":10,\"accrueExp\":10},{\"code\":2,\"exp\":20,\"accrueExp\":30}]";
-            LevelData[] rows = JArray.Parse(json).ToObject<LevelData[]>();
-            Storage<short, LevelData>.Open(rows, x => x.code, "Asset");
+            Assert.True(AssetControl.OpenStorage<short, LevelData>(json, x => x.code));
 
             Assert.Equal(2, Storage<short, LevelData>.Count);
             Assert.Equal(30, Storage<short, LevelData>.Find(2).accrueExp);
             Assert.Null(Storage<short, LevelData>.Find(3));
             Assert.Equal((short)1, Storage<short, LevelData>.First.Value.Key);
 
-            DisposeMap.DisposeAllByTag("Asset");
+            AssetControl.CloseAssetStorages();
             Assert.False(Storage<short, LevelData>.IsOpened);
             Assert.Null(Storage<short, LevelData>.Find(2));
         }
