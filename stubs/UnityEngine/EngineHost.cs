@@ -10,9 +10,13 @@ namespace UnityEngine
 		internal static readonly List<GameObject> all = new List<GameObject>();
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
 		static readonly List<(float at, Action action)> timers = new List<(float, Action)>();
+		static readonly List<(string name, bool additive, AsyncOperation op)> levelLoads = new List<(string, bool, AsyncOperation)>();
 		internal static string dataPath, resourcesPath, streamingAssetsPath;
 
 		public static bool QuitRequested { get; internal set; }
+
+		/// <summary>Builds the root objects of the level named, as its scene holds them; set by the host.</summary>
+		public static Action<string> LevelLoader;
 
 		public static void Configure(string dataPath, string resourcesPath, string streamingAssetsPath)
 		{
@@ -36,6 +40,27 @@ namespace UnityEngine
 		static bool Runs(MonoBehaviour m) { return !m.destroyed && m.enabledFlag && m.gameObject.activeInHierarchy; }
 
 		internal static void Delayed(float t, Action a) { timers.Add((Time.time + t, a)); }
+
+		internal static AsyncOperation LoadLevel(string name, bool additive)
+		{
+			var op = new AsyncOperation { done = false };
+			levelLoads.Add((name, additive, op));
+			return op;
+		}
+
+		// a load that is not additive first destroys the roots of the previous level, but those kept by DontDestroyOnLoad
+		static void LoadLevels()
+		{
+			while (levelLoads.Count > 0)
+			{
+				var l = levelLoads[0];
+				levelLoads.RemoveAt(0);
+				if (!l.additive)
+					foreach (var g in Live()) if (g.transform.parentT == null && !g.keepOnLoad) g.DestroyNow();
+				LevelLoader?.Invoke(l.name);
+				l.op.done = true;
+			}
+		}
 
 		public static GameObject Build(Type componentType, string name, int depth = 3)
 		{
@@ -80,8 +105,7 @@ namespace UnityEngine
 				child.transform.SetParent(owner.transform, false);
 				return isGo ? child : ft == typeof(Transform) ? child.transform : (object)Fill(child, ft, depth - 1);
 			}
-			if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
-				&& !(ft.Namespace ?? "").StartsWith("System") && nesting < 7 && ft.GetConstructor(Type.EmptyTypes) != null)
+			if (Object.SerializedClass(ft) && nesting < 7 && ft.GetConstructor(Type.EmptyTypes) != null)
 			{
 				var o = Activator.CreateInstance(ft);
 				FillFields(o, ft, null, owner, depth, nesting + 1);
@@ -101,6 +125,7 @@ namespace UnityEngine
 			foreach (var m in Behaviours()) if (m.started && Runs(m)) Messages.Send(m, "LateUpdate");
 			RunCoroutines(true);
 			DestroyPending();
+			LoadLevels();
 		}
 
 		static void RunCoroutines(bool endPhase)
@@ -126,6 +151,7 @@ namespace UnityEngine
 			foreach (var g in Live()) if (g.transform.parent == null) g.DestroyNow();
 			pendingDestroy.Clear();
 			timers.Clear();
+			levelLoads.Clear();
 		}
 
 		public static void Pause(bool pause)

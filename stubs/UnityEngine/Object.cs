@@ -33,8 +33,12 @@ namespace UnityEngine
 		}
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
 		internal virtual void DestroyNow() { destroyed = true; }
-		// levels load nothing here, so every object already outlives a level load
-		public static void DontDestroyOnLoad(Object target) { }
+		// the object's root outlives the loads of levels that are not additive
+		public static void DontDestroyOnLoad(Object target)
+		{
+			var go = target is Component c ? c.gameObject : target as GameObject;
+			if (go != null) go.keepOnLoad = true;
+		}
 
 		public static Object Instantiate(Object original) { return Clone(original); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original); }
@@ -54,7 +58,7 @@ namespace UnityEngine
 			var root = CloneTree(srcGo, map);
 			root.name = srcGo.name + "(Clone)";
 			foreach (var kv in map)
-				if (kv.Value is Component c && !(c is Transform)) Remap(c, map);
+				if (kv.Value is Component c && !(c is Transform)) Remap(c, c.GetType(), map, 0);
 			root.Activate(false);
 			return original is Component ? map[original] : root;
 		}
@@ -82,34 +86,57 @@ namespace UnityEngine
 			return go;
 		}
 
-		static void Remap(Component c, Dictionary<Object, Object> map)
+		static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		// as the engine's serializer copies it: references into the cloned hierarchy point at the clone's own objects,
+		// and the serialized fields' [Serializable] classes (and arrays and lists of them) are copied, not shared
+		static void Remap(object obj, Type type, Dictionary<Object, Object> map, int nesting)
 		{
-			for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+			for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					var v = f.GetValue(c);
-					if (v is Object o) { if (map.TryGetValue(o, out var n)) f.SetValue(c, n); }
-					else if (v is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
-					{
-						var na = (Array)a.Clone();
-						for (int i = 0; i < na.Length; i++)
-							if (na.GetValue(i) is Object e && map.TryGetValue(e, out var ne)) na.SetValue(ne, i);
-						f.SetValue(c, na);
-					}
-					else if (v is IList l && !(v is Array) && v.GetType().IsGenericType && typeof(Object).IsAssignableFrom(v.GetType().GetGenericArguments()[0]))
-					{
-						var nl = (IList)Activator.CreateInstance(v.GetType());
-						foreach (var e in l) nl.Add(e is Object eo && map.TryGetValue(eo, out var ne) ? ne : e);
-						f.SetValue(c, nl);
-					}
+					bool serialized = (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && !f.IsNotSerialized && nesting < 7;
+					var v = f.GetValue(obj);
+					var nv = Copy(v, map, serialized ? nesting + 1 : -1);
+					if (!ReferenceEquals(v, nv)) f.SetValue(obj, nv);
 				}
+		}
+
+		// nesting < 0: only references to cloned objects are remapped
+		static object Copy(object v, Dictionary<Object, Object> map, int nesting)
+		{
+			if (v == null) return null;
+			if (v is Object o) return map.TryGetValue(o, out var n) ? n : o;
+			var vt = v.GetType();
+			if (v is Array a && vt.GetArrayRank() == 1 && Copies(vt.GetElementType(), nesting))
+			{
+				var na = (Array)a.Clone();
+				for (int i = 0; i < na.Length; i++) na.SetValue(Copy(na.GetValue(i), map, nesting), i);
+				return na;
+			}
+			if (v is IList l && vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>) && Copies(vt.GetGenericArguments()[0], nesting))
+			{
+				var nl = (IList)Activator.CreateInstance(vt);
+				foreach (var e in l) nl.Add(Copy(e, map, nesting));
+				return nl;
+			}
+			if (nesting < 0 || !SerializedClass(vt)) return v;
+			var copy = memberwiseClone.Invoke(v, null);
+			Remap(copy, vt, map, nesting);
+			return copy;
+		}
+		static bool Copies(Type t, int nesting) { return typeof(Object).IsAssignableFrom(t) || (nesting >= 0 && SerializedClass(t)); }
+		internal static bool SerializedClass(Type t)
+		{
+			return t.IsClass && t.IsSerializable && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+				&& !(t.Namespace ?? "").StartsWith("System");
 		}
 	}
 
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool selfActive = true, isAsset;
+		internal bool selfActive = true, isAsset, keepOnLoad;
 		public string tag = "Untagged";
 		public Transform transform { get; private set; }
 		public GameObject gameObject { get { return this; } }

@@ -61,17 +61,18 @@ namespace UnityEngine
 
 		public static void Quit() { EngineHost.QuitRequested = true; }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
-		// scenes are not written: loading a level completes at once and loads nothing
-		public static void LoadLevel(string name) { }
-		public static void LoadLevel(int index) { }
-		public static AsyncOperation LoadLevelAsync(string name) { return new AsyncOperation(); }
-		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return new AsyncOperation(); }
+		// scenes are not written: a level is loaded at the end of the frame by the host's EngineHost.LevelLoader
+		public static void LoadLevel(string name) { EngineHost.LoadLevel(name, false); }
+		public static void LoadLevel(int index) { EngineHost.LoadLevel(index.ToString(), false); }
+		public static AsyncOperation LoadLevelAsync(string name) { return EngineHost.LoadLevel(name, false); }
+		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return EngineHost.LoadLevel(name, true); }
 	}
 
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
+		internal bool done = true;
+		public bool isDone { get { return done; } }
+		public float progress { get { return done ? 1f : 0f; } }
 	}
 
 	public static class PlayerPrefs
