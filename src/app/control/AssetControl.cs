@@ -97,7 +97,7 @@ namespace com.quaretra.superstar.app.control
         public static readonly string    PATH_FOLDER_IMAGE_INTENSIFY    = PATH_FOLDER_IMAGE + "intensify/";
         public static readonly string    PATH_FOLDER_IMAGE_RESULT       = PATH_FOLDER_IMAGE + "result/";
         public static readonly string    PATH_FOLDER_IMAGE_GROUP_NAME   = PATH_FOLDER_IMAGE + "groupName/";
-        public static readonly string    PATH_FOLDER_IMAGE_EMBLEM       = PATH_FOLDER_IMAGE + "emblem/";
+        public static readonly string    PATH_FOLDER_IMAGE_EMBLEM       = view.EmblemInfo.PATH_INSTALL_FOLDER = PATH_FOLDER_IMAGE + "emblem/";
         public static readonly string    PATH_FOLDER_IMAGE_FORCE_CLEAR  = PATH_FOLDER_IMAGE + "forceClear/";
         public static readonly string    PATH_FOLDER_IMAGE_ALBUM        = PATH_FOLDER_IMAGE + "album/";
         public static readonly string    PATH_FOLDER_IMAGE_MUSIC        = PATH_FOLDER_IMAGE + "music/";
@@ -115,7 +115,7 @@ namespace com.quaretra.superstar.app.control
         public static readonly string PATH_FILE_EMBLEM_TITLE =
                 PATH_FOLDER_IMAGE_EMBLEM + "title.i.bytes";
         public static readonly string PATH_FILE_EMBLEM_LOADING =
-            PATH_FOLDER_IMAGE_EMBLEM + "loading.csv";
+            view.EmblemInfo.PATH_INSTALL_CSV = PATH_FOLDER_IMAGE_EMBLEM + "loading.csv";
         public static readonly string PATH_FOLDER_STORE_PASS =
                 PATH_FOLDER_IMAGE_STORE + "pass.i.bytes";
         public static readonly string PATH_FOLDER_STORE_UNLOCK =
