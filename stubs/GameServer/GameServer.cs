@@ -106,7 +106,11 @@ namespace StandIns
 					body = Encoding.UTF8.GetBytes(Answer(text, ctx.Request.Headers["X-Asset-Version"]));
 					ctx.Response.ContentType = "application/json";
 				}
-				else body = File(ctx.Request.Url.AbsolutePath);
+				else
+				{
+					body = File(ctx.Request.Url.AbsolutePath);
+					Console.WriteLine("GET {0} {1}", ctx.Request.Url.AbsolutePath, body == null ? 404 : 200);
+				}
 				if (body == null) ctx.Response.StatusCode = 404;
 				else ctx.Response.OutputStream.Write(body, 0, body.Length);
 			}
@@ -146,6 +150,7 @@ namespace StandIns
 					Console.Error.WriteLine(e.Message); resp.code = -1001; resp.result = null;
 				}
 				if (call.Invokes.Count > 0) resp.invoke = call.Invokes.ToArray();
+				Console.WriteLine("{0}.{1} {2}", req["class"], req["method"], resp.code);
 				return JsonConvert.SerializeObject(resp);
 			}
 		}
