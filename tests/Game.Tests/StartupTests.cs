@@ -1,35 +1,26 @@
-using System;
-using System.IO;
 using com.quaretra.superstar.app.control;
-using StandIns;
+using com.quaretra.superstar.app.view;
+using com.quaretra.superstar.client.model.asset;
+using com.quaretra.superstar.client.storage;
 using Xunit;
 
 namespace Game.Tests
 {
+    [Collection("Program")]
     public class StartupTests
     {
-        // The host's start against the stand-in server: Startup opens the systems and NetworkControl finds the
-        // chosen server and syncs the time with it.
+        // The host's start against the stand-in server: Startup opens the systems, NetworkControl syncs the time,
+        // Entry loads the emblems and opens Title, whose asset update downloads and opens the tables; then the
+        // Title menu waits for the user.
         [Fact]
-        public void StartupReachesTheServerThroughTheChosenUrl()
+        public void TheStartGoesThroughEntryAndTheAssetUpdateToTheTitleMenu()
         {
-            var server = new GameServer(Path.Combine(AppContext.BaseDirectory, "data"));
-            Environment.SetEnvironmentVariable("SUPERSTAR_SERVER_URL", "http://127.0.0.1:" + server.Start() + "/");
-            var root = Host.Program.Start(Path.Combine(Path.GetTempPath(), "startup-test-" + Guid.NewGuid().ToString("N")));
-            try
-            {
-                Host.Program.Run(600, () => NetworkControl.IsDone);
-
-                Assert.True(NetworkControl.IsDone);
-                Assert.Equal(NetworkControl.SERVER_STATE.Online, NetworkControl.ServerState);
-                Assert.Equal(SceneControl.SCENE_TYPE.Entry, SceneControl.SceneId);
-            }
-            finally
-            {
-                Host.Program.Stop(root);
-                server.Stop();
-                Environment.SetEnvironmentVariable("SUPERSTAR_SERVER_URL", null);
-            }
+            Assert.True(StartedProgram.AtTitleMenu);
+            Assert.Equal(NetworkControl.SERVER_STATE.Online, NetworkControl.ServerState);
+            Assert.True(EmblemInfo.IsLoaded);
+            Assert.Equal(AssetControl.STATE.Done, AssetControl.State);
+            Assert.Equal(1, AssetControl.InstalledAssetVersion);
+            Assert.Equal(2, Storage<short, MusicData>.Count);
         }
     }
 }

@@ -14,7 +14,6 @@ namespace Game.Tests
         [Fact]
         public void StorageOpenedFromJsonFindsRowsByKeyUntilItsTagIsClosed()
         {
-            UnityEngine.EngineHost.Configure(Path.Combine(Path.GetTempPath(), "storage-test"), null, null);
             string json = "[{\"code\":1,\"exp\":10,\"accrueExp\":10},{\"code\":2,\"exp\":20,\"accrueExp\":30}]";
             Assert.True(AssetControl.OpenStorage<short, LevelData>(json, x => x.code));
 
@@ -32,7 +31,6 @@ namespace Game.Tests
         public void FileLocationIsLoadedSavedWithItsVersionAndReadFromTheFileNextTime()
         {
             string root = Path.Combine(Path.GetTempPath(), "h8-wwwfile-" + Guid.NewGuid().ToString("N"));
-            UnityEngine.EngineHost.Configure(Path.Combine(root, "data"), Path.Combine(root, "res"), Path.Combine(root, "streaming"));
             string source = Path.Combine(root, "server", "msd.bin");
             Directory.CreateDirectory(Path.GetDirectoryName(source));
             File.WriteAllText(source, "rows v3");

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using com.quaretra.superstar.app.control;
+using com.quaretra.superstar.app.scene;
+using StandIns;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The program started as the host starts it, against the stand-in server, with its frames run until the Title
+    /// menu; the job tests share it and go on from there through the calls their screens make.
+    /// </summary>
+    public sealed class StartedProgram : IDisposable
+    {
+        public readonly GameServer Server = new GameServer(System.IO.Path.Combine(AppContext.BaseDirectory, "data"));
+        readonly GameObject root;
+
+        public StartedProgram()
+        {
+            Environment.SetEnvironmentVariable("SUPERSTAR_SERVER_URL", "http://127.0.0.1:" + Server.Start() + "/");
+            root = Host.Program.Start(TestFolder.Path);
+            Frames(() => AtTitleMenu, 3000);
+        }
+
+        public static bool AtTitleMenu
+        {
+            get { return SceneControl.SceneInstance is TitleScene title && title.State == (int)TitleScene.STATE.TitleMenu; }
+        }
+
+        /// <summary>Runs frames until done() or max frames; gives done().</summary>
+        public static bool Frames(Func<bool> done, int max = 1200)
+        {
+            Host.Program.Run(max, done);
+            return done();
+        }
+
+        public void Dispose()
+        {
+            Host.Program.Stop(root);
+            Server.Stop();
+            Environment.SetEnvironmentVariable("SUPERSTAR_SERVER_URL", null);
+        }
+    }
+
+    [CollectionDefinition("Program")]
+    public class ProgramCollection : ICollectionFixture<StartedProgram> { }
+}
