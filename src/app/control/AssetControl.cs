@@ -1364,6 +1364,7 @@ namespace com.quaretra.superstar.app.control
                 return true;
             });
 
+            works.Add(() => { CardControl.LoadTextures(); GroupControl.LoadTextures(); InventoryControl.LoadTextures(); LeagueWeeklyControl.LoadTextures(); UserControl.LoadTextures(); return true; });
             works.Add(() => { try { ThemeControl                     .Open(); } catch (Exception e) { UnityEngine.Debug.LogWarning(e); } return true; });
             works.Add(() => { try { ArtistControl                    .Open(); } catch (Exception e) { UnityEngine.Debug.LogWarning(e); } return true; });
             // Open is called only once; the callback then returns false each frame until the group
@@ -1417,6 +1418,7 @@ namespace com.quaretra.superstar.app.control
         /// </summary>
         private static void CloseAssetContents()
         {
+            CardControl.UnloadTextures(); GroupControl.UnloadTextures(); InventoryControl.UnloadTextures(); LeagueWeeklyControl.UnloadTextures(); UserControl.UnloadTextures();
             ThemeControl                .Close();
             ArtistControl               .Close();
             GroupControl                .Close();
