@@ -14,7 +14,8 @@ namespace sdkplugin
         public bool IsLogined { get; private set; }
         public bool IsToolBarShown { get; private set; }
 
-        public string getChannelId() { return "000000"; }
+        // The game's own Android channel (Channel.ANDROID), the one LoginControl opens and the store rows target.
+        public string getChannelId() { return "1000000002"; }
         public USER_SYSTEM_STATE getUserSystemState() { return USER_SYSTEM_STATE.CHANNEL; }
 
         public void login(string serverId)
