@@ -15,13 +15,21 @@ namespace Game.Tests
     public sealed class StartedProgram : IDisposable
     {
         public readonly GameServer Server = new GameServer(System.IO.Path.Combine(AppContext.BaseDirectory, "data"));
-        readonly GameObject root;
+        public readonly bool ReachedTitleMenu;
+        GameObject root;
 
         public StartedProgram()
         {
             Environment.SetEnvironmentVariable("SUPERSTAR_SERVER_URL", "http://127.0.0.1:" + Server.Start() + "/");
             root = Host.Program.Start(TestFolder.Path);
-            Frames(() => AtTitleMenu, 3000);
+            ReachedTitleMenu = Frames(() => AtTitleMenu, 3000);
+        }
+
+        /// <summary>Quits the program and starts it again on the same folder, as the user does.</summary>
+        public void Restart()
+        {
+            Host.Program.Stop(root);
+            root = Host.Program.Start(TestFolder.Path);
         }
 
         public static bool AtTitleMenu

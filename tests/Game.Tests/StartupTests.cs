@@ -9,13 +9,16 @@ namespace Game.Tests
     [Collection("Program")]
     public class StartupTests
     {
+        readonly StartedProgram program;
+        public StartupTests(StartedProgram program) { this.program = program; }
+
         // The host's start against the stand-in server: Startup opens the systems, NetworkControl syncs the time,
         // Entry loads the emblems and opens Title, whose asset update downloads and opens the tables; then the
         // Title menu waits for the user.
         [Fact]
         public void TheStartGoesThroughEntryAndTheAssetUpdateToTheTitleMenu()
         {
-            Assert.True(StartedProgram.AtTitleMenu);
+            Assert.True(program.ReachedTitleMenu);
             Assert.Equal(NetworkControl.SERVER_STATE.Online, NetworkControl.ServerState);
             Assert.True(EmblemInfo.IsLoaded);
             Assert.Equal(AssetControl.STATE.Done, AssetControl.State);
