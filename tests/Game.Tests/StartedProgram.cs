@@ -37,6 +37,24 @@ namespace Game.Tests
             get { return SceneControl.SceneInstance is TitleScene title && title.State == (int)TitleScene.STATE.TitleMenu; }
         }
 
+        /// <summary>
+        /// A new guest account signed up and logged in through LoginControl, as the Title's new game does it when
+        /// no channel account is kept; the job tests that need a user of their own start with it.
+        /// </summary>
+        public static void SignUpAndLogIn(string nickname)
+        {
+            LoginControl.ClearAccount();
+            LoginControl.ClearChannelAccount();
+            LoginControl.SIGNUP_RESULT? signedUp = null;
+            LoginControl.SignUp(0, nickname, LocaleControl.LanguageCode, r => signedUp = r);
+            Frames(() => signedUp != null);
+            Assert.Equal(LoginControl.SIGNUP_RESULT.Ok, signedUp);
+            LoginControl.LOGIN_RESULT? logged = null;
+            LoginControl.LoginAuto((r, list) => logged = r);
+            Frames(() => logged != null);
+            Assert.Equal(LoginControl.LOGIN_RESULT.Ok, logged);
+        }
+
         /// <summary>Runs frames until done() or max frames; gives done().</summary>
         public static bool Frames(Func<bool> done, int max = 1200)
         {
