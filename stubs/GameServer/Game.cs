@@ -35,7 +35,8 @@ namespace StandIns
 				+ (r.hardScoreGrade.HasValue ? (int)r.hardScoreGrade - 5 : 0);
 		}
 
-		/// <summary>Stars won on one difficulty: each of the music's three star conditions met counts one.</summary>
+		/// <summary>Stars won on one difficulty: each of the music's three star conditions met counts one, by the client's rules
+		/// (GameControl.IsStarAcquired); a completed stage is a cleared one.</summary>
 		int StarsWon(JObject music, Difficult d, int score, int miss, int good, int perfect, int sPerfect, int combo)
 		{
 			string pre = d.ToString().ToLowerInvariant();
@@ -49,9 +50,9 @@ namespace StandIns
 				case StarAchieveType.COMBO: if (combo >= v) stars++; break;
 				case StarAchieveType.SCORE: if (score >= v) stars++; break;
 				case StarAchieveType.SPERFECT: if (sPerfect >= v) stars++; break;
-				case StarAchieveType.PERFECT: if (perfect >= v) stars++; break;
-				case StarAchieveType.GOOD: if (good <= v) stars++; break;
-				case StarAchieveType.MISS: if (miss <= v) stars++; break;
+				case StarAchieveType.PERFECT: if (perfect + sPerfect >= v) stars++; break;
+				case StarAchieveType.GOOD: if (good < v) stars++; break;
+				case StarAchieveType.MISS: if (v == 0 ? miss == 0 : miss < v) stars++; break;
 				}
 			}
 			return stars;
@@ -117,14 +118,21 @@ namespace StandIns
 
 		void RegisterGame()
 		{
-			// chapterCode, musicCode, difficult, clientVersion, channelID, channel -> the session id stageComplete sends
+			// chapterCode, musicCode, difficult, clientVersion, channelID, channel -> the session id stageComplete sends;
+			// once the tutorial is done a stage takes a headphone
 			On("Game", "stageStart", c =>
 			{
 				Need("MusicData", c.S(3));
+				if (c.U.p.tutorialStep >= TutorialStep.CARD_NORMAL_PACK_10)
+				{
+					if (c.U.p.headphone <= 0) throw new Fail(-1001);
+					c.U.p.headphone--;
+				}
 				sessions[++nextSession] = (c.U, c.S(3), (Difficult)c.S(4));
 				return nextSession;
 			});
-			// sessionID, score, miss, good, perfect, sPerfect, combo, leaderCardObjectID
+			// sessionID, score, miss, good, perfect, sPerfect, combo, leaderCardObjectID; a new best score of the music
+			// pays the difficulty's rhythm point bonus (RP_BONUS_EASY..HARD)
 			On("Game", "stageComplete", c =>
 			{
 				(Acc acc, short music, Difficult difficult) s;
@@ -133,14 +141,19 @@ namespace StandIns
 				int score = c.I(3);
 				int stars = StarsWon(Need("MusicData", s.music), s.difficult, score, c.I(4), c.I(5), c.I(6), c.I(7), c.I(8));
 				var r = RecordOf(c.U, s.music);
-				if (score > r.highscore) { r.highscore = score; r.updatedAt = Now; }
+				var rewards = new List<RecentProvide>();
+				if (score > r.highscore)
+				{
+					r.highscore = score; r.updatedAt = Now;
+					rewards.Add(Give(c, ItemCategory.RHYTHM_POINT, Cfg(GameConfig.RP_BONUS_EASY + (int)s.difficult, 0), "stage"));
+				}
 				if (stars > 0) SetGrade(r, s.difficult, (ScoreGrade)((int)s.difficult * 3 + stars - 1));
 				c.U.p.collectStars = c.U.records.Values.Sum(Stars);
 				var leader = c.U.cards.FirstOrDefault(x => x.objectID == c.L(9));
 				if (leader != null) c.U.p.leaderCard = new LeaderCard { c = leader.cardID, g = leader.grade, l = leader.level };
 				Stat(c.U, 1, "PLAY", "MUSIC_CLEAR", "MUSIC_" + s.difficult + "_CLEAR");
 				Stat(c.U, score, "TAKE_SCORE");
-				return new List<RecentProvide>();
+				return rewards;
 			});
 			On("Game", "stageForceUnlock", c =>
 			{

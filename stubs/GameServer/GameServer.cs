@@ -1,6 +1,7 @@
 // Stand-in for the game server: answers the client's JSON protocol (Request {class, method, params} POSTed to any
 // path, Response {code, result, invoke} back) from a state kept in memory, and serves under /cdn/ the asset tables of
-// data/ (encrypted with the client's CipherSimple) and blank image, sound and sequence files. Listens on 127.0.0.1 only.
+// data/ (encrypted with the client's CipherSimple), charts made from the music table, and blank images and sounds.
+// Listens on 127.0.0.1 only.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -199,7 +200,8 @@ namespace StandIns
 		}
 		JObject settings;
 
-		/// <summary>GET: tables as CipherSimple-encrypted JSON (URLs in them pointing here), anything else a blank file.</summary>
+		/// <summary>GET: tables as CipherSimple-encrypted JSON (URLs in them pointing here), charts from the music rows,
+		/// anything else a blank file.</summary>
 		byte[] File(string path)
 		{
 			if (!path.StartsWith("/cdn/")) return null;
@@ -212,12 +214,32 @@ namespace StandIns
 				string json = Table(table).ToString(Formatting.None).Replace("{cdn}", Cdn);
 				return Encoding.UTF8.GetBytes(CipherSimple.encrypt(json));
 			}
+			if (path.EndsWith(".seq")) return Chart(path);
 			return path.EndsWith(".png") ? BlankPng : new byte[16];
 		}
 
-		/// <summary>A 1x1 transparent PNG, made at run time.</summary>
-		static readonly byte[] BlankPng = MakePng();
-		static byte[] MakePng()
+		/// <summary>
+		/// The chart of the music row whose seqEasy/seqNormal/seqHard is this file, in the plain text the sequencer reads:
+		/// as many notes as the row's pattern count of that difficulty, one every eighth at 120 BPM, over the four lanes.
+		/// </summary>
+		byte[] Chart(string path)
+		{
+			string url = "{cdn}" + path.Substring("/cdn/".Length);
+			foreach (var music in Table("MusicData").OfType<JObject>())
+				foreach (var d in new[] { "easy", "normal", "hard" })
+					if ((string)music["seq" + char.ToUpperInvariant(d[0]) + d.Substring(1)] == url)
+					{
+						var chart = new StringBuilder("type t\ntempo 120 480\n");
+						for (int i = 0, n = (int?)music[d + "PatternCount"] ?? 0; i < n; i++)
+							chart.Append(960 + i * 240).Append(' ').Append(i % 4 * 4).Append(" 0 0 0\n");
+						return Encoding.UTF8.GetBytes(chart.ToString());
+					}
+			return null;
+		}
+
+		/// <summary>A transparent PNG, made at run time, as large as the card block the loading copies (85x120).</summary>
+		static readonly byte[] BlankPng = MakePng(128, 128);
+		static byte[] MakePng(int width, int height)
 		{
 			var crcTable = Enumerable.Range(0, 256).Select(n => { uint c = (uint)n; for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1; return c; }).ToArray();
 			var png = new MemoryStream();
@@ -229,8 +251,8 @@ namespace StandIns
 				png.Write(BE((uint)data.Length)); png.Write(td); png.Write(BE(~crc));
 			}
 			var idat = new MemoryStream();
-			using (var z = new ZLibStream(idat, CompressionLevel.Optimal, true)) z.Write(new byte[5]);
-			Chunk("IHDR", BE(1).Concat(BE(1)).Concat(new byte[] { 8, 6, 0, 0, 0 }).ToArray());
+			using (var z = new ZLibStream(idat, CompressionLevel.Optimal, true)) z.Write(new byte[height * (1 + width * 4)]);
+			Chunk("IHDR", BE((uint)width).Concat(BE((uint)height)).Concat(new byte[] { 8, 6, 0, 0, 0 }).ToArray());
 			Chunk("IDAT", idat.ToArray());
 			Chunk("IEND", new byte[0]);
 			return png.ToArray();
