@@ -37,13 +37,7 @@ namespace Game.Tests
             Assert.True(TutorialControl.PlayTutorialAutoSync());
             Assert.True(StartedProgram.Frames(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading));
 
-            // The tutorial's steps, each sent as the tutorial mask sends it.
-            while (!TutorialControl.IsCompleted)
-            {
-                var step = TutorialControl.Step;
-                TutorialControl.Synchronize();
-                Assert.True(StartedProgram.Frames(() => TutorialControl.Step != step));
-            }
+            StartedProgram.CompleteTutorial();
             program.Restart();
             Assert.True(StartedProgram.Frames(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Lobby, 3000));
             Assert.Equal("newcomer", UserControl.Nickname);

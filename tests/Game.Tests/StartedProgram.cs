@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using com.quaretra.superstar.app.control;
+using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.scene;
 using StandIns;
 using UnityEngine;
@@ -53,6 +54,17 @@ namespace Game.Tests
             LoginControl.LoginAuto((r, list) => logged = r);
             Frames(() => logged != null);
             Assert.Equal(LoginControl.LOGIN_RESULT.Ok, logged);
+        }
+
+        /// <summary>The logged-in user's tutorial steps, each sent as the tutorial mask sends it.</summary>
+        public static void CompleteTutorial()
+        {
+            while (!TutorialControl.IsCompleted)
+            {
+                var step = TutorialControl.Step;
+                TutorialControl.Synchronize();
+                Assert.True(Frames(() => TutorialControl.Step != step));
+            }
         }
 
         /// <summary>Runs frames until done() or max frames; gives done().</summary>

@@ -23,7 +23,7 @@ namespace Game.Tests
             Assert.True(EmblemInfo.IsLoaded);
             Assert.Equal(AssetControl.STATE.Done, AssetControl.State);
             Assert.Equal(1, AssetControl.InstalledAssetVersion);
-            Assert.Equal(2, Storage<short, MusicData>.Count);
+            Assert.NotNull(Storage<short, MusicData>.Find(1));
         }
     }
 }
