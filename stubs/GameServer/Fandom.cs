@@ -90,7 +90,7 @@ namespace StandIns
 				return null;
 			});
 			On("Fandom", "dismissalStaff", c => { Other(FanOf(Me(c, c.L(2), FandomMemberType.MASTER)), c.L(3)).role = FandomMemberType.MEMBER; return null; });
-			// page (10 a page, the first page 0 or 1), groupID (0 = all)
+			// page (20 a page, the first page 0, the client's page size), groupID (0 = all); the most exp first
 			On("Fandom", "getList", c => Page(fandoms.Values.Where(f => c.S(3) <= 0 || f.g.groupID == c.S(3)), c.I(2)));
 			On("Fandom", "search", c => Page(fandoms.Values.Where(f => (c.S(3) <= 0 || f.g.groupID == c.S(3)) && f.g.name.Contains(c.Str(4) ?? "")), c.I(2)));
 			On("Fandom", "getInfomation", c =>
@@ -195,7 +195,7 @@ namespace StandIns
 			});
 		}
 
-		List<FandomGroup> Page(IEnumerable<Fan> list, int page) { return list.Select(f => f.g).Skip(Math.Max(0, page - 1) * 10).Take(10).ToList(); }
+		List<FandomGroup> Page(IEnumerable<Fan> list, int page) { return list.Select(f => f.g).OrderByDescending(g => g.exp).Skip(page * 20).Take(20).ToList(); }
 
 		void Cheered(Acc a, FandomMember me, int points)
 		{
