@@ -117,6 +117,7 @@ namespace StandIns
 				Fan f;
 				if (c.U.member != null) throw new Fail(-13002);
 				if (!fandoms.TryGetValue(c.L(2), out f)) throw new Fail(-13007);
+				if (c.U.p.lastLeavedAt + Cfg(GameConfig.FANDOM_RE_JOIN_TERM, 86400000) > Now) throw new Fail(-13015);
 				if (f.queue.Any(q => q.user.objectID == c.U.p.objectID)) throw new Fail(-13016);
 				f.queue.Add(new FandomJoinQueue { objectID = NewId(), createAt = Now, user = UserOf(c.U) });
 				c.U.myQueue.RemoveAll(q => q.fandomObjectID == f.g.objectID);
