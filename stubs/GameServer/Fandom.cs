@@ -171,14 +171,18 @@ namespace StandIns
 				Cheered(c.U, me, (int)row["quantity"] + (int)row["bonusQuantity"]);
 				return null;
 			});
-			// myFandomMemberObjectID, fandomCheerDataID, ...: DEFAULT_CHEER_COUNT a day (-13014); flowers cost rhythm points
+			// myFandomMemberObjectID, fandomCheerDataID, ...: DEFAULT_CHEER_COUNT a day and a super or else special
+			// subscriber's extra cheers (-13014); flowers cost rhythm points
 			On("Fandom", "cheer", c =>
 			{
 				var me = Me(c, c.L(2));
 				var row = Need("FandomCheerData", c.S(3));
 				var p = c.U.p;
+				var subs = ActiveSubs(c.U);
+				int extra = subs.Any(s => s.type == SubscribeType.SUPER) ? Cfg(GameConfig.FANDOM_SUPER_CHEER_COUNT, 0)
+					: subs.Any(s => s.type == SubscribeType.SPECIAL) ? Cfg(GameConfig.FANDOM_SPECIAL_CHEER_COUNT, 0) : 0;
 				if (DayOf(p.lastCheer) != Today) p.cheerCount = 0;
-				if (p.cheerCount >= Cfg(GameConfig.DEFAULT_CHEER_COUNT, 3)) throw new Fail(-13014);
+				if (p.cheerCount >= Cfg(GameConfig.DEFAULT_CHEER_COUNT, 3) + extra) throw new Fail(-13014);
 				var type = (CheerType)(int)row["type"];
 				Spend(c.U, type == CheerType.FLOWER ? ItemCategory.RHYTHM_POINT : ItemCategory.DIAMOND, (int)row["price"]);
 				Stat(c.U, 1, "USE_" + (type == CheerType.FAN_LETTER ? "FAN_CARD" : type.ToString()));
