@@ -90,7 +90,7 @@ namespace StandIns
 				return null;
 			});
 			On("Fandom", "dismissalStaff", c => { Other(FanOf(Me(c, c.L(2), FandomMemberType.MASTER)), c.L(3)).role = FandomMemberType.MEMBER; return null; });
-			// page (10 a page, the first page 0 or 1), groupID (0 = all)
+			// page (20 a page, the first page 0, the client's page size), groupID (0 = all); the most exp first
 			On("Fandom", "getList", c => Page(fandoms.Values.Where(f => c.S(3) <= 0 || f.g.groupID == c.S(3)), c.I(2)));
 			On("Fandom", "search", c => Page(fandoms.Values.Where(f => (c.S(3) <= 0 || f.g.groupID == c.S(3)) && f.g.name.Contains(c.Str(4) ?? "")), c.I(2)));
 			On("Fandom", "getInfomation", c =>
@@ -117,6 +117,7 @@ namespace StandIns
 				Fan f;
 				if (c.U.member != null) throw new Fail(-13002);
 				if (!fandoms.TryGetValue(c.L(2), out f)) throw new Fail(-13007);
+				if (c.U.p.lastLeavedAt + Cfg(GameConfig.FANDOM_RE_JOIN_TERM, 86400000) > Now) throw new Fail(-13015);
 				if (f.queue.Any(q => q.user.objectID == c.U.p.objectID)) throw new Fail(-13016);
 				f.queue.Add(new FandomJoinQueue { objectID = NewId(), createAt = Now, user = UserOf(c.U) });
 				c.U.myQueue.RemoveAll(q => q.fandomObjectID == f.g.objectID);
@@ -170,14 +171,18 @@ namespace StandIns
 				Cheered(c.U, me, (int)row["quantity"] + (int)row["bonusQuantity"]);
 				return null;
 			});
-			// myFandomMemberObjectID, fandomCheerDataID, ...: DEFAULT_CHEER_COUNT a day (-13014); flowers cost rhythm points
+			// myFandomMemberObjectID, fandomCheerDataID, ...: DEFAULT_CHEER_COUNT a day and a super or else special
+			// subscriber's extra cheers (-13014); flowers cost rhythm points
 			On("Fandom", "cheer", c =>
 			{
 				var me = Me(c, c.L(2));
 				var row = Need("FandomCheerData", c.S(3));
 				var p = c.U.p;
+				var subs = ActiveSubs(c.U);
+				int extra = subs.Any(s => s.type == SubscribeType.SUPER) ? Cfg(GameConfig.FANDOM_SUPER_CHEER_COUNT, 0)
+					: subs.Any(s => s.type == SubscribeType.SPECIAL) ? Cfg(GameConfig.FANDOM_SPECIAL_CHEER_COUNT, 0) : 0;
 				if (DayOf(p.lastCheer) != Today) p.cheerCount = 0;
-				if (p.cheerCount >= Cfg(GameConfig.DEFAULT_CHEER_COUNT, 3)) throw new Fail(-13014);
+				if (p.cheerCount >= Cfg(GameConfig.DEFAULT_CHEER_COUNT, 3) + extra) throw new Fail(-13014);
 				var type = (CheerType)(int)row["type"];
 				Spend(c.U, type == CheerType.FLOWER ? ItemCategory.RHYTHM_POINT : ItemCategory.DIAMOND, (int)row["price"]);
 				Stat(c.U, 1, "USE_" + (type == CheerType.FAN_LETTER ? "FAN_CARD" : type.ToString()));
@@ -195,7 +200,7 @@ namespace StandIns
 			});
 		}
 
-		List<FandomGroup> Page(IEnumerable<Fan> list, int page) { return list.Select(f => f.g).Skip(Math.Max(0, page - 1) * 10).Take(10).ToList(); }
+		List<FandomGroup> Page(IEnumerable<Fan> list, int page) { return list.Select(f => f.g).OrderByDescending(g => g.exp).Skip(page * 20).Take(20).ToList(); }
 
 		void Cheered(Acc a, FandomMember me, int points)
 		{
