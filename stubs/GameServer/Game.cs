@@ -87,6 +87,14 @@ namespace StandIns
 
 		Card CardOf(Acc a, long id) { var card = a.cards.FirstOrDefault(x => x.objectID == id); if (card == null) throw new Fail(-4001); return card; }
 
+		/// <summary>Equips a card in its artist's slot: the artist's card equipped before comes off.</summary>
+		void Equip(Acc a, Card card)
+		{
+			Func<Card, int?> artist = x => (int?)Row("CardData", x.cardID)?["artistID"];
+			foreach (var other in a.cards.Where(x => x.isEquip && artist(x) == artist(card))) other.isEquip = false;
+			card.isEquip = true;
+		}
+
 		/// <summary>
 		/// Intensify (level up, or grade up for upgrade) with each material: chance and rhythm point price from the
 		/// CardIntensifyData row of the card's grade and level, column of the material's grade and level.
@@ -197,8 +205,8 @@ namespace StandIns
 			On("LeagueDaily", "getReward", c => throw new Fail(-11001));
 
 			On("CardInventory", "getCardList", c => c.U.cards);
-			On("CardInventory", "equip", c => { CardOf(c.U, c.L(2)).isEquip = true; return null; });
-			On("CardInventory", "multiEquip", c => { foreach (var id in JsonConvert.DeserializeObject<long[]>(c.Str(2))) CardOf(c.U, id).isEquip = true; return null; });
+			On("CardInventory", "equip", c => { Equip(c.U, CardOf(c.U, c.L(2))); return null; });
+			On("CardInventory", "multiEquip", c => { foreach (var id in JsonConvert.DeserializeObject<long[]>(c.Str(2))) Equip(c.U, CardOf(c.U, id)); return null; });
 			On("CardInventory", "unequip", c => { CardOf(c.U, c.L(2)).isEquip = false; return null; });
 			// requestCardObjectID, targetCardObjectID, clientVersion, channelID, channel
 			On("CardInventory", "upgrade", c => Intensify(c, c.L(2), new[] { c.L(3) }, true));
