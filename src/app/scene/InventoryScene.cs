@@ -448,9 +448,10 @@ namespace com.quaretra.superstar.app.scene
 		{
 			SceneControl.IsUpdateGC = true;
 			ObserverMap.Unregist(101, UpdateCardEquip);
-			ObserverMap.Unregist(102, UpdateCardUnequip);
+			ObserverMap.Unregist(102, UpdateCardEquip);
 			ObserverMap.Unregist(103, UpdateCardGet);
-			ObserverMap.Unregist(104, UpdateCardGet);
+			ObserverMap.Unregist(104, UpdateCardSell);
+			ObserverMap.Unregist(105, UpdateCardCount);
 			ObserverMap.Unregist(106, UpdateCardMaxCount);
 		}
 		
