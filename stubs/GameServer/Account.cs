@@ -26,6 +26,7 @@ namespace StandIns
 			public readonly Dictionary<int, AttendanceInfo> attendance = new Dictionary<int, AttendanceInfo>();
 			public string lastAttendDay, lastAffectDay;
 			public FandomMember member;
+			public League weekly, daily; public int leagueClass;
 			public readonly List<MyJoinQueue> myQueue = new List<MyJoinQueue>();
 		}
 		/// <summary>A way to sign in: provider + user id + password (the provider's access token).</summary>
@@ -36,8 +37,11 @@ namespace StandIns
 		long nextId = 1000;
 		long NewId() { return ++nextId; }
 		static readonly Random rnd = new Random();
-		static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }
-		static string Today { get { return DateTime.UtcNow.ToString("yyyyMMdd"); } }
+		/// <summary>How far the server's clock is set off the machine's: a test sets it back to let a player start in a past week.</summary>
+		public static TimeSpan ClockOffset { get; set; }
+		static DateTime UtcNow { get { return DateTime.UtcNow + ClockOffset; } }
+		static long Now { get { return new DateTimeOffset(UtcNow).ToUnixTimeMilliseconds(); } }
+		static string Today { get { return UtcNow.ToString("yyyyMMdd"); } }
 		static string DayOf(long? ms) { return ms.HasValue ? DateTimeOffset.FromUnixTimeMilliseconds(ms.Value).UtcDateTime.ToString("yyyyMMdd") : null; }
 
 		/// <summary>Guest and SSNet sign-ins keep a password; a channel SDK's own sign-in vouches for its session token.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the game server: the Game, LeagueWeekly/LeagueDaily, CardInventory, Attendance, PostBox and Promotion calls.
+// Stand-in for the game server: the Game, CardInventory, Attendance, PostBox and Promotion calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,25 +55,6 @@ namespace StandIns
 				}
 			}
 			return stars;
-		}
-
-		/// <summary>A league ranking row: the player and the five best scores updated since the period began.</summary>
-		JObject Ranking(Acc a, long since)
-		{
-			var o = JObject.FromObject(UserOf(a));
-			var best = a.records.Values.Where(r => r.updatedAt >= since && r.highscore > 0).OrderByDescending(r => r.highscore).Take(5).ToList();
-			o["updateAt"] = best.Count > 0 ? best.Max(r => r.updatedAt) : 0;
-			o["totalScore"] = best.Sum(r => (long)r.highscore);
-			for (int i = 0; i < 5; i++) { o["music" + (i + 1) + "ID"] = i < best.Count ? best[i].musicID : 0; o["score" + (i + 1)] = i < best.Count ? best[i].highscore : 0; }
-			return o;
-		}
-		object League(bool weekly)
-		{
-			var today = DateTime.UtcNow.Date;
-			var start = weekly ? today.AddDays(-(((int)today.DayOfWeek + 6) % 7)) : today;
-			long since = new DateTimeOffset(start).ToUnixTimeMilliseconds(), end = new DateTimeOffset(start.AddDays(weekly ? 7 : 1)).ToUnixTimeMilliseconds();
-			var ranking = accounts.Values.Select(a => Ranking(a, since)).OrderByDescending(o => (long)o["totalScore"]).ToList();
-			return new { leagueClass = 0, endAt = end, ranking };
 		}
 
 		/// <summary>Gives a reward row's items: server-only columns item{n} (ItemCategory) beside quantity{n}.</summary>
@@ -181,7 +162,7 @@ namespace StandIns
 			On("Game", "getMissionStatus", c => Table("MissionDailyData").OfType<JObject>().Select(r => new MissionDaliyStatus
 			{
 				missionID = (short)r["code"], type = (int)r["type"], value = StatOf(c.U, Today + ":" + (MissionDailyType)(int)r["type"]),
-				createdAt = new DateTimeOffset(DateTime.UtcNow.Date).ToUnixTimeMilliseconds(), isTakeReward = c.U.taken.Contains("mission:" + Today + ":" + r["code"]),
+				createdAt = new DateTimeOffset(UtcNow.Date).ToUnixTimeMilliseconds(), isTakeReward = c.U.taken.Contains("mission:" + Today + ":" + r["code"]),
 			}).ToArray());
 			On("Game", "getMissionReward", c =>
 			{
@@ -189,12 +170,6 @@ namespace StandIns
 				if (StatOf(c.U, Today + ":" + (MissionDailyType)(int)row["type"]) < (int)row["value"] || !c.U.taken.Add("mission:" + Today + ":" + c.S(2))) throw new Fail(-1001);
 				return GiveRow(c, row, "mission");
 			});
-
-			// Leagues: rankings of the current week/day; rewards come when a period has ended (-11001 until then).
-			On("LeagueWeekly", "getRank", c => League(true));
-			On("LeagueDaily", "getRank", c => League(false));
-			On("LeagueWeekly", "getReward", c => throw new Fail(-11001));
-			On("LeagueDaily", "getReward", c => throw new Fail(-11001));
 
 			On("CardInventory", "getCardList", c => c.U.cards);
 			On("CardInventory", "equip", c => { CardOf(c.U, c.L(2)).isEquip = true; return null; });
@@ -219,7 +194,7 @@ namespace StandIns
 			{
 				if (c.U.lastAttendDay == Today) throw new Fail(-10003);
 				var info = Attendance(c.U, c.I(1));
-				var yesterday = DateTime.UtcNow.Date.AddDays(-1).ToString("yyyyMMdd");
+				var yesterday = UtcNow.Date.AddDays(-1).ToString("yyyyMMdd");
 				info.consecutiveCount = (short)(c.U.lastAttendDay == yesterday ? info.consecutiveCount + 1 : 1);
 				c.U.lastAttendDay = Today;
 				typeof(AttendanceInfo).GetProperty("day" + c.I(2))?.SetValue(info, true);

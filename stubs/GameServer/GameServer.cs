@@ -49,7 +49,7 @@ namespace StandIns
 		public GameServer(string dataDir)
 		{
 			this.dataDir = dataDir;
-			RegisterAccount(); RegisterGame(); RegisterFandom(); RegisterStore();
+			RegisterAccount(); RegisterGame(); RegisterLeague(); RegisterFandom(); RegisterStore();
 		}
 
 		/// <summary>Starts listening on 127.0.0.1:port (0 = a free port) and returns the port.</summary>
