@@ -188,11 +188,11 @@ namespace StandIns
 			});
 
 			// Attendance: userObjectID, months, days, [checkingDay, clientVersion, channelID, channel,] accessToken.
-			// One check a day (-10003 when already checked today); the reward is the AttendanceData row of months/days.
+			// One check a day (-1001, a code the client hands back to the caller, when already checked today); the reward is the AttendanceData row of months/days.
 			On("Attendance", "getAttendanceInfo", c => Attendance(c.U, c.I(1)), 3);
 			On("Attendance", "checkAttendance", c =>
 			{
-				if (c.U.lastAttendDay == Today) throw new Fail(-10003);
+				if (c.U.lastAttendDay == Today) throw new Fail(-1001);
 				var info = Attendance(c.U, c.I(1));
 				var yesterday = UtcNow.Date.AddDays(-1).ToString("yyyyMMdd");
 				info.consecutiveCount = (short)(c.U.lastAttendDay == yesterday ? info.consecutiveCount + 1 : 1);
@@ -264,11 +264,12 @@ namespace StandIns
 			return info;
 		}
 
+		/// <summary>Gives a message's item; the message is gone from the postbox then, as the client drops it from its list.</summary>
 		List<RecentProvide> Take(Call c, Message m)
 		{
 			if (m == null || !m.provideItem.HasValue || m.status == MessageStatus.DELETED) throw new Fail(-1001);
 			var give = Give(c, m.provideItem.Value, m.quantity ?? 0, "postbox");
-			m.provideItem = null; m.quantity = null; m.status = MessageStatus.OPENED;
+			m.provideItem = null; m.quantity = null; m.status = MessageStatus.DELETED;
 			return new List<RecentProvide> { give };
 		}
 

@@ -85,9 +85,10 @@ namespace StandIns
 			return card;
 		}
 
+		/// <summary>Puts a message of the game in the postbox: no sender, which the client shows as the operator's.</summary>
 		Message Post(Acc a, MessageType type, ItemCategory? item, int? quantity, string subject)
 		{
-			var m = new Message { objectID = NewId(), type = type, provideItem = item, quantity = quantity, sender = "SuperStar", subject = subject, description = subject, status = MessageStatus.UNCONFIRMED, expiredAt = Now + 30L * 86400000 };
+			var m = new Message { objectID = NewId(), type = type, provideItem = item, quantity = quantity, sender = null, subject = subject, description = subject, status = MessageStatus.UNCONFIRMED, expiredAt = Now + 30L * 86400000 };
 			a.msgs.Add(m);
 			return m;
 		}
