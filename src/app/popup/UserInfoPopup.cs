@@ -769,6 +769,20 @@ namespace com.quaretra.superstar.app.popup
 		
 		void OnLanguage(GameObject go)
 		{
+			SoundFx.Play(AssetControl.SOUND_SELECT);
+			
+			LanguagePopup.Params popupParam = new LanguagePopup.Params();
+			
+			popupParam.icon = LocaleControl.GetString(40801001);
+			popupParam.title = LocaleControl.GetString(40802001);
+			
+			Hide();
+			
+			Popup.Open("Popup_Info_Language", popupParam, 
+			           (Popup pop, Popup.Result btn) =>
+			           {
+				Show();
+			});
 		}
 		
 		//my
