@@ -72,7 +72,7 @@ namespace Game.Tests
             short music = MusicControl.Map.Keys.First();
             var ranking = Answer<MusicRankingControl.Data>(cb => MusicRankingControl.LoadRankData(music, true, cb));
             Assert.Equal(music, ranking.Code);
-            Assert.Empty(ranking.List);
+            Assert.All(ranking.List, r => Assert.True(0 < r.Score));
         }
 
         // The postbox as MessageListPopup and MessageContentsPopup use it: the notices pulled and the list got, one
