@@ -83,8 +83,8 @@ namespace com.quaretra.superstar.app.control.contents
             // Each notification id is paired with one handler, and Close must unregister exactly
             // the same pairs. Ids 503 and 504 are listed out of numeric order, so keep the pairing
             // and not the numbers when editing.
-            ObserverMap.Regist(501, OnUpdatePurchaseRhythmPoint);
-            ObserverMap.Regist(502, OnUpdatePurchaseDiamond);
+            ObserverMap.Regist(501, OnUpdatePurchaseDiamond);
+            ObserverMap.Regist(502, OnUpdatePurchaseRhythmPoint);
             ObserverMap.Regist(504, OnUpdateConsumeRhythmPoint);
             ObserverMap.Regist(503, OnUpdateConsumeDiamond);
             ObserverMap.Regist(505, OnUpdatePlayCount);
@@ -151,8 +151,8 @@ namespace com.quaretra.superstar.app.control.contents
                 IsOpened = false;
                 EventList = null;
 
-                ObserverMap.Unregist(501, OnUpdatePurchaseRhythmPoint);
-                ObserverMap.Unregist(502, OnUpdatePurchaseDiamond);
+                ObserverMap.Unregist(501, OnUpdatePurchaseDiamond);
+                ObserverMap.Unregist(502, OnUpdatePurchaseRhythmPoint);
                 ObserverMap.Unregist(504, OnUpdateConsumeRhythmPoint);
                 ObserverMap.Unregist(503, OnUpdateConsumeDiamond);
                 ObserverMap.Unregist(505, OnUpdatePlayCount);
