@@ -87,7 +87,8 @@ namespace Game.Tests
 
         // The shop's card pack bought with rhythm points (OnBuyCardPack) and the inventory expansion (OnBuyInvenExpand: the
         // next tier, let through by the cap check, then BuyCardInvenExpand); a paid item (OnBuyCash: BuyDiamond) fails
-        // while the pay stand-in answers unpaid and gives nothing; answered paid, it gives the diamonds.
+        // while the pay stand-in answers unpaid and gives nothing; answered paid, it gives the diamonds, counted by the
+        // diamond-purchase event.
         [Fact]
         public void ACardPackIsBoughtWithRhythmPointsAndAPaidItemIsRefusedWhileThePayAnswersUnpaid()
         {
@@ -119,6 +120,8 @@ namespace Game.Tests
                 List<ProvideControl.Provide> given = null;
                 Assert.Equal(StoreControl.IAP_RESULT.Ok, Answer<StoreControl.IAP_RESULT>(cb => StoreControl.BuyDiamond(diamonds, (r, l) => { given = l; cb(r); })));
                 Assert.Equal(diamonds.Quantity + diamonds.BonusQuantity, given.Single(p => p.ItemType == ItemCategory.DIAMOND).Quantity);
+                // The purchase moves the diamond-purchase event the client shows.
+                Assert.Equal(given.Single().Quantity, PromotionControl.EventList.First(e => e.Data.Type == EventCategory.PURCHASE_DIAMOND).Value);
             }
             finally { sdkplugin.PluginPay.AnswerPaid = false; }
         }
