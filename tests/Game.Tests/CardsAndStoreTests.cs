@@ -7,21 +7,13 @@ using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.scene;
 using com.quaretra.superstar.client.model.type;
 using Xunit;
+using static Game.Tests.StartedProgram;
 
 namespace Game.Tests
 {
     [Collection("Program")]
     public class CardsAndStoreTests
     {
-        /// <summary>A control call that answers through its callback, run until it has answered.</summary>
-        static T Answer<T>(Action<Action<T>> call) where T : struct
-        {
-            T? got = null;
-            call(r => got = r);
-            StartedProgram.Frames(() => got != null);
-            return got.Value;
-        }
-
         /// <summary>The shop's card-pack button: BuyCardPack, then the cards added as the card-get popups take them.</summary>
         static void BuyCardPack(CardStoreControl.Data pack)
         {

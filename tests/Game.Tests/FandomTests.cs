@@ -3,6 +3,7 @@ using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.client.model.type;
 using Xunit;
+using static Game.Tests.StartedProgram;
 using F = com.quaretra.superstar.app.control.contents.FandomControl;
 
 namespace Game.Tests
@@ -11,16 +12,6 @@ namespace Game.Tests
     public class FandomTests
     {
         public FandomTests(StartedProgram program) { }
-
-        /// <summary>Runs a control call that answers through a callback and gives its result.</summary>
-        static T Call<T>(Action<Action<T>> call) where T : struct
-        {
-            T? got = null;
-            call(r => got = r);
-            StartedProgram.Frames(() => got != null);
-            Assert.True(got.HasValue);
-            return got.Value;
-        }
 
         /// <summary>The account LoginControl keeps, to log it in again later as the Title does.</summary>
         static (AuthProvider auth, string code, string token) Kept()
@@ -32,7 +23,7 @@ namespace Game.Tests
         static void LogIn((AuthProvider auth, string code, string token) account)
         {
             LoginControl.SetupAccount(account.auth, account.code, account.token);
-            Assert.Equal(LoginControl.LOGIN_RESULT.Ok, Call<LoginControl.LOGIN_RESULT>(cb => LoginControl.LoginAuto((r, list) => cb(r))));
+            Assert.Equal(LoginControl.LOGIN_RESULT.Ok, Answer<LoginControl.LOGIN_RESULT>(cb => LoginControl.LoginAuto((r, list) => cb(r))));
         }
 
         /// <summary>
@@ -41,19 +32,19 @@ namespace Game.Tests
         /// </summary>
         static F.GET_LIST_RESULT OpenClubList()
         {
-            Assert.Equal(F.GET_MY_FANDOM_RESULT.Ok, Call<F.GET_MY_FANDOM_RESULT>(F.GetMyFandom));
+            Assert.Equal(F.GET_MY_FANDOM_RESULT.Ok, Answer<F.GET_MY_FANDOM_RESULT>(F.GetMyFandom));
             Assert.False(F.MyFandom.IsValid);
-            Assert.Equal(F.GET_MY_JOIN_QUEUE_LIST_RESULT.Ok, Call<F.GET_MY_JOIN_QUEUE_LIST_RESULT>(F.GetMyJoinQueueList));
+            Assert.Equal(F.GET_MY_JOIN_QUEUE_LIST_RESULT.Ok, Answer<F.GET_MY_JOIN_QUEUE_LIST_RESULT>(F.GetMyJoinQueueList));
             F.SelectGroupID = 8;
             Assert.Contains(InventoryControl.DisplayGroupList, g => g.Group.Code == F.SelectGroupID);
-            return Call<F.GET_LIST_RESULT>(cb => F.GetList(false, F.SelectGroupID, cb));
+            return Answer<F.GET_LIST_RESULT>(cb => F.GetList(false, F.SelectGroupID, cb));
         }
 
         /// <summary>The Lobby's fandom button for a member: GetMyFandom, then GetInformation of the user's club.</summary>
         static void OpenMyClub()
         {
-            Assert.Equal(F.GET_MY_FANDOM_RESULT.Ok, Call<F.GET_MY_FANDOM_RESULT>(F.GetMyFandom));
-            Assert.Equal(F.GET_INFORMATION_RESULT.Ok, Call<F.GET_INFORMATION_RESULT>(cb => F.GetInformation(F.MyFandomId.Value, (r, i) => cb(r))));
+            Assert.Equal(F.GET_MY_FANDOM_RESULT.Ok, Answer<F.GET_MY_FANDOM_RESULT>(F.GetMyFandom));
+            Assert.Equal(F.GET_INFORMATION_RESULT.Ok, Answer<F.GET_INFORMATION_RESULT>(cb => F.GetInformation(F.MyFandomId.Value, (r, i) => cb(r))));
         }
 
         // The create menu checks the name and creates the club for its price; a second account finds it by
@@ -65,9 +56,9 @@ namespace Game.Tests
             StartedProgram.SignUpAndLogIn("fanmaster");
             var master = Kept();
             Assert.NotEqual(F.GET_LIST_RESULT.Except, OpenClubList());
-            Assert.Equal(F.IS_AVAILABLE_NAME_RESULT.Ok, Call<F.IS_AVAILABLE_NAME_RESULT>(cb => F.IsAvailableName("Starlights", cb)));
+            Assert.Equal(F.IS_AVAILABLE_NAME_RESULT.Ok, Answer<F.IS_AVAILABLE_NAME_RESULT>(cb => F.IsAvailableName("Starlights", cb)));
             int diamonds = UserControl.Diamond;
-            Assert.Equal(F.CREATE_RESULT.Ok, Call<F.CREATE_RESULT>(cb => F.Create("Starlights", F.SelectGroupID, cb)));
+            Assert.Equal(F.CREATE_RESULT.Ok, Answer<F.CREATE_RESULT>(cb => F.Create("Starlights", F.SelectGroupID, cb)));
             Assert.Equal(diamonds - F.CreatePrice, UserControl.Diamond);
             Assert.Equal(FandomMemberType.MASTER, F.MyType);
             long club = F.MyFandomId.Value;
@@ -75,18 +66,18 @@ namespace Game.Tests
             StartedProgram.SignUpAndLogIn("fanjoiner");
             var joiner = Kept();
             Assert.Equal(F.GET_LIST_RESULT.OkEnd, OpenClubList());
-            Assert.Equal(F.SEARCH_RESULT.OkEnd, Call<F.SEARCH_RESULT>(cb => F.Search(false, F.SelectGroupID, "Starlights", cb)));
+            Assert.Equal(F.SEARCH_RESULT.OkEnd, Answer<F.SEARCH_RESULT>(cb => F.Search(false, F.SelectGroupID, "Starlights", cb)));
             Assert.Equal(club, F.DisplaySearchList[0].ObjectID);
-            Assert.Equal(F.GET_INFORMATION_RESULT.Ok, Call<F.GET_INFORMATION_RESULT>(cb => F.GetInformation(club, (r, i) => cb(r))));
-            Assert.Equal(F.JOIN_RESULT.Ok, Call<F.JOIN_RESULT>(cb => F.Join(club, cb)));
+            Assert.Equal(F.GET_INFORMATION_RESULT.Ok, Answer<F.GET_INFORMATION_RESULT>(cb => F.GetInformation(club, (r, i) => cb(r))));
+            Assert.Equal(F.JOIN_RESULT.Ok, Answer<F.JOIN_RESULT>(cb => F.Join(club, cb)));
             Assert.Equal(FandomJoinStatus.WAIT, F.MyJoinQueueMap[club].Status);
 
             LogIn(master);
             OpenMyClub();
-            Assert.Equal(F.GET_JOIN_QUEUE_LIST_RESULT.Ok, Call<F.GET_JOIN_QUEUE_LIST_RESULT>(F.GetJoinQueueList));
+            Assert.Equal(F.GET_JOIN_QUEUE_LIST_RESULT.Ok, Answer<F.GET_JOIN_QUEUE_LIST_RESULT>(F.GetJoinQueueList));
             var asked = F.DisplayJoinMemberList[0];
             Assert.Equal("fanjoiner", asked.Name);
-            Assert.Equal(F.ACCEPT_JOIN_RESULT.Ok, Call<F.ACCEPT_JOIN_RESULT>(cb => F.AcceptJoin(asked.ObjectID, asked.UserObjectID, cb)));
+            Assert.Equal(F.ACCEPT_JOIN_RESULT.Ok, Answer<F.ACCEPT_JOIN_RESULT>(cb => F.AcceptJoin(asked.ObjectID, asked.UserObjectID, cb)));
             Assert.Equal(2, F.MyFandomInfo.MemberList.Count);
 
             LogIn(joiner);
@@ -95,13 +86,13 @@ namespace Game.Tests
             Assert.True(F.IsAvailableCheer);
             int cheers = F.RemainingCheerCount;
             var flower = FandomCheerControl.Find(0);
-            Assert.Equal(F.CHEER_RESULT.Ok, Call<F.CHEER_RESULT>(cb => F.Cheer(flower, cb)));
+            Assert.Equal(F.CHEER_RESULT.Ok, Answer<F.CHEER_RESULT>(cb => F.Cheer(flower, cb)));
             Assert.Equal(cheers - 1, F.RemainingCheerCount);
             Assert.Equal(flower.Quantity + flower.BonusQuantity, F.MyFandomInfo.Group.AccrueExp);
             Assert.True(F.IsAvailableDonate);
-            Assert.Equal(F.DONATE_RESULT.Ok, Call<F.DONATE_RESULT>(cb => F.Donate(FandomDonateControl.Find(0), cb)));
+            Assert.Equal(F.DONATE_RESULT.Ok, Answer<F.DONATE_RESULT>(cb => F.Donate(FandomDonateControl.Find(0), cb)));
             Assert.False(F.IsAvailableDonate);
-            Assert.Equal(F.LEAVE_RESULT.Ok, Call<F.LEAVE_RESULT>(F.Leave));
+            Assert.Equal(F.LEAVE_RESULT.Ok, Answer<F.LEAVE_RESULT>(F.Leave));
             Assert.False(F.MyFandom.IsValid);
         }
 
@@ -112,13 +103,13 @@ namespace Game.Tests
         {
             StartedProgram.SignUpAndLogIn("firstclub");
             OpenClubList();
-            Assert.Equal(F.CREATE_RESULT.Ok, Call<F.CREATE_RESULT>(cb => F.Create("Moonbeams", F.SelectGroupID, cb)));
+            Assert.Equal(F.CREATE_RESULT.Ok, Answer<F.CREATE_RESULT>(cb => F.Create("Moonbeams", F.SelectGroupID, cb)));
 
             StartedProgram.SignUpAndLogIn("sameclub");
             OpenClubList();
-            Assert.Equal(F.IS_AVAILABLE_NAME_RESULT.DuplicateFandomName, Call<F.IS_AVAILABLE_NAME_RESULT>(cb => F.IsAvailableName("Moonbeams", cb)));
+            Assert.Equal(F.IS_AVAILABLE_NAME_RESULT.DuplicateFandomName, Answer<F.IS_AVAILABLE_NAME_RESULT>(cb => F.IsAvailableName("Moonbeams", cb)));
             int diamonds = UserControl.Diamond;
-            Assert.Equal(F.CREATE_RESULT.DuplicateFandomName, Call<F.CREATE_RESULT>(cb => F.Create("Moonbeams", F.SelectGroupID, cb)));
+            Assert.Equal(F.CREATE_RESULT.DuplicateFandomName, Answer<F.CREATE_RESULT>(cb => F.Create("Moonbeams", F.SelectGroupID, cb)));
             Assert.Equal(diamonds, UserControl.Diamond);
             Assert.False(F.MyFandom.IsValid);
         }

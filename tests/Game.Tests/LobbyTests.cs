@@ -10,26 +10,18 @@ using com.quaretra.superstar.client.model.account;
 using com.quaretra.superstar.client.model.type;
 using StandIns;
 using Xunit;
+using static Game.Tests.StartedProgram;
 
 namespace Game.Tests
 {
     [Collection("Program")]
     public class LobbyTests
     {
-        /// <summary>Runs frames until the call's callback has given its result, and gives it.</summary>
-        static T Answer<T>(Action<Action<T>> call) where T : class
-        {
-            T got = null;
-            call(r => got = r);
-            Assert.True(StartedProgram.Frames(() => got != null));
-            return got;
-        }
-
         // The Lobby's rank panels fill the weekly and daily tables with the player's league, padded with NPCs. A player
         // who started a week ago is alone in a league of that week; the server refuses its reward while the week runs.
         // Once the week is over, the reward calls of the Lobby's reward popups pay its first place once: the weekly
         // class goes up, the daily rank is first, and the next ranking is a new league of the higher class. A music's
-        // ranking loads as the music selection asks for it (no one has a record on it here).
+        // ranking loads as the music selection asks for it, with the records played on it.
         [Fact]
         public void TheLeaguesRankThePlayerAndPayAnEndedPeriodsRewardOnce()
         {

@@ -2,6 +2,7 @@ using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.control.external;
 using Xunit;
+using static Game.Tests.StartedProgram;
 
 namespace Game.Tests
 {
@@ -17,22 +18,11 @@ namespace Game.Tests
         [Fact]
         public void ANewUserSignsUpToTheTutorialAndAReturningUserIsLoggedInToTheLobby()
         {
-            AnySdkControl.SDK_LOGIN_RESULT? sdk = null;
-            AnySdkControl.LoginToSdk(r => sdk = r);
-            Assert.Equal(AnySdkControl.SDK_LOGIN_RESULT.Login, sdk);
-            LoginControl.LOGIN_RESULT? logged = null;
-            LoginControl.LoginAuto((r, list) => logged = r);
-            StartedProgram.Frames(() => logged != null);
-            Assert.Equal(LoginControl.LOGIN_RESULT.UserNotFound, logged);
+            Assert.Equal(AnySdkControl.SDK_LOGIN_RESULT.Login, Answer<AnySdkControl.SDK_LOGIN_RESULT>(AnySdkControl.LoginToSdk));
+            Assert.Equal(LoginControl.LOGIN_RESULT.UserNotFound, Answer<LoginControl.LOGIN_RESULT>(cb => LoginControl.LoginAuto((r, list) => cb(r))));
 
-            LoginControl.SIGNUP_RESULT? signedUp = null;
-            LoginControl.SignUp(0, "newcomer", LocaleControl.LanguageCode, r => signedUp = r);
-            StartedProgram.Frames(() => signedUp != null);
-            Assert.Equal(LoginControl.SIGNUP_RESULT.Ok, signedUp);
-            logged = null;
-            LoginControl.LoginAuto((r, list) => logged = r);
-            StartedProgram.Frames(() => logged != null);
-            Assert.Equal(LoginControl.LOGIN_RESULT.Ok, logged);
+            Assert.Equal(LoginControl.SIGNUP_RESULT.Ok, Answer<LoginControl.SIGNUP_RESULT>(cb => LoginControl.SignUp(0, "newcomer", LocaleControl.LanguageCode, cb)));
+            Assert.Equal(LoginControl.LOGIN_RESULT.Ok, Answer<LoginControl.LOGIN_RESULT>(cb => LoginControl.LoginAuto((r, list) => cb(r))));
             Assert.Equal("newcomer", UserControl.Nickname);
             Assert.True(TutorialControl.PlayTutorialAutoSync());
             Assert.True(StartedProgram.Frames(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading));

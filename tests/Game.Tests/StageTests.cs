@@ -3,6 +3,7 @@ using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.client.model.type;
 using Xunit;
+using static Game.Tests.StartedProgram;
 
 namespace Game.Tests
 {
@@ -21,10 +22,7 @@ namespace Game.Tests
             GameControl.SelectedMusicCode = 1;
             GameControl.SelectedDifficult = Difficult.EASY;
             var music = GameControl.SelectedMusic;
-            bool? installed = null;
-            AssetControl.DownloadMusic(music, (progress, isDone, isFailed) => { if (isDone) installed = !isFailed; });
-            StartedProgram.Frames(() => installed != null);
-            Assert.True(installed);
+            Assert.True(Answer<bool>(cb => AssetControl.DownloadMusic(music, (progress, isDone, isFailed) => { if (isDone) cb(!isFailed); })));
             Assert.True(music.IsInstalled(Difficult.EASY));
             var chart = new SEQ.SeqContext();
             chart.OpenFromUri(WWWFile.DownloadPath.GetFileInstalledUri(music.SeqDownloadPath(Difficult.EASY)));
@@ -33,10 +31,8 @@ namespace Game.Tests
             int headphones = UserControl.Headphone;
             GameControl.PlayMode = GameControl.PLAYMODE_TYPE.Game;
             var results = GameControl.OpenResults();
-            GameControl.OPENSTAGE_RESULT? opened = null;
-            GameControl.OpenStage(r => opened = r, GameControl.PlayMode == GameControl.PLAYMODE_TYPE.Game && TutorialControl.IsCompleted);
-            StartedProgram.Frames(() => opened != null);
-            Assert.Equal(GameControl.OPENSTAGE_RESULT.Ok, opened);
+            bool useHeadphone = GameControl.PlayMode == GameControl.PLAYMODE_TYPE.Game && TutorialControl.IsCompleted;
+            Assert.Equal(GameControl.OPENSTAGE_RESULT.Ok, Answer<GameControl.OPENSTAGE_RESULT>(cb => GameControl.OpenStage(cb, useHeadphone)));
             Assert.Equal(headphones - 1, UserControl.Headphone);
 
             results.IsStageClear = true;
@@ -47,27 +43,19 @@ namespace Game.Tests
             results.StarCount = GameControl.CalcMusicStarCount(music, results, Difficult.EASY);
             results.IsNewRecord = GameControl.SetRecord_ForClient(1, results.TotalScore, TimeControl.RealTimeMs, GameControl.ToScoreGrade(results.StarCount, Difficult.EASY), null, null);
             List<ProvideControl.Provide> rewards = null;
-            GameControl.COMPLETESTAGE_RESULT? completed = null;
-            GameControl.CompleteStage((r, list) => { completed = r; rewards = list; });
-            StartedProgram.Frames(() => completed != null);
-            Assert.Equal(GameControl.COMPLETESTAGE_RESULT.Ok, completed);
+            Assert.Equal(GameControl.COMPLETESTAGE_RESULT.Ok, Answer<GameControl.COMPLETESTAGE_RESULT>(cb => GameControl.CompleteStage((r, list) => { rewards = list; cb(r); })));
             var reward = Assert.Single(rewards);
             Assert.Equal(ItemCategory.RHYTHM_POINT, reward.ItemType);
             Assert.Equal(GameControl.RPBonusEasy, reward.Quantity);
 
-            GameControl.UPDATE_RESULT? updated = null;
-            GameControl.Update(r => updated = r);
-            StartedProgram.Frames(() => updated != null);
+            Assert.Equal(GameControl.UPDATE_RESULT.Ok, Answer<GameControl.UPDATE_RESULT>(GameControl.Update));
             var record = GameControl.GetRecord(1);
             Assert.Equal(600000, record.highscore);
             Assert.Equal(3, GameControl.GetMusicStarCount_Easy(1));
 
             // The three stars open the next chapter's reward (SelectMusicScene's reward slot).
             Assert.True(GameControl.IsUnlock_Chapter(ChapterControl.GetData(1)));
-            GameControl.CHAPTER_REWARD_RESULT? chapter = null;
-            GameControl.GetChapterReward(1, (r, list) => chapter = r);
-            StartedProgram.Frames(() => chapter != null);
-            Assert.Equal(GameControl.CHAPTER_REWARD_RESULT.Ok, chapter);
+            Assert.Equal(GameControl.CHAPTER_REWARD_RESULT.Ok, Answer<GameControl.CHAPTER_REWARD_RESULT>(cb => GameControl.GetChapterReward(1, (r, list) => cb(r))));
             Assert.True(GameControl.IsAlreadyOwnChapterReward(1));
         }
 
@@ -80,11 +68,7 @@ namespace Game.Tests
             var music = MusicControl.GetData(2);
             int diamonds = UserControl.Diamond;
             Assert.True(diamonds < music.UnlockPrice);
-            StoreControl.FORCEUNLOCK_RESULT? result = null;
-            StoreControl.BuyForceUnlock(music, r => result = r);
-            StartedProgram.Frames(() => result != null);
-
-            Assert.Equal(StoreControl.FORCEUNLOCK_RESULT.CashShortage, result);
+            Assert.Equal(StoreControl.FORCEUNLOCK_RESULT.CashShortage, Answer<StoreControl.FORCEUNLOCK_RESULT>(cb => StoreControl.BuyForceUnlock(music, cb)));
             Assert.Equal(diamonds, UserControl.Diamond);
             Assert.Null(GameControl.GetRecord(2));
         }

@@ -46,14 +46,8 @@ namespace Game.Tests
         {
             LoginControl.ClearAccount();
             LoginControl.ClearChannelAccount();
-            LoginControl.SIGNUP_RESULT? signedUp = null;
-            LoginControl.SignUp(0, nickname, LocaleControl.LanguageCode, r => signedUp = r);
-            Frames(() => signedUp != null);
-            Assert.Equal(LoginControl.SIGNUP_RESULT.Ok, signedUp);
-            LoginControl.LOGIN_RESULT? logged = null;
-            LoginControl.LoginAuto((r, list) => logged = r);
-            Frames(() => logged != null);
-            Assert.Equal(LoginControl.LOGIN_RESULT.Ok, logged);
+            Assert.Equal(LoginControl.SIGNUP_RESULT.Ok, Answer<LoginControl.SIGNUP_RESULT>(cb => LoginControl.SignUp(0, nickname, LocaleControl.LanguageCode, cb)));
+            Assert.Equal(LoginControl.LOGIN_RESULT.Ok, Answer<LoginControl.LOGIN_RESULT>(cb => LoginControl.LoginAuto((r, list) => cb(r))));
         }
 
         /// <summary>The logged-in user's tutorial steps, each sent as the tutorial mask sends it.</summary>
@@ -65,6 +59,16 @@ namespace Game.Tests
                 TutorialControl.Synchronize();
                 Assert.True(Frames(() => TutorialControl.Step != step));
             }
+        }
+
+        /// <summary>Runs a control call that answers through its callback, with frames until it has answered; gives the answer.</summary>
+        public static T Answer<T>(Action<Action<T>> call)
+        {
+            T got = default(T);
+            bool answered = false;
+            call(r => { got = r; answered = true; });
+            Assert.True(Frames(() => answered));
+            return got;
         }
 
         /// <summary>Runs frames until done() or max frames; gives done().</summary>
