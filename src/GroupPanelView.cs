@@ -139,8 +139,9 @@ public class GroupPanelView : View
             sliderItemList.Add(groupObj);
         }
 
-        // Throws when num is 0 because the list is then empty.
-        sliderItemList[0].SetSelectedState();
+        // When num is 0 the list is empty and no dot is selected.
+        if (sliderItemList.Count > 0)
+            sliderItemList[0].SetSelectedState();
     }
 
     GameObject AddChildObject(Object prebfab, Transform parent, int i)
