@@ -106,12 +106,12 @@ public class Tutorial : MonoBehaviour {
 
 		/// <summary>
 		/// ts is a copy, so incrementing ts.name does not change the caller's step; the switch
-		/// selects the next step, but step itself keeps the old name.
+		/// selects the next step, which is stored in turStep.
 		/// </summary>
 		public void GotoNextStep(TutorialStep ts){
 
-			TutorialStep step = ts;
 			ts.name++;
+			TutorialStep step = ts;
 
 				// Steps without a case, or cases that only set position, keep the popup, pointer
 				// direction and delay copied from ts.
@@ -168,22 +168,24 @@ public class Tutorial : MonoBehaviour {
 								break;
 						
 				}
+				turStep = step;
 				// Started by name so it can be stopped with StopCoroutine by the same string.
 				StartCoroutine ("ShowPopup",step);
 
 
-				// Only one sprite is activated here; the other is not deactivated, so after a
-				// direction change both can be visible.
+				// Only one sprite is activated here; the other is deactivated, so after a
+				// direction change only one is visible.
 				if (step.fingerdir == Tutorial.PointType.Up) {
 						spriteFingerUp.SetActive(true);
+						spritefingerDown.SetActive(false);
 				}
 				else
 				{
 						spritefingerDown.SetActive(true);
+						spriteFingerUp.SetActive(false);
 				}
-				// Adds the rectangle centre to the current position instead of setting it, so
-				// offsets from earlier steps accumulate; for (0,0,158,132) the shift is (79,66).
-				transFingerPoint.localPosition = transFingerPoint.localPosition + new Vector3((step.position.x + step.position.z)/2, (step.position.y + step.position.w)/2, 0);
+				// Sets the position to the rectangle centre; for (0,0,158,132) this is (79,66).
+				transFingerPoint.localPosition = new Vector3((step.position.x + step.position.z)/2, (step.position.y + step.position.w)/2, 0);
 				CalBlockArea(step.position);
 		}
 
