@@ -7,15 +7,17 @@ public class WebViewControl
     public static WebViewObject WebViewObject = null;
 
     /// <summary>
-    /// Creates a new WebViewObject on every call and overwrites the static reference, and the Init
-    /// callback clears it on any message.
+    /// Creates a new WebViewObject on every call, destroying any previous one, and the Init
+    /// callback forwards messages to the static callback.
     /// </summary>
     public static void Show(string url)
     {
+        if (WebViewObject != null)
+            GameObject.Destroy(WebViewObject.gameObject);
         WebViewObject = (new GameObject("WebViewObject")).AddComponent<WebViewObject>();
         WebViewObject.Init(
             (msg) => {
-                WebViewObject = null;
+                if (callback != null) callback(msg);
             });
         WebViewObject.LoadURL(url);
         WebViewObject.SetVisibility(true);
