@@ -1,3 +1,4 @@
+using System.IO;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.control.external;
@@ -14,7 +15,7 @@ namespace Game.Tests
 
         // The Title's new game: the channel SDK's sign-in, the login that finds no user, SignUp with the nickname,
         // LoginAuto, then the tutorial. Started again once the tutorial is done, the Title logs the user in by
-        // itself and asks for the Lobby.
+        // itself and asks for the Lobby, and the error log still takes the errors.
         [Fact]
         public void ANewUserSignsUpToTheTutorialAndAReturningUserIsLoggedInToTheLobby()
         {
@@ -31,6 +32,8 @@ namespace Game.Tests
             program.Restart();
             Assert.True(StartedProgram.Frames(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Lobby, 3000));
             Assert.Equal("newcomer", UserControl.Nickname);
+            UnityEngine.Debug.LogError("after the restart");
+            Assert.Contains("after the restart", File.ReadAllText(UnityPath.DocumentPath + "/ss_error.txt"));
         }
 
         // The Title's nickname check refuses a nickname shorter than the minimum the server's config sets, so

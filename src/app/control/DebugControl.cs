@@ -45,11 +45,15 @@ namespace com.quaretra.superstar.app.control
 				DebugControl.IsFirstOpen = false;
 				DebugControl.OpenOnetime();
 			}
+			else
+			{
+				Application.logMessageReceived += new Application.LogCallback(DebugControl.LogCallback);
+			}
 		}
 
 		/// <summary>
-		/// Unsubscribes only when IsOpened is true. A later Open after the first one does not
-		/// subscribe again, because OpenOnetime is skipped.
+		/// Unsubscribes only when IsOpened is true. A later Open after the first one subscribes
+		/// again, even though OpenOnetime is skipped.
 		/// </summary>
 		public static void Close()
 		{
