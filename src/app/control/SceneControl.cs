@@ -134,6 +134,7 @@ namespace com.quaretra.superstar.app.control
             ChangingCallback = null;
             AsyncManager = null;
             AsyncManagerNext = null;
+            WaitScene = null;
 
             ChangingListener = null;
             CompleteListener = null;
