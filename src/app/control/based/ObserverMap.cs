@@ -184,8 +184,9 @@ namespace com.quaretra.superstar.app.control.based {
                 return;
             }
 
-            // The next node is read after the callback runs, so an action that unregisters another
-            // action during notify can change what follows.
+            // The next node is read after the callback runs (or before it, when the callback removes
+            // its own node), so an action that unregisters another action during notify can change
+            // what follows.
             for(var node = list.First; null != node; ) {
                 var action2 = node.Value;
                 if(null == action2) {
@@ -197,9 +198,10 @@ namespace com.quaretra.superstar.app.control.based {
 
                 // An exception thrown by an observer stops the loop, and the later observers for
                 // this type are not called.
+                var next = node.Next;
                 action2(type, arg);
 
-                node = node.Next;
+                node = (null != node.List) ? node.Next : next;
             }
         }
 
