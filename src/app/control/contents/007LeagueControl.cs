@@ -153,9 +153,9 @@ namespace com.quaretra.superstar.app.control.contents
                 for (Int32 i = 0, max = RankingList.Count; i < max; ++i)
                 {
                     Ranking ranking = RankingList[i];
-                    // Blank places have a null User, so this loop expects every non-null entry to
-                    // carry one; only entries built from server data do.
-                    if (ranking != null && ranking.User.objectID == objectID) { return ranking; }
+                    // Blank places have a null User and are skipped; only entries built from
+                    // server data carry one.
+                    if (ranking != null && ranking.User != null && ranking.User.objectID == objectID) { return ranking; }
                 }
             }
             return null;
@@ -163,10 +163,10 @@ namespace com.quaretra.superstar.app.control.contents
 
         public static void Open(LeagueDaily league)
         {
-            // Close clears the previous table first, but MyRanking is only overwritten when the
-            // player appears in the new standings, so it can keep the entry from an earlier
-            // league.
+            // Close clears the previous table first, and MyRanking is reset so it is only set
+            // when the player appears in the new standings.
             Close();
+            MyRanking = null;
             IsOpened = true;
             LeagueClass = league.leagueClass;
             EndTime = league.endAt.MsToDateTime();
@@ -421,7 +421,7 @@ namespace com.quaretra.superstar.app.control.contents
                 for (Int32 i = 0, max = RankingList.Count; i < max; ++i)
                 {
                     Ranking ranking = RankingList[i];
-                    if (ranking != null && ranking.User.objectID == objectID) { return ranking; }
+                    if (ranking != null && ranking.User != null && ranking.User.objectID == objectID) { return ranking; }
                 }
             }
             return null;
@@ -430,6 +430,7 @@ namespace com.quaretra.superstar.app.control.contents
         public static void Open(LeagueWeekly league)
         {
             Close();
+            MyRanking = null;
             IsOpened = true;
             LeagueClass = league.leagueClass;
             EndTime = league.endAt.MsToDateTime();
