@@ -148,9 +148,8 @@ namespace com.quaretra.superstar.app.control.contents {
             public AttendanceEventType Type { get { return Raw.eventType; } }
 
             public Int16? Birthday { 
-                // This getter returns itself, so any read recurses without end; the BIRTH_DAY case
-                // above reads it.
-                get { return Birthday; }
+                // Nothing sets this yet, so it stays null; the BIRTH_DAY case above reads it.
+                get; private set;
             }
 
             public IconType HeaderIconType { get; private set; }
