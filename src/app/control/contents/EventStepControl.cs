@@ -88,9 +88,9 @@ namespace com.quaretra.superstar.app.control.contents {
                         }
                     }
                 }
-                else {
-                    // This branch also runs when no item was valid; Item[0] then throws on an
-                    // empty list.
+                else if (0 < Item.Count) {
+                    // This branch runs when exactly one item was valid; with none the header
+                    // keeps its defaults.
                     PackageItem item = Item[0];
                     if (item != null) {
                         HeaderIconType = (IconType)item.IconType;
