@@ -282,7 +282,9 @@ namespace com.quaretra.superstar.app.control.contents
         /// continuous after accept or deny. Removing an ID that is not present is a no-op.
         /// </summary>
         private static void JoinMemberRemove(long joinQueueID) {
-            JoinMemberMap.Remove(joinQueueID);
+            if(IsOpened) {
+                JoinMemberMap.Remove(joinQueueID);
+            }
             UpdateDisplayJoinMemberList();
         }
 
