@@ -19,6 +19,7 @@ namespace com.quaretra.superstar.app.control.contents
     public static class GroupControl
     {
         private const string CLASSNAME = "GroupControl";
+        private static int OpenGeneration = 0;
 
         public static bool IsExistCard { get; set; }
         // 그룹문장
@@ -102,11 +103,12 @@ namespace com.quaretra.superstar.app.control.contents
             // reads IsOpened, so a Close before then ends the wait, and a later Open resets
             // IsDone.
             IsDone = false;
+            var generation = ++OpenGeneration;
             Emblem.UpdateNewEmblems(
-                new CancellableSignal(() => !IsOpened, null, 1),
+                new CancellableSignal(() => !IsOpened || generation != OpenGeneration, null, 1),
                 WWWFile.ReadVersion(WWWFile.MakeVersionPath(AssetControl.PATH_FILE_ASSET_GROUP)),
                 emblems,
-                () => IsDone = true);
+                () => { if (generation == OpenGeneration) IsDone = true; });
         }
 
         /// <summary>
