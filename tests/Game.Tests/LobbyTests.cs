@@ -88,6 +88,7 @@ namespace Game.Tests
             Assert.Equal(MessageControl.TAKE_ATTACHMENT_ALL_RESULT.OK,
                 Answer<object>(cb => MessageControl.TakeAttachmentAll((r, list) => { taken = list; cb(r); })));
             Assert.Single(taken);
+            Assert.False(MessageControl.HasReceipt());
             Answer<object>(cb => MessageControl.GetMessageList(true, r => cb(r)));
             var notice = Assert.Single(MessageControl.DisplayList);
             Assert.Equal(MessageType.NOTICE, notice.Type);

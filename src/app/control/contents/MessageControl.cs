@@ -612,6 +612,7 @@ namespace com.quaretra.superstar.app.control.contents
 				{
 					// 全部消しちまえ
 					MessageControl.Map.Clear();
+					MessageControl.UpdateDisplayList();
 					
 					var provideList = ProvideControl.CreateList(list);
 					
