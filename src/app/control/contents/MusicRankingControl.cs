@@ -71,8 +71,8 @@ namespace com.quaretra.superstar.app.control.contents {
                     }
                     // 메모리 캐시 폐기 및 세션 요청
                     else {
-                        // The callback runs only on an Ok result. On any other result the callback
-                        // is never invoked.
+                        // The callback runs with server data on an Ok result, or with empty data
+                        // on any other result.
                         Request(signal, musicCode, callback);
                     }
                 }
@@ -133,6 +133,9 @@ namespace com.quaretra.superstar.app.control.contents {
 
                         LoadFinalStep(rankData, callback);
                     }
+                    break;
+                default:
+                    LoadFinalStep(CreateEmptyRankData(musicCode), callback);
                     break;
                 }
             });
