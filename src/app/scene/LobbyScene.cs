@@ -1191,8 +1191,11 @@ namespace com.quaretra.superstar.app.scene
 					// The news id is the DisplayList index assigned in SetStateWaitDone.
 					NewsControl.Data data = NewsControl.DisplayList[id];
 					
-					UriExecuteControl.OpenUri(data.Uri, result => {
-					});
+					// A news entry whose uri did not parse has no link to open.
+					if (null != data.Uri) {
+						UriExecuteControl.OpenUri(data.Uri, result => {
+						});
+					}
 				}
 			}
 		}

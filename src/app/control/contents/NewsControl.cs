@@ -289,12 +289,12 @@ namespace com.quaretra.superstar.app.control.contents {
 
         public class Data {
             /// <summary>
-            /// The Uri is parsed right away, so an invalid uri string throws during LoadData's map
-            /// build.
+            /// The Uri is parsed right away; an invalid uri string leaves Uri null.
             /// </summary>
             public Data(NewsData asset) {
                 Asset = asset;
-                Uri = new System.Uri(UriString);
+                System.Uri parsed;
+                Uri = System.Uri.TryCreate(UriString, UriKind.Absolute, out parsed) ? parsed : null;
             }
             public NewsData Asset {
                 get;
