@@ -366,8 +366,7 @@ namespace com.quaretra.superstar.app.control.contents
         public static void UseCoupon(string number, Action<USE_COUPON_RESULT> callback)
         {
             // Only success sets the used flag and the new-message mark. Failure codes outside the
-            // four mapped here produce no callback at all, so a caller waiting on the result is
-            // never told; the Except value is never sent.
+            // four mapped here are reported as Except.
             Promotion.useCoupon((handle) =>
             {
                 if (handle.isSucceed)
@@ -393,6 +392,9 @@ namespace com.quaretra.superstar.app.control.contents
                             break;
                         case -9005:
                             if (callback != null) callback(USE_COUPON_RESULT.AlreadyUsedSameCoupon);
+                            break;
+                        default:
+                            if (callback != null) callback(USE_COUPON_RESULT.Except);
                             break;
                     }
                 }
