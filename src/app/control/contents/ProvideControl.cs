@@ -808,6 +808,7 @@ namespace com.quaretra.superstar.app.control.contents
 			if( TutorialControl.IsCompleted == false )
 			{
 				ViewList.RemoveFirst( );
+				OpenPopup();
 				return;
 			}
 
