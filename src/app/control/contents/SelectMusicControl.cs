@@ -290,9 +290,9 @@ namespace com.quaretra.superstar.app.control.contents
 				{
 					continue;
 				}
-				// Only slots whose Data is a FoldableData get past here. A music or reward slot
-				// that reaches this line makes fd null.
-				FoldableData fd = s.Data as FoldableData;
+				// A header reads its own FoldableData. A music or reward slot reads the one of its
+				// parent header.
+				FoldableData fd = (s.Data as FoldableData) ?? (s.Data.Parent != null ? s.Data.Parent.Data as FoldableData : null);
 				if ((searchFlags & SEARCH_OPENED) == 0 && fd.IsOpened)
 				{
 					continue;
