@@ -727,7 +727,6 @@ namespace com.quaretra.superstar.app.control.contents
 
                             //내가 사용자로써 보유한 정기권 정보가 변경됨
                             ObserverMap.NotifyObservers(EVENT.USER_SUBSCRIBE, s.type);
-                            ObserverMap.NotifyObservers(EVENT.USER_SUBSCRIBE_REMOVED, s.type);
                         }
 
                         if( null != callback ) {
