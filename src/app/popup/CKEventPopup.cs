@@ -256,6 +256,7 @@ namespace com.quaretra.superstar.app.popup
                         {
                             if (PromotionControl.EventList.Count > 0)
                             {
+                                eventIndex = 0;
                                 RefreshEvent(0);
                             }
                             break;
