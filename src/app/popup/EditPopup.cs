@@ -395,8 +395,8 @@ namespace com.quaretra.superstar.app.popup
 							if (selectCallback != null) selectCallback(select);
 							if (callback != null) callback(pop, btn);
 						};
-						// The callbacks fire only after the server accepts the change; on any
-						// other result neither callback runs.
+						// The callbacks fire once the server answers; on any result other than
+						// success the selection passed is null.
 						OnSelectStar(selIdx, selData, onSelect);
 						// The tutorial is synchronized once the first photo pick is made during
 						// the tutorial.
@@ -420,9 +420,13 @@ namespace com.quaretra.superstar.app.popup
 				// 로딩 인디게이터를 종료합니다.
 				LoadingIndicator.Complete();
 				switch (result) {
-					// Only Ok is handled; every other result just clears the loading indicator.
+					// Ok passes the selection; every other result passes null.
 					case UserControl.CHANGE_PROFILE_RESULT.Ok:
 						if (callback != null) callback(selectedData);
+						break;
+
+					default:
+						if (callback != null) callback(null);
 						break;
 				}
 			});
