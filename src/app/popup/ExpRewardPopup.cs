@@ -245,7 +245,7 @@ namespace com.quaretra.superstar.app.popup
 
 				yield return wfef;
 			}
-			while (timeProgress < fixedTotalExpAnimTime);
+			while (timeProgress < 1.0f);
 
 			// Writes the final value directly, since the last frame may stop short of progress 1.
 			CurretnExpText.text  = ((int)(currentExp + totalGameExp)).ToCommaSeparatedString();
