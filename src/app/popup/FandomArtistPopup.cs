@@ -105,8 +105,11 @@ namespace com.quaretra.superstar.app.popup
 				Items.Add(item);
 			}
 
-			// If no group matches selectGroupID, State.selected stays null and parsing its name
-			// fails.
+			// If no group matches selectGroupID, the first slot is selected.
+			if (State.selected == null)
+			{
+				State.selected = Items[0].Base.gameObject;
+			}
 			Select(int.Parse(State.selected.name));
 		}
 
