@@ -425,7 +425,10 @@ namespace com.quaretra.superstar.app.popup
 
 				case FandomControl.GET_INFORMATION_RESULT.NotExistFandom :
 					Except_NotExistFandom();
-					// Other results leave the popup hidden, since no branch calls Show.
+					break;
+				// Other results show the popup again.
+				default :
+					Show();
 					break;
 				}
 			});
