@@ -45,6 +45,14 @@ namespace com.quaretra.superstar.app.popup
 
             EnglishSelectedBox.color = SSColor.Convert(0, 0, 0, 0);
             KoreanSelectedBox.color = SSColor.Convert(0, 0, 0, 0);
+            if (locale == (short)Language.enUS)
+            {
+                EnglishSelectedBox.color = Color.white;
+            }
+            else if (locale == (short)Language.koKR)
+            {
+                KoreanSelectedBox.color = Color.white;
+            }
 
             // If the locale table has this string, the normal message is shown and OK is enabled.
             // If it comes back empty, OK and the X button are disabled instead.
