@@ -324,6 +324,10 @@ namespace com.quaretra.superstar.app.popup
                             Refresh(true);
                         });
                         break;
+                    default:
+                        Show();
+                        Refresh(true);
+                        break;
                 }
             });
         }
