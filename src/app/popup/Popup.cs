@@ -365,7 +365,8 @@ namespace com.quaretra.superstar.app.popup {
 			//Openの完了を待つ
 			if (IsBuild) {
 				IsBuild = false;
-				Build();
+				if (IsOpened)
+					Build();
 			}
 		}
 		
@@ -899,7 +900,7 @@ namespace com.quaretra.superstar.app.popup {
 				// The delayed teardown runs only if no later Open raised ThisOpenCount again
 				// within the 0.1 second wait. A dialog re-opened in that window is kept alive and
 				// stays in Map for reuse.
-				if (0 >= ThisOpenCount) {
+				if (0 >= ThisOpenCount && null != savePrefab) {
 					ParamBuffer = null;
 					// Map is keyed by savePrefab.name, which Get and loadScene use as the key when
 					// they add it. Removing it here lets the next Get load a new instance.
@@ -1180,6 +1181,9 @@ namespace com.quaretra.superstar.app.popup {
 			if (null == prefab) {
 				return null;
 			}
+			if (Map.TryGetValue(prefab.name, out popup)) {
+				return popup;
+			}
 			GameObject go = (GameObject)MonoBehaviour.Instantiate(prefab);
 			if (null == go) {
 				UnityExtension.Destroy(prefab);
@@ -1193,8 +1197,7 @@ namespace com.quaretra.superstar.app.popup {
 			}
 			popup.savePrefab = prefab;
 			// The key is the prefab's own name, not the requested path. A name with subfolders is
-			// then never found by TryGetValue and is loaded again each time, until Map.Add throws
-			// on the duplicate key.
+			// then found by the prefab name after loading instead of by the requested path.
 			Map.Add(prefab.name, popup);	//次回以降、使う
 
 			var pos = popup.transform.localPosition;
