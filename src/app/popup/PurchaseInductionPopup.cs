@@ -230,8 +230,7 @@ namespace com.quaretra.superstar.app.popup
                 // The indicator is restarted because the status request is a second async step.
                 LoadingIndicator.Active();
                 UserControl.GetSubscribeStatus(true, r => {
-                    // Results other than Ok and Except are not handled, and no popup is shown for
-                    // them.
+                    // Results other than Ok are treated like Except and show the failure popup.
                     switch (r)
                     {
                         case UserControl.GET_SUBSCRIBE_STATUS_RESULT.Ok:
@@ -239,6 +238,8 @@ namespace com.quaretra.superstar.app.popup
                             break;
 
                         case UserControl.GET_SUBSCRIBE_STATUS_RESULT.Except:
+                        default:
+                            LoadingIndicator.Complete();
                             ViewControl.OpenBuyFailedByExceptPopup(() => base.Close());
                             break;
                     }
