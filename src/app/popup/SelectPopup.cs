@@ -206,6 +206,7 @@ namespace com.quaretra.superstar.app.popup
 			}
 
 			// 다시하기 버튼 유무.
+			float restoreOffset = 0;
 			if (args.useRestore)
 			{
 				RestoreCallback = args.restoreCallback;
@@ -229,8 +230,7 @@ namespace com.quaretra.superstar.app.popup
 
 				// Hiding the restore button removes 210 units: the buttons move up and the
 				// background shrinks by the same amount.
-				ButtonStartY += 210;
-				BgDefaultHeight -= 210;
+				restoreOffset = 210;
 			}
 
 			if (null == customLayout)
@@ -240,21 +240,21 @@ namespace com.quaretra.superstar.app.popup
 					Vector3 pos0 = BtnOkBase.transform.localPosition;
 					// Each extra row pushes the buttons down by one item height; with lineCount 2
 					// and ItemSize.y 100, they sit 200 below ButtonStartY.
-					pos0.y = ButtonStartY - lineCount * ItemSize.y;
+					pos0.y = ButtonStartY + restoreOffset - lineCount * ItemSize.y;
 					BtnOkBase.transform.localPosition = pos0;
 				}
 
 				if (BtnCancelVisible)
 				{
 					Vector3 pos0 = BtnCancelBase.transform.localPosition;
-					pos0.y = ButtonStartY - lineCount * ItemSize.y;
+					pos0.y = ButtonStartY + restoreOffset - lineCount * ItemSize.y;
 					BtnCancelBase.transform.localPosition = pos0;
 				}
 
 				if (Bg.gameObject)
 				{
 					Vector3 scale0 = Bg.transform.localScale;
-					scale0.y = BgDefaultHeight + lineCount * ItemSize.y;
+					scale0.y = BgDefaultHeight - restoreOffset + lineCount * ItemSize.y;
 					Bg.transform.localScale = scale0;
 				}
 			}
@@ -272,8 +272,8 @@ namespace com.quaretra.superstar.app.popup
 		}
 
 		/// <summary>
-		/// Items created from ItemType, and in the child-based mode the existing children too, are
-		/// destroyed here; all state is reset so a rebuild starts clean.
+		/// Items created from ItemType are destroyed here, while existing children used as items
+		/// are kept; all state is reset so a rebuild starts clean.
 		/// </summary>
 		protected override void OnClose()
 		{
@@ -285,7 +285,7 @@ namespace com.quaretra.superstar.app.popup
 			{
 				for (int i = 0; i < ItemObjs.Length; ++i)
 				{
-					if (ItemObjs[i])
+					if (ItemObjs[i] && null != ItemType)
 					{
 						Destroy(ItemObjs[i]);
 					}
