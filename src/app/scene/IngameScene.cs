@@ -475,10 +475,10 @@ namespace com.quaretra.superstar.app.scene
             results.GameMoney = 0;
             results.GameMoneyLevelBonus = 0;
 
-            // StarCount is read here before it is set further down, so the experience rating uses
-            // whatever StarCount the results object already holds, not the star count of this
-            // play.
-            int addExpRating = results.StarCount == 1 ? GameControl.Star1_Exp : results.StarCount == 2 ? GameControl.Star2_Exp : GameControl.Star3_Exp;
+            // The experience rating uses the star count of this play, with a force clear counting
+            // as one star.
+            int playStarCount = results.IsForceClear ? 1 : GameControl.CalcMusicStarCount(music, results, GameControl.SelectedDifficult);
+            int addExpRating = playStarCount == 1 ? GameControl.Star1_Exp : playStarCount == 2 ? GameControl.Star2_Exp : GameControl.Star3_Exp;
             // Example: a base rating of 100 with a difficulty bonus of 1.5 gives AddExp 150; the
             // double cast truncates toward zero, so 1.99 becomes 1.
             results.AddExp = (int)(float)(addExpRating * IngameView.ScoreData.DifficultyBonus[(int)GameControl.SelectedDifficult]);
