@@ -367,7 +367,7 @@ namespace com.quaretra.superstar.app.scene
             SelectedArtistData = null;
             SelectedCardItem = null;
             EquippedCardItem = null;
-            MaterialCardItem.Clear();
+            ClearMaterialCardItem();
 			
 			// Scroll back to the remembered group before refreshing, so the group filter uses the
 			// same group the user sees.
@@ -782,11 +782,15 @@ namespace com.quaretra.superstar.app.scene
 		
 		private void ClearMaterialCardItem()
 		{
-			// Flags are reset only on cards in the current CardList; the material list is then
-			// emptied.
+			// Flags are reset on cards in the current CardList and on every registered material;
+			// the material list is then emptied.
 			for (int i = 0; i < CardList.Count; i++)
 			{
 				CardList[i].IsMaterial = false;
+			}
+			for (int i = 0; i < MaterialCardItem.Count; i++)
+			{
+				MaterialCardItem[i].IsMaterial = false;
 			}
 			MaterialCardItem.Clear();
 		}
@@ -1316,7 +1320,11 @@ namespace com.quaretra.superstar.app.scene
 				if (i < materialCardItems.Count)
 				{
 					InventoryControl.CardItem materialCardItem = materialCardItems[i];
-					items.Add(CardIntensifyControl.Find(cardItem.IntensifyCode, materialCardItem.IntensifyCode));
+					CardIntensifyControl.Item item = CardIntensifyControl.Find(cardItem.IntensifyCode, materialCardItem.IntensifyCode);
+					if (item != null)
+					{
+						items.Add(item);
+					}
 
 					materialCardParam.Add(GetMaterialCardObject(cardItem, materialCardItem));
 				}
