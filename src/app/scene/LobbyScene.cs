@@ -564,19 +564,21 @@ namespace com.quaretra.superstar.app.scene
 			ProvideControl.AddParams(new ProvideControl.Params(ProvideControl.TYPE.All, title, desc,btn));
 
 			// After the rewards, fetches the weekly rank if a weekly reward is still flagged,
-			// otherwise the daily rank. If neither flag is set, nothing is called and LeagueDone
-			// is never reached from this path.
+			// otherwise the daily rank. If neither flag is set, the flow goes straight to
+			// LeagueDone.
 			ProvideControl.Open(() => {
 				if(LeagueWeeklyControl.IsReward)
 					SetStateLeagueWeeklyRank();
 				else if (LeagueDailyControl.IsReward)
 					SetStateLeagueDailyRank();
+				else
+					SetStateLeagueDone();
 			});
 		}
 
 		/// <summary>
 		/// Same routing as the end of the daily receipt, used after a daily reward notice. It also
-		/// stops when neither reward flag is set.
+		/// goes straight to LeagueDone when neither reward flag is set.
 		/// </summary>
 		void SetStateLeagueDailyReward_Final()
 		{
@@ -584,6 +586,8 @@ namespace com.quaretra.superstar.app.scene
 				SetStateLeagueWeeklyRank();
 			else if (LeagueDailyControl.IsReward)
 				SetStateLeagueDailyRank();
+			else
+				SetStateLeagueDone();
 		}
 
 		/// <summary>
@@ -907,7 +911,7 @@ namespace com.quaretra.superstar.app.scene
 
 		/// <summary>
 		/// Ok, EmptyFandom and I_Was_Kicked_Out all go on to the fandom check. Any other result
-		/// leaves the loading indicator active.
+		/// only clears the loading indicator.
 		/// </summary>
 		public void OnFandom()
 		{
@@ -931,6 +935,9 @@ namespace com.quaretra.superstar.app.scene
 						{
 							OpenFandomList();
 						}
+						break;
+					default:
+						LoadingIndicator.Complete();
 						break;
 				}
 			});
