@@ -578,7 +578,7 @@ namespace com.quaretra.superstar.app.scene {
 			LeagueWeeklyControl.Ranking highRanking = null;
 			// Rank values are compared as numbers, so a smaller rank than the one kept in
 			// PrevRanking means the player moved up.
-			if(myRanking.Rank < PrevRanking.Rank) {
+			if(myRanking != null && PrevRanking != null && myRanking.Rank < PrevRanking.Rank) {
 				// RankingList is indexed with Rank + 1. This assumes the list positions line up
 				// with rank values in that way.
 				highRanking = LeagueWeeklyControl.RankingList[(int)myRanking.Rank + 1];
