@@ -248,7 +248,9 @@ namespace com.quaretra.superstar.app.scene
 
                 MainView.ShowOpen();
 
-                PlayPreview(GameControl.SelectedMusic);
+                if (null != GameControl.SelectedMusic) {
+                    PlayPreview(GameControl.SelectedMusic);
+                }
 
                 SleepTimeoutWrapper.SetSystemSetting();
             });
