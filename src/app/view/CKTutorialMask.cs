@@ -443,7 +443,7 @@ namespace com.quaretra.superstar.app.view
 					indicate.transform.localRotation = Quaternion.identity;
 				}else{
 					// set hand down.
-					indicate.transform.Rotate(0,0,180);
+					indicate.transform.localRotation = Quaternion.Euler(0,0,180);
 				}
 				
 				setHandVisible( true );
