@@ -269,8 +269,8 @@ namespace com.quaretra.superstar.app.view
             }
             else
             {
-                // Energy is scaled by maxCardScore; maxCardEnergy is not read.
-                EnergyGauge.ApplyGauge(p.maxCardScore, p.energy, deltaEnergy);
+                // Energy is scaled by maxCardEnergy.
+                EnergyGauge.ApplyGauge(p.maxCardEnergy, p.energy, deltaEnergy);
                 EnergyGauge.ApplyColor(GaugeColorPalette[0]);
             }
         }
