@@ -305,7 +305,7 @@ namespace com.quaretra.superstar.app.view
         /// <summary>
         /// Order matters: animations stop and everything is hidden first, so elements not set by
         /// this call cannot keep values from the previous card. When nullTexture is set, only that
-        /// placeholder photo is shown. useGlow is never read here, so Glow stays hidden after Hide.
+        /// placeholder photo is shown. Glow is shown again only when useGlow is set.
         /// </summary>
         public void Refresh(Params p)
         {
@@ -322,6 +322,7 @@ namespace com.quaretra.superstar.app.view
                 TierTexture = p.tierTexture;
                 SetLevelTexture(p.isRCard, p.levelTextures, p.level);
                 IsEnabledReflection = p.useReflection;
+                if (Glow && Glow.gameObject) Glow.gameObject.SetActive(p.useGlow);
                 SetEmblemTexture(p.emblemPath);
                 SetThemeNameTexture(p.themePath);
                 SetArtistNameTexture(p.artistPath);
