@@ -136,8 +136,8 @@ public class EmblemInfo
 
 		var emblemInfos = new LinkedList<EmblemInfo>();
 
-		// csvBytes stays null when the load failed, so parsing relies on a successful load.
-		using( var reader = new CsvFileReader(csvBytes.ToStream()) )
+		// csvBytes stays null when the load failed; parsing is then skipped and the list stays empty.
+		if(null != csvBytes) using( var reader = new CsvFileReader(csvBytes.ToStream()) )
 		{
 			// The first three lines are headers, not emblem rows.
 			CsvHeader[0] = reader.ReadLine();
