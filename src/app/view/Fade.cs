@@ -196,7 +196,7 @@ namespace com.quaretra.superstar.app.view
                 // a fade-out leaves the fill opaque.
                 var prev = Fade.State;
                 Complete();
-                if ( Fade.STATE.FadeIn == prev )
+                if ( Fade.STATE.FadeIn == prev && Fade.STATE.None == Fade.State )
                 {
                     Close();
                 }
