@@ -18,9 +18,9 @@ public abstract class GamePanelContents : View
 
 	private void Start()
 	{
-		// Every panel starts hidden whatever its scene state, and OnStart runs after that.
-		IsVisibled = false;
-		gameObject.SetActive(false);
+		// Every panel not yet shown starts hidden whatever its scene state, and OnStart runs after that.
+		if ( !IsVisibled )
+			gameObject.SetActive(false);
 		OnStart();
 	}
 
