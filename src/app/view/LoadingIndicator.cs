@@ -513,6 +513,10 @@ namespace com.quaretra.superstar.app.view
             {
                 var myTran = this.transform;
                 this.Emblems = new EmblemUnit[emblemCount];
+                if (EmblemIdx >= emblemCount)
+                {
+                    EmblemIdx = 0;
+                }
                 for (var i = 0; i < emblemCount; ++i)
                 {
                     var element = this.Emblems[i] = new EmblemUnit();
