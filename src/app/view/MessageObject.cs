@@ -27,6 +27,7 @@ namespace com.quaretra.superstar.app.view
     private string SecondsText;
     private Params SharedParam_;
     private bool IsDestroy;
+    private int RefreshId;
 
     /// <summary>
     /// The same Params instance is reused and cleared on each call after the first.
@@ -74,6 +75,7 @@ namespace com.quaretra.superstar.app.view
 
     public void Refresh(Params p)
     {
+      RefreshId++;
       Box.gameObject.SetActive(p.isOdd);
       switch (p.type)
       {
@@ -114,8 +116,9 @@ namespace com.quaretra.superstar.app.view
       {
         // The countdown stops once this component is destroyed, so the task never touches labels
         // that no longer exist.
+        int refreshId = RefreshId;
         CancellableSignal signal = new CancellableSignal(
-          () => null == this || IsDestroy, null, 1);
+          () => null == this || IsDestroy || refreshId != RefreshId, null, 1);
         CoroutineTaskManager.AddTask(RemainingTimeTask(signal, p));
       }
       else
