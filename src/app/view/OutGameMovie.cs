@@ -105,7 +105,7 @@ public class OutGameMovie : GamePanelContents
 		if ( Focused != key ) {
 			// ビデオ情報をLocationsから検索する
 			Focused = key;
-			_DoOpenData.loc = Find(key);
+			_DoOpenData.loc = Find(key) ?? LocationBuiltIn;
 			_DoOpenData.isAutoStart = isAutoStart;
 
 			// 検索したビデオ情報が違うかどうか判定する。
