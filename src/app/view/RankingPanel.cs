@@ -119,6 +119,8 @@ namespace com.quaretra.superstar.app.view
                 LeagueLine.sprite.color = p.leagueColor;
                 League.mainTexture = p.leagueTexture;
             }
+
+            isReady = true;
         }
 
         public void UpdateTime(string time)
@@ -206,8 +208,8 @@ namespace com.quaretra.superstar.app.view
             {
                 if (this && this.gameObject && this.gameObject.activeSelf)
                 {
-                    // isReady is false from construction here, so an active panel reports not
-                    // done.
+                    // isReady stays false until Refresh has run, so an active panel reports not
+                    // done before that.
                     if (!isReady)
                         return false;
                 }
