@@ -283,8 +283,7 @@ namespace com.quaretra.superstar.app.view
                 Box.alpha = 1f;
             }
 
-            // Btn is only ever turned on for monthly items, so a reused item keeps it visible
-            // after switching to a non-monthly one.
+            // Btn is turned on for monthly items and turned off for all other items.
             if (p.isMonthlyFee)
             {
                 if ((null != Btn) && (null != Btn.gameObject))
@@ -306,6 +305,10 @@ namespace com.quaretra.superstar.app.view
                     BtnBuy.gameObject.SetActive(true);
                     BtnUsed.gameObject.SetActive(false);
                 }
+            }
+            else if ((null != Btn) && (null != Btn.gameObject))
+            {
+                Btn.gameObject.SetActive(false);
             }
         }
 
