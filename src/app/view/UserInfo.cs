@@ -55,6 +55,11 @@ namespace com.quaretra.superstar.app.view {
 			Instance	= null;
 		}
 
+		void Awake()
+		{
+			OnAwake();
+		}
+
 		private void OnAwake()
 		{
 			// The last widget to awake becomes the instance until Purge clears it.
