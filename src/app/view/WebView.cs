@@ -30,6 +30,10 @@ public class WebView : GamePanelContents
 	{
 		// Each call creates a new GameObject with its own web view and stores it in the instance
 		// field.
+		if (Instance.ViewObject != null)
+		{
+			UnityEngine.Object.Destroy(Instance.ViewObject.gameObject);
+		}
 		Instance.ViewObject = ( new GameObject ("WebViewObject") ).AddComponent<WebViewObject>();
 		Instance.ViewObject.Init ((msg) => {
 			// Messages from page script are only logged.
