@@ -203,13 +203,15 @@ namespace com.quaretra.superstar.app.view.ingame {
 
 			SortedSyncNotes.Clear();
 			for(int i = 0; i < SyncNotes.Length; ++i) {
-				SortedSyncNotes.Add(SyncNotes[i]);
+				if(SyncNotes[i].IsValid) {
+					SortedSyncNotes.Add(SyncNotes[i]);
+				}
 			}
 			SortedSyncNotes.Sort(SyncNoteSortComparer);
 
 			Distances.Clear();
 			// n sorted values give n-1 gaps between neighbours.
-			for(int i = 0; i < SyncNotes.Length - 1; ++i) {
+			for(int i = 0; i < SortedSyncNotes.Count - 1; ++i) {
 				DistanceInfo info = new DistanceInfo();
 				info.Start = SortedSyncNotes[i].DeltaSec;
 				info.End = SortedSyncNotes[i + 1].DeltaSec;
