@@ -26,6 +26,7 @@ namespace com.quaretra.superstar.app.view.selectmusic
         public void RefreshMission(Texture2D glow, string text)
         {
             Box.sprite.spriteName = "mission_box_0";
+            Count.gameObject.SetActive(false);
 
             Glow.mainTexture = glow;
             Icon.sprite.spriteName = "icon_unlock";
@@ -44,6 +45,7 @@ namespace com.quaretra.superstar.app.view.selectmusic
             Text.text = text;
 
             // ミッション失敗数
+            Count.gameObject.SetActive(false);
             if (0 < giveupCount)
             {
                 Count.gameObject.SetActive(true);
