@@ -85,6 +85,9 @@ namespace com.quaretra.superstar.app.view.selectmusic
 
         private bool isDestroy = false;
 
+        // Incremented on every refresh so that an earlier countdown task stops
+        private int lockTimerGeneration = 0;
+
         public SelectMusicObject()
             : base()
         {
@@ -113,6 +116,8 @@ namespace com.quaretra.superstar.app.view.selectmusic
 
         public void Refresh(Params p)
         {
+            lockTimerGeneration++;
+
             // 選択されているデータの場合
             if (p.isSelected)
             {
@@ -188,12 +193,14 @@ namespace com.quaretra.superstar.app.view.selectmusic
 
                         DateTime endTime = p.generalEndTime;
                         // Each refresh of grade 1 with a countdown starts a new task; the signal
-                        // cancels it once this object is destroyed.
+                        // cancels it once this object is destroyed or refreshed again.
+                        int generation = lockTimerGeneration;
                         CoroutineTaskManager.AddTask(OneDayLockTimerTask(
                             new CancellableSignal(() =>
                             {
                                 // 不正な参照関係検知か？
-                                return (null == this) || this.isDestroy;
+                                return (null == this) || this.isDestroy ||
+                                       generation != this.lockTimerGeneration;
                             }, null, 1), endTime, p.timerFunc));
                     }
                     else
