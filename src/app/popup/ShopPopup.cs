@@ -992,8 +992,8 @@ namespace com.quaretra.superstar.app.popup
                 case StoreControl.IAP_RESULT.Ok:
                     LoadingIndicator.Active();
                     // The subscription status is fetched again before the result is handled.
-                    // RefreshItem then shows the new remaining time. Results other than Ok or
-                    // Except show nothing, and the popup stays hidden.
+                    // RefreshItem then shows the new remaining time. Results other than Ok are
+                    // treated like Except and show the failure notice.
                     UserControl.GetSubscribeStatus(true, delegate(UserControl.GET_SUBSCRIBE_STATUS_RESULT r2)
                     {
                         switch (r2)
@@ -1002,6 +1002,8 @@ namespace com.quaretra.superstar.app.popup
                                 OnBuyIAPResult(result, list);
                                 break;
                             case UserControl.GET_SUBSCRIBE_STATUS_RESULT.Except:
+                            default:
+                                LoadingIndicator.Complete();
                                 BuyFailedByExcept();
                                 break;
                         }
