@@ -210,8 +210,7 @@ namespace com.quaretra.superstar.app.control.contents
 							}
 							// The reward slot is inserted right after the header and before the
 							// musics. RewardQuantity.Value throws if the quantity is null.
-							var aaa = new Slot(CATEGORY.Chapter, TYPE.Reward, new FoldableRewardData(header, reward, chapData.RewardQuantity.Value));
-							DisplayList.Add(aaa);
+							DisplayList.Add(new Slot(CATEGORY.Chapter, TYPE.Reward, new FoldableRewardData(header, reward, chapData.RewardQuantity.Value)));
 						}
 						for (int j = 0; j < displayedMusics.Count; j++)
 						{
