@@ -567,7 +567,7 @@ namespace com.quaretra.superstar.app.view.main
 						// length is restored between builds so one builder is reused.
 						stringBuilder.Length = "s".Length;
 						stringBuilder.Append(item.slot + 1);
-						var girl = stringBuilder.Length;
+						var prefixLength = stringBuilder.Length;
 						var anims = item.animation;
 						// Twelve animation entries are needed. With fewer, every frame uses
 						// animation 1.
@@ -575,29 +575,29 @@ namespace com.quaretra.superstar.app.view.main
 						{
 							var index = 0;
 							var a1 = stringBuilder.Append(anims[index++] + 1).ToString();
-							stringBuilder.Length = girl;
+							stringBuilder.Length = prefixLength;
 							var a2 = stringBuilder.Append(anims[index++] + 1).ToString();
-							stringBuilder.Length = girl;
+							stringBuilder.Length = prefixLength;
 							var a3 = stringBuilder.Append(anims[index++] + 1).ToString();
-							stringBuilder.Length = girl;
+							stringBuilder.Length = prefixLength;
 							var a4 = stringBuilder.Append(anims[index++] + 1).ToString();
-							stringBuilder.Length = girl;
+							stringBuilder.Length = prefixLength;
 							var a5 = stringBuilder.Append(anims[index++] + 1).ToString();
-							stringBuilder.Length = girl;
+							stringBuilder.Length = prefixLength;
 							var a6 = stringBuilder.Append(anims[index++] + 1).ToString();
-							stringBuilder.Length = girl;
+							stringBuilder.Length = prefixLength;
 							var a7 = stringBuilder.Append(anims[index++] + 1).ToString();
-							stringBuilder.Length = girl;
+							stringBuilder.Length = prefixLength;
 							var a8 = stringBuilder.Append(anims[index++] + 1).ToString();
-							stringBuilder.Length = girl;
+							stringBuilder.Length = prefixLength;
 							var a9 = stringBuilder.Append(anims[index++] + 1).ToString();
-							stringBuilder.Length = girl;
+							stringBuilder.Length = prefixLength;
 							var a10 = stringBuilder.Append(anims[index++] + 1).ToString();
-							stringBuilder.Length = girl;
+							stringBuilder.Length = prefixLength;
 							var a11 = stringBuilder.Append(anims[index++] + 1).ToString();
-							stringBuilder.Length = girl;
+							stringBuilder.Length = prefixLength;
 							var a12 = stringBuilder.Append(anims[index++] + 1).ToString();
-							stringBuilder.Length = girl;
+							stringBuilder.Length = prefixLength;
 							Renderer.SetupSpecialNoteAnimations(
 									item.slot,
 									a1,
@@ -617,7 +617,7 @@ namespace com.quaretra.superstar.app.view.main
 						else
 						{
 							var a1 = stringBuilder.Append(1).ToString();
-							stringBuilder.Length = girl;
+							stringBuilder.Length = prefixLength;
 							Renderer.SetupSpecialNoteAnimations(
 									item.slot,
 									a1,
