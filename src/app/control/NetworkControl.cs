@@ -110,7 +110,7 @@ public static class NetworkControl {
 		CheckServerUrl ();
 		do {
 			//--- 이벤트 받을수 있도록 대기
-			yield return (int)0;
+			yield return 0;
 			//--- 종료 체크
 			if(CancellableSignal.IsCanceled(signal)) yield break;
 		} while(!ServerUrlChecked);
@@ -126,7 +126,7 @@ public static class NetworkControl {
 		CheckServerStatus ();
 		do {
 			//--- 이벤트 받을수 있도록 대기
-			yield return (int)0;
+			yield return 0;
 			//--- 종료 체크
 			if(CancellableSignal.IsCanceled(signal)) yield break;
 		} while(ServerState == SERVER_STATE.Unknwon);
