@@ -565,10 +565,10 @@ namespace com.quaretra.superstar.app.control.contents {
                     starCount += (short)((int)record.easyScoreGrade.Value + 1);
 
                 if (record.normalScoreGrade.HasValue)
-                    starCount += (short)((int)record.normalScoreGrade.Value - (int)3 + 1);
+                    starCount += (short)((int)record.normalScoreGrade.Value - (int)ScoreGrade.NORMAL_ONE_STAR + 1);
 
                 if (record.hardScoreGrade.HasValue)
-                    starCount += (short)((int)record.hardScoreGrade.Value - (int)6 + 1);
+                    starCount += (short)((int)record.hardScoreGrade.Value - (int)ScoreGrade.HARD_ONE_STAR + 1);
             }
 			
 			return starCount;
@@ -593,12 +593,12 @@ namespace com.quaretra.superstar.app.control.contents {
             else if (difficult == Difficult.NORMAL)
 			{
 				if (record.normalScoreGrade != null)
-					return (short)((int)record.normalScoreGrade.Value - (int)3 + 1);
+					return (short)((int)record.normalScoreGrade.Value - (int)ScoreGrade.NORMAL_ONE_STAR + 1);
 			}
 			else
 			{
 				if (record.hardScoreGrade != null)
-					return (short)((int)record.hardScoreGrade.Value - (int)6 + 1);
+					return (short)((int)record.hardScoreGrade.Value - (int)ScoreGrade.HARD_ONE_STAR + 1);
 			}
 
 			return 0;
