@@ -80,12 +80,12 @@ namespace com.quaretra.superstar.app.scene
 			MainView.AddEvent(17, delegate(int _evt, GameObject _go) { OnRecommand(); });
 			MainView.AddEvent(18, delegate(int _evt, GameObject _go) { OnIntensifyTry(); });
 			
-			ObserverMap.Regist(101, UpdateCardEquip);
-			ObserverMap.Regist(102, UpdateCardEquip);
-			ObserverMap.Regist(103, UpdateCardGet);
-			ObserverMap.Regist(104, UpdateCardSell);
-			ObserverMap.Regist(105, UpdateCardCount);
-			ObserverMap.Regist(106, UpdateCardMaxCount);
+			ObserverMap.Regist((int)Define.VIEW_EVENT.CardEquip, UpdateCardEquip);
+			ObserverMap.Regist((int)Define.VIEW_EVENT.CardUnequip, UpdateCardEquip);
+			ObserverMap.Regist((int)Define.VIEW_EVENT.CardGet, UpdateCardGet);
+			ObserverMap.Regist((int)Define.VIEW_EVENT.CardSell, UpdateCardSell);
+			ObserverMap.Regist((int)Define.VIEW_EVENT.CardCount, UpdateCardCount);
+			ObserverMap.Regist((int)Define.VIEW_EVENT.CardMaxCount, UpdateCardMaxCount);
 
 			//////////
 
@@ -447,12 +447,12 @@ namespace com.quaretra.superstar.app.scene
 		protected override void OnClose()
 		{
 			SceneControl.IsUpdateGC = true;
-			ObserverMap.Unregist(101, UpdateCardEquip);
-			ObserverMap.Unregist(102, UpdateCardEquip);
-			ObserverMap.Unregist(103, UpdateCardGet);
-			ObserverMap.Unregist(104, UpdateCardSell);
-			ObserverMap.Unregist(105, UpdateCardCount);
-			ObserverMap.Unregist(106, UpdateCardMaxCount);
+			ObserverMap.Unregist((int)Define.VIEW_EVENT.CardEquip, UpdateCardEquip);
+			ObserverMap.Unregist((int)Define.VIEW_EVENT.CardUnequip, UpdateCardEquip);
+			ObserverMap.Unregist((int)Define.VIEW_EVENT.CardGet, UpdateCardGet);
+			ObserverMap.Unregist((int)Define.VIEW_EVENT.CardSell, UpdateCardSell);
+			ObserverMap.Unregist((int)Define.VIEW_EVENT.CardCount, UpdateCardCount);
+			ObserverMap.Unregist((int)Define.VIEW_EVENT.CardMaxCount, UpdateCardMaxCount);
 		}
 		
 		protected override void OnUpdate()

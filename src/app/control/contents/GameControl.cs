@@ -1006,7 +1006,7 @@ namespace com.quaretra.superstar.app.control.contents {
 				if (handle.isSucceed) {
 					var ps = ProvideControl.CreateList(list);
 					
-					ObserverMap.NotifyObservers (505, null);
+					ObserverMap.NotifyObservers ((int)Define.VIEW_EVENT.EventPlayCount, null);
 					
 					if (callback != null) {
 						callback(COMPLETESTAGE_RESULT.Ok, ps);

@@ -234,8 +234,8 @@ namespace com.quaretra.superstar.app.control.contents
 				CardMap.Add(cardItem.ObjectID, cardItem);
 			}
 			
-			ObserverMap.NotifyObservers(103, null);
-			ObserverMap.NotifyObservers(105, null);
+			ObserverMap.NotifyObservers((int)Define.VIEW_EVENT.CardGet, null);
+			ObserverMap.NotifyObservers((int)Define.VIEW_EVENT.CardCount, null);
 			
 			// Runs after the new cards are in CardMap, so the new-mark check sees them.
 			CardListCompare();
@@ -647,7 +647,7 @@ namespace com.quaretra.superstar.app.control.contents
 				}
 				
 				UserControl.RhythmPoint -= priceSum;
-				ObserverMap.NotifyObservers(504, priceSum);
+				ObserverMap.NotifyObservers((int)Define.VIEW_EVENT.EventConsumeRhythmPoint, priceSum);
 				
 				for(int i = 0; i < cardIntensify.result.Length; i++)
 				{
@@ -658,7 +658,7 @@ namespace com.quaretra.superstar.app.control.contents
 						CardMap.Remove(materialCardItems[i].ObjectID);
 					}
 				}
-				ObserverMap.NotifyObservers(105, null);
+				ObserverMap.NotifyObservers((int)Define.VIEW_EVENT.CardCount, null);
 				
 				var cardItem = FindToCardItem(cardIntensify.card.objectID);
 				if(cardItem != null)
@@ -708,8 +708,8 @@ namespace com.quaretra.superstar.app.control.contents
 							// sale.
 							UserControl.RhythmPoint += cardItem.SellPrice;
 							CardMap.Remove(cardItem.ObjectID);
-							ObserverMap.NotifyObservers(104, cardItem);
-							ObserverMap.NotifyObservers(105, null);
+							ObserverMap.NotifyObservers((int)Define.VIEW_EVENT.CardSell, cardItem);
+							ObserverMap.NotifyObservers((int)Define.VIEW_EVENT.CardCount, null);
 							if(callback != null) callback(SELL_RESULT.Ok);
 						}
 						else
@@ -978,7 +978,7 @@ namespace com.quaretra.superstar.app.control.contents
 					CardItemList[index].IsEquip = true;
 					
 					BonusCheck(ci.Card.ThemeCode);
-					ObserverMap.NotifyObservers(101, ci.ObjectID);
+					ObserverMap.NotifyObservers((int)Define.VIEW_EVENT.CardEquip, ci.ObjectID);
 				}
 			}
 			
@@ -993,7 +993,7 @@ namespace com.quaretra.superstar.app.control.contents
 					CardItemList[index].IsEquip = false;
 					CardItemList[index] = null;
 					BonusCheck(ci.Card.ThemeCode);
-					ObserverMap.NotifyObservers(102, ci.ObjectID);
+					ObserverMap.NotifyObservers((int)Define.VIEW_EVENT.CardUnequip, ci.ObjectID);
 				}
 			}
 			

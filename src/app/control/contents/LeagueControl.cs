@@ -501,8 +501,8 @@ namespace com.quaretra.superstar.app.control.contents
 
                     // Observers 219 and 218 are told after the new standings and IsReward are in
                     // place, so their handlers read current data.
-                    ObserverMap.NotifyObservers(219, null);
-                    ObserverMap.NotifyObservers(218, null);
+                    ObserverMap.NotifyObservers((int)Define.VIEW_EVENT.League, null);
+                    ObserverMap.NotifyObservers((int)Define.VIEW_EVENT.Emblem, null);
                     if (callback != null) { callback(LEAGUE_GET_RANK_RESULT.Ok); }
                 }
                 else

@@ -83,11 +83,11 @@ namespace com.quaretra.superstar.app.control.contents
             // Each notification id is paired with one handler, and Close must unregister exactly
             // the same pairs. Ids 503 and 504 are listed out of numeric order, so keep the pairing
             // and not the numbers when editing.
-            ObserverMap.Regist(501, OnUpdatePurchaseDiamond);
-            ObserverMap.Regist(502, OnUpdatePurchaseRhythmPoint);
-            ObserverMap.Regist(504, OnUpdateConsumeRhythmPoint);
-            ObserverMap.Regist(503, OnUpdateConsumeDiamond);
-            ObserverMap.Regist(505, OnUpdatePlayCount);
+            ObserverMap.Regist((int)Define.VIEW_EVENT.EventPurchaseDiamond, OnUpdatePurchaseDiamond);
+            ObserverMap.Regist((int)Define.VIEW_EVENT.EventPurchaseRhythmPoint, OnUpdatePurchaseRhythmPoint);
+            ObserverMap.Regist((int)Define.VIEW_EVENT.EventConsumeRhythmPoint, OnUpdateConsumeRhythmPoint);
+            ObserverMap.Regist((int)Define.VIEW_EVENT.EventConsumeDiamond, OnUpdateConsumeDiamond);
+            ObserverMap.Regist((int)Define.VIEW_EVENT.EventPlayCount, OnUpdatePlayCount);
         }
 
         /// <summary>
@@ -151,11 +151,11 @@ namespace com.quaretra.superstar.app.control.contents
                 IsOpened = false;
                 EventList = null;
 
-                ObserverMap.Unregist(501, OnUpdatePurchaseDiamond);
-                ObserverMap.Unregist(502, OnUpdatePurchaseRhythmPoint);
-                ObserverMap.Unregist(504, OnUpdateConsumeRhythmPoint);
-                ObserverMap.Unregist(503, OnUpdateConsumeDiamond);
-                ObserverMap.Unregist(505, OnUpdatePlayCount);
+                ObserverMap.Unregist((int)Define.VIEW_EVENT.EventPurchaseDiamond, OnUpdatePurchaseDiamond);
+                ObserverMap.Unregist((int)Define.VIEW_EVENT.EventPurchaseRhythmPoint, OnUpdatePurchaseRhythmPoint);
+                ObserverMap.Unregist((int)Define.VIEW_EVENT.EventConsumeRhythmPoint, OnUpdateConsumeRhythmPoint);
+                ObserverMap.Unregist((int)Define.VIEW_EVENT.EventConsumeDiamond, OnUpdateConsumeDiamond);
+                ObserverMap.Unregist((int)Define.VIEW_EVENT.EventPlayCount, OnUpdatePlayCount);
             }
         }
 
