@@ -39,7 +39,7 @@ namespace com.quaretra.superstar.app.view.main {
 
 		void OnBack(GameObject go) {
 			GroupPanelView.AutoScrollPage = false;
-			DoEvent(10001, go);
+			DoEvent((int)Define.EVENT.Back, go);
 		}
 		void OnInventory(GameObject go) {
 			GroupPanelView.AutoScrollPage = false;

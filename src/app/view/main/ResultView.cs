@@ -101,7 +101,7 @@ namespace com.quaretra.superstar.app.view.main {
 		}
 
 		private void OnBack(GameObject go) {
-			DoEvent(10001, go);
+			DoEvent((int)Define.EVENT.Back, go);
 		} private void OnCard(GameObject go) {
 			DoEvent((int)EVENT.Card, go);
 		} private void OnNote(GameObject go) {

@@ -48,7 +48,7 @@ namespace com.quaretra.superstar.app.view.main {
 		}
 
 		void OnBack(UnityEngine.GameObject go) {
-			DoEvent(10001, go);
+			DoEvent((int)Define.EVENT.Back, go);
 		}
 		void OnRefreshGem(UnityEngine.GameObject go) {
 		}
