@@ -11,6 +11,7 @@ using com.quaretra.superstar.app.view;
 using com.quaretra.superstar.app.popup;
 using com.quaretra.superstar.app.scene;
 using com.quaretra.superstar.app.control.contents;
+using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.control
 {
@@ -192,8 +193,8 @@ namespace com.quaretra.superstar.app.control
 		{
 			Dictionary<string, string> keyValues = UriQuery.ParseKeyValues(query);
 			ShopPopup.Params popParams = new ShopPopup.Params();
-			popParams.icon = LocaleControl.GetString(60101001);
-			popParams.title = LocaleControl.GetString(60102001);
+			popParams.icon = LocaleControl.GetString(LocaleCodes.SHOP_POP_ICON);
+			popParams.title = LocaleControl.GetString(LocaleCodes.SHOP_POP_TITLE);
 
 			// A type that matches none of these leaves popParams.type at its default and still
 			// opens the shop. A missing "type" key throws.
@@ -271,8 +272,8 @@ namespace com.quaretra.superstar.app.control
 		static void OpenSignupPopup(string query, Action<URI_RESULT> callback)
 		{
 			SignUpPopup.Params popParams = new SignUpPopup.Params();
-			popParams.icon = LocaleControl.GetString(110401001);
-			popParams.title = LocaleControl.GetString(110402001);
+			popParams.icon = LocaleControl.GetString(LocaleCodes.SIGN_UP_POP_ICON);
+			popParams.title = LocaleControl.GetString(LocaleCodes.SIGN_UP_POP_TITLE);
 			popParams.loginCallback = delegate
 			{
 

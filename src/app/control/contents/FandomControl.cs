@@ -2096,7 +2096,7 @@ namespace com.quaretra.superstar.app.control.contents
                     if(string.IsNullOrEmpty(msg) == true) {
                         // An empty message shows a localized default text. The setter still stores
                         // the raw value.
-                        msg = LocaleControl.GetString(140113004);
+                        msg = LocaleControl.GetString(LocaleCodes.FANDOM_INFO_POP_TEXT_DEFAULT_MESSAGE);
                     }
                     return msg;
                 }
@@ -2297,13 +2297,13 @@ namespace com.quaretra.superstar.app.control.contents
                     string role = null;
                     switch(Role) {
                     case FandomMemberType.MEMBER:
-                        role = LocaleControl.GetString(140113001);
+                        role = LocaleControl.GetString(LocaleCodes.FANDOM_INFO_POP_TEXT_ROLE_MEMBER);
                         break;
                     case FandomMemberType.STAFF:
-                        role = LocaleControl.GetString(140113002);
+                        role = LocaleControl.GetString(LocaleCodes.FANDOM_INFO_POP_TEXT_ROLE_STAFF);
                         break;
                     case FandomMemberType.MASTER:
-                        role = LocaleControl.GetString(140113003);
+                        role = LocaleControl.GetString(LocaleCodes.FANDOM_INFO_POP_TEXT_ROLE_MASTER);
                         break;
                     }
                     return role;

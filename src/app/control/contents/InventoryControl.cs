@@ -7,6 +7,7 @@ using com.quaretra.superstar.app.control.based;
 using dataAccount = com.quaretra.superstar.client.model.account;
 using dataType = com.quaretra.superstar.client.model.type;
 using com.quaretra.superstar.app.util;
+using com.quaretra.superstar.client.model.type;
 using network = com.quaretra.superstar.client.Client;
 
 namespace com.quaretra.superstar.app.control.contents
@@ -460,7 +461,7 @@ namespace com.quaretra.superstar.app.control.contents
 		{
 			get
 			{
-				var host = LocaleControl.GetString(51023002); //host
+				var host = LocaleControl.GetString(LocaleCodes.CARD_INTENSIFY_POP_TEXT_SUCCEED); //host
 				var path = AssetControl.MakeIntensifySucceed(LocaleControl.LanguageData); //path 
 				return new WWWFile.DownloadPath(host, path, UriQuery.ParseSimple(host), false);
 			}
@@ -470,7 +471,7 @@ namespace com.quaretra.superstar.app.control.contents
         {
             get
             {
-                var host = LocaleControl.GetString(51023003); //host
+                var host = LocaleControl.GetString(LocaleCodes.CARD_INTENSIFY_POP_TEXT_SUCCEED_R); //host
                 var path = AssetControl.MakeIntensifySucceed_R(LocaleControl.LanguageData); //path 
                 return new WWWFile.DownloadPath(host, path, UriQuery.ParseSimple(host), false);
             }
@@ -480,7 +481,7 @@ namespace com.quaretra.superstar.app.control.contents
 		{
 			get
 			{
-				var host = LocaleControl.GetString(51023001); //host
+				var host = LocaleControl.GetString(LocaleCodes.CARD_INTENSIFY_POP_TEXT_FAILED); //host
 				var path = AssetControl.MakeIntensifyFailed(LocaleControl.LanguageData); //path 
 				return new WWWFile.DownloadPath(host, path, UriQuery.ParseSimple(host), false);
 			}

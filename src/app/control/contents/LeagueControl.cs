@@ -117,7 +117,7 @@ namespace com.quaretra.superstar.app.control.contents
         public static FastArray<Ranking> RankingList { get; private set; }
         public static Ranking MyRanking { get; private set; }
 
-        public static String TitleText { get { return LocaleControl.GetString(30203001); } }
+        public static String TitleText { get { return LocaleControl.GetString(LocaleCodes.LOBBY_LEAGUE_DAILY_TITLE_TEXT); } }
         public static Boolean IsReward { get; private set; }
 
         public static List<LeagueDailyRewardControl.Data> GetRewardDatas()
@@ -388,7 +388,7 @@ namespace com.quaretra.superstar.app.control.contents
         public static String ClassName { get; private set; }
         public static Color32 ClassColor { get; private set; }
 
-        public static String TitleText { get { return LocaleControl.GetString(30203002); } }
+        public static String TitleText { get { return LocaleControl.GetString(LocaleCodes.LOBBY_LEAGUE_WEEKLY_TITLE_TEXT); } }
         public static Boolean IsReward { get; private set; }
 
         public static List<LeagueWeeklyRewardControl.Data> GetRewardDatas()

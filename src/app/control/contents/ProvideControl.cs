@@ -579,10 +579,10 @@ namespace com.quaretra.superstar.app.control.contents
 				{
 					// 카드가 가득 찼으면 출력
 					Popup.Params _Params = new Popup.Params();
-					_Params.icon = LocaleControl.GetString(100601001);
-					_Params.title = LocaleControl.GetString(100602001);
-					_Params.message = LocaleControl.GetString(100603001);
-					_Params.btnOkText = LocaleControl.GetString(100604001);// '확인';
+					_Params.icon = LocaleControl.GetString(LocaleCodes.REWARD_INVEN_FULL_POP_ICON);
+					_Params.title = LocaleControl.GetString(LocaleCodes.REWARD_INVEN_FULL_POP_TITLE);
+					_Params.message = LocaleControl.GetString(LocaleCodes.REWARD_INVEN_FULL_POP_MSG);
+					_Params.btnOkText = LocaleControl.GetString(LocaleCodes.REWARD_INVEN_FULL_POP_BTN1);// '확인';
 					_Params.texture = InventoryControl.InvenFullTexture;
 					_Params.textureMakePixelPerfect = true;
 					Popup.Open("Popup_Card_Full", _Params, delegate(Popup pop2, Popup.Result btn2) { 

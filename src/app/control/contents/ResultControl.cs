@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using com.quaretra.superstar.app.view;
+using com.quaretra.superstar.client.model.type;
 
 #pragma warning disable 0168
 #pragma warning disable 1591
@@ -22,7 +23,7 @@ namespace com.quaretra.superstar.app.control.contents
 			{
 				// The URL is a locale string, and the local path depends on the current language,
 				// so each language caches its own file.
-				string _NoteTitleImageURL = LocaleControl.GetString( 100703015 );
+				string _NoteTitleImageURL = LocaleControl.GetString( LocaleCodes.RESULT_TEXT_NOTE_TITLE );
 				string _NoteTitleImagePath = AssetControl.MakeResultNoteTitle( LocaleControl.LanguageData );
 				return new WWWFile.DownloadPath( _NoteTitleImageURL, _NoteTitleImagePath, UriQuery.ParseSimple( _NoteTitleImageURL ), false );
 			}
@@ -31,7 +32,7 @@ namespace com.quaretra.superstar.app.control.contents
 		{
 			get
 			{
-				string _OverImageURL = LocaleControl.GetString( 100703018 );
+				string _OverImageURL = LocaleControl.GetString( LocaleCodes.RESULT_TEXT_CLEARED );
 				string _OverImagePath = AssetControl.MakeResultCleared( LocaleControl.LanguageData );
 				return new WWWFile.DownloadPath( _OverImageURL, _OverImagePath, UriQuery.ParseSimple( _OverImageURL ), false );
 			}
@@ -40,7 +41,7 @@ namespace com.quaretra.superstar.app.control.contents
 		{
 			get
 			{
-				string _FinishImageURL = LocaleControl.GetString( 100703019 );
+				string _FinishImageURL = LocaleControl.GetString( LocaleCodes.RESULT_TEXT_FAILED );
 				string _FinishImagePath = AssetControl.MakeResultFailed( LocaleControl.LanguageData );
 				return new WWWFile.DownloadPath( _FinishImageURL, _FinishImagePath, UriQuery.ParseSimple( _FinishImageURL ), false );
 			}

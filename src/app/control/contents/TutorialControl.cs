@@ -115,9 +115,9 @@ namespace com.quaretra.superstar.app.control.contents
 							{
 								ProvideControl.Clear();
 								ProvideControl.AddRewards( list );
-								String title = LocaleControl.GetString(60201001) ;
-								String msg   = LocaleControl.GetString(60202001) ;
-								String btn   = LocaleControl.GetString(60204001) ;
+								String title = LocaleControl.GetString(LocaleCodes.BUY_SHOP_POP_ICON) ;
+								String msg   = LocaleControl.GetString(LocaleCodes.BUY_SHOP_POP_TITLE) ;
+								String btn   = LocaleControl.GetString(LocaleCodes.BUY_SHOP_POP_BTN1) ;
 								ProvideControl.AddParams(new ProvideControl.Params(ProvideControl.TYPE.All, title, msg, btn) );
 								ProvideControl.Open(delegate {
 								});
@@ -240,9 +240,9 @@ namespace com.quaretra.superstar.app.control.contents
 									ProvideControl.Clear();
 									ProvideControl.AddRewards( provideList );
 
-									String title = LocaleControl.GetString(120101001) ;
-									String msg   = LocaleControl.GetString(120102001) ;
-									String btn   = LocaleControl.GetString(120104001) ;
+									String title = LocaleControl.GetString(LocaleCodes.OPEN_CARD_POP_ICON) ;
+									String msg   = LocaleControl.GetString(LocaleCodes.OPEN_CARD_POP_TITLE) ;
+									String btn   = LocaleControl.GetString(LocaleCodes.OPEN_CARD_POP_BTN1) ;
 									    ProvideControl.AddParams(new ProvideControl.Params(ProvideControl.TYPE.Card, title, msg, btn) );
 									
 									
@@ -252,10 +252,10 @@ namespace com.quaretra.superstar.app.control.contents
 									if(Step == TutorialStep.ONE_BOA_NORMAL_CARD_PACK_1) 
 									{
 										Popup.Params param = new Popup.Params();
-										param.icon = LocaleControl.GetString(60301001);
-										param.title =  LocaleControl.GetString(60302001);
-										param.message = LocaleControl.GetString(60303001);
-										param.btnOkText = LocaleControl.GetString(60304001);
+										param.icon = LocaleControl.GetString(LocaleCodes.SUCCEED_BUY_POP_ICON);
+										param.title =  LocaleControl.GetString(LocaleCodes.SUCCEED_BUY_POP_TITLE);
+										param.message = LocaleControl.GetString(LocaleCodes.SUCCEED_BUY_POP_MSG);
+										param.btnOkText = LocaleControl.GetString(LocaleCodes.SUCCEED_BUY_POP_BTN1);
 										
 										// Closing the notice opens the shop only if the shop popup
 										// exists; otherwise nothing follows.
