@@ -289,7 +289,7 @@ namespace com.quaretra.superstar.app.popup
             {
                 param.menuDatas[i] = new view.EventMenu.Param();
                 // Event numbers are shown from 1, so Data.Index 0 is labelled with a suffix of 1.
-                param.menuDatas[i].eventName = string.Format(Locale.GetString(140044001) + "{0}", PromotionControl.EventList[i].Data.Index + 1);
+                param.menuDatas[i].eventName = string.Format(Locale.GetString(LocaleCodes.EVENT_TAB_BTN) + "{0}", PromotionControl.EventList[i].Data.Index + 1);
                 param.menuDatas[i].ing = PromotionControl.EventList[i].isIng;
                 param.menuDatas[i].receipt = PromotionControl.EventList[i].IsReceipt;
                 param.menuDatas[i].allGet = PromotionControl.EventList[i].isAllGet;
@@ -301,7 +301,7 @@ namespace com.quaretra.superstar.app.popup
 
             // The localized format takes eight arguments: month, day, hour and minute of the
             // start, then the same four for the end.
-            param.date = string.Format(Locale.GetString(140013001), awardItem.Data.StartTime.Month, awardItem.Data.StartTime.Day, awardItem.Data.StartTime.Hour, awardItem.Data.StartTime.Minute,
+            param.date = string.Format(Locale.GetString(LocaleCodes.EVENT_TIME_TEXT), awardItem.Data.StartTime.Month, awardItem.Data.StartTime.Day, awardItem.Data.StartTime.Hour, awardItem.Data.StartTime.Minute,
                                                                     awardItem.Data.EndTime.Month, awardItem.Data.EndTime.Day, awardItem.Data.EndTime.Hour, awardItem.Data.EndTime.Minute);
 
             param.state = string.Format(awardItem.Data.TargetText, awardItem.Value);
@@ -397,9 +397,9 @@ namespace com.quaretra.superstar.app.popup
 
                             ProvideControl.Clear();
                             ProvideControl.AddRewards(list);
-                            string title = Locale.GetString(140041001);
-                            string titl1 = Locale.GetString(140032001);
-                            string titl2 = Locale.GetString(140034001);
+                            string title = Locale.GetString(LocaleCodes.EVENT_ICON);
+                            string titl1 = Locale.GetString(LocaleCodes.EVENT_REWARD_POPUP_TITLE);
+                            string titl2 = Locale.GetString(LocaleCodes.EVENT_REWARD_POPUP_BTN1);
                             ProvideControl.AddParams(new ProvideControl.Params(ProvideControl.TYPE.All, title, titl1, titl2, null, -1, null));
 
                             // This popup is hidden while the reward screen is open and shown again

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using com.quaretra.superstar.app.view;
 using com.quaretra.superstar.app.control;
+using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.popup {
 	/// <summary>
@@ -154,7 +155,7 @@ namespace com.quaretra.superstar.app.popup {
 			// 通常カードパック開封レイアウトを表示
 			this.State = CardGetPopup.STATE.Back;
 			Params p = ParamBuffer as Params;
-			string str = LocaleControl.GetString(120103001);
+			string str = LocaleControl.GetString(LocaleCodes.OPEN_CARD_POP_TEXT_TOUCHPACK);
 			this.CardPackOpenNormal.RefreshPackInfo(p.packSpriteIndex,str);
 			this.CardPackOpenNormal.Open(OnNext);
 		}
@@ -163,7 +164,7 @@ namespace com.quaretra.superstar.app.popup {
 			// プレミアムカードパック開封レイアウトを表示
 			this.State = CardGetPopup.STATE.Back;
 			Params p = ParamBuffer as Params;
-			string str = LocaleControl.GetString(120103001);
+			string str = LocaleControl.GetString(LocaleCodes.OPEN_CARD_POP_TEXT_TOUCHPACK);
 			this.CardPackOpenPremium.RefreshPackInfo(p.packSpriteIndex,str);
 			this.CardPackOpenPremium.Open(OnNext);
 		}

@@ -74,25 +74,25 @@ namespace com.quaretra.superstar.app.popup
 			// null selectCardItem would throw here.
 			if (this.IsRLayout)
 			{
-				BtnTry.Text = LocaleControl.GetString(50504003);
+				BtnTry.Text = LocaleControl.GetString(LocaleCodes.CARD_INTENSIFY_BTN_RATINGUP);
 			}
 			else
 			{
 				if (!param.selectCardItem.IsMaxLevel)
 				{
-					BtnTry.Text = LocaleControl.GetString(120204004);
+					BtnTry.Text = LocaleControl.GetString(LocaleCodes.CARD_INTENSIFY_POP_BTN_POWERUP);
 					((UIWidget)this.BtnTry.Box.sprite).color = SSColor.RGB_0_183_238;
 				}
 				else
 				{
-					BtnTry.Text = LocaleControl.GetString(120204005);
+					BtnTry.Text = LocaleControl.GetString(LocaleCodes.CARD_INTENSIFY_POP_BTN_UPGRADE);
 					((UIWidget)this.BtnTry.Box.sprite).color = SSColor.RGB_0_226_133;
 				}
 			}
 			UIWidgetExtension.SetTexture(Succeed, param.succeedPath);
 			UIWidgetExtension.SetTexture(Failed, param.failedPath);
 
-			RewardHeader.text = LocaleControl.GetString(51013001);
+			RewardHeader.text = LocaleControl.GetString(LocaleCodes.CARD_INTENSIFY_POP_TEXT_REWARD_HEADER);
 
 			State = CardIntensifyPopup.STATE.Arrow;
 			MaterialIndex = 0;
@@ -193,10 +193,10 @@ namespace com.quaretra.superstar.app.popup
 			Hide();
 
 			Popup.Params param = new Popup.Params();
-			param.icon = LocaleControl.GetString(60401001);
-			param.title = LocaleControl.GetString(60402001);
-			param.message = LocaleControl.GetString(60403002);
-			param.btnOkText = LocaleControl.GetString(60404001);
+			param.icon = LocaleControl.GetString(LocaleCodes.FAILED_BUY_POP_ICON);
+			param.title = LocaleControl.GetString(LocaleCodes.FAILED_BUY_POP_TITLE);
+			param.message = LocaleControl.GetString(LocaleCodes.FAILED_BUY_POP_MSG_GOLDS);
+			param.btnOkText = LocaleControl.GetString(LocaleCodes.FAILED_BUY_POP_BTN1);
 			Open("Popup_Notice_1Btn", param, (pop, btn) =>
 			{
 				ret.isNotEnough = true;
@@ -228,12 +228,12 @@ namespace com.quaretra.superstar.app.popup
 			if (MaterialIndex < ResultContext.Count)
 			{
 				IsNext = true;
-				BtnOkText = LocaleControl.GetString(120204003);
+				BtnOkText = LocaleControl.GetString(LocaleCodes.CARD_INTENSIFY_POP_BTN_NEXT);
 			}
 			else
 			{
 				IsNext = false;
-				BtnOkText = LocaleControl.GetString(120204001);
+				BtnOkText = LocaleControl.GetString(LocaleCodes.CARD_INTENSIFY_POP_BTN1);
 			}
 		}
 

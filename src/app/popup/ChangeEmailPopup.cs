@@ -46,16 +46,16 @@ namespace com.quaretra.superstar.app.popup
 				throw new Exception("BAD LOGIC");
 			}
 
-			EmailOldHeader.text = LocaleControl.GetString(111003001);
+			EmailOldHeader.text = LocaleControl.GetString(LocaleCodes.CHANGE_EMAIL_POP_TEXT_EMAIL_OLD_HEADER);
 			EmailOldText.text = LoginControl.AccountCode;
 
 			EmailInput.text = string.Empty;
-			EmailHeader.text = LocaleControl.GetString(111003002);
-			EmailDummy.text = LocaleControl.GetString(111803001);
+			EmailHeader.text = LocaleControl.GetString(LocaleCodes.CHANGE_EMAIL_POP_TEXT_EMAIL_HEADER);
+			EmailDummy.text = LocaleControl.GetString(LocaleCodes.EXAMPLE_TEXT_EMAIL);
 
 			PWInput.text = string.Empty;
-			PWHeader.text = LocaleControl.GetString(111003003);
-			PWDummy.text = LocaleControl.GetString(111803002);
+			PWHeader.text = LocaleControl.GetString(LocaleCodes.CHANGE_EMAIL_POP_TEXT_PASSWORD_HEADER);
+			PWDummy.text = LocaleControl.GetString(LocaleCodes.EXAMPLE_TEXT_PASSWORD);
 
 			Params param = (Params)ParamBuffer;
 			BtnChange.Text = param.btnChangeText;
@@ -81,7 +81,7 @@ namespace com.quaretra.superstar.app.popup
 
 			if (EmailInput.text.IsValidEmail() == false)
 			{
-				Verify.text = LocaleControl.GetString(111703002);
+				Verify.text = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_EMAIL_NOT_VALID);
 				BtnChange.IsEnable = false;
 				EmailHeader.color = SignUpPopup.LabelColorInvalid;
 				return;
@@ -99,7 +99,7 @@ namespace com.quaretra.superstar.app.popup
 
 			if (PWInput.text.IsValidLengthEx(min, max) == false)
 			{
-				Verify.text = LocaleControl.GetString(111703004);
+				Verify.text = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_PASSWORD_LENGTH_NOT_VALID);
 				BtnChange.IsEnable = false;
 				PWHeader.color = SignUpPopup.LabelColorInvalid;
 				return;

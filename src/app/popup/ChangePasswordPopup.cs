@@ -2,6 +2,7 @@ using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.view;
 using System;
 using UnityEngine;
+using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.popup
 {
@@ -38,16 +39,16 @@ namespace com.quaretra.superstar.app.popup
 			base.OnBuild();
 
 			PWInput.text = string.Empty;
-			PWHeader.text = LocaleControl.GetString(111303001);
-			PWDummy.text = LocaleControl.GetString(111803002);
+			PWHeader.text = LocaleControl.GetString(LocaleCodes.CHANGE_PASSWORD_POP_TEXT_HEADER);
+			PWDummy.text = LocaleControl.GetString(LocaleCodes.EXAMPLE_TEXT_PASSWORD);
 
 			PWNewInput.text = string.Empty;
-			PWNewHeader.text = LocaleControl.GetString(111303002);
-			PWNewDummy.text = LocaleControl.GetString(111803002);
+			PWNewHeader.text = LocaleControl.GetString(LocaleCodes.CHANGE_PASSWORD_POP_TEXT_NEW_HEADER);
+			PWNewDummy.text = LocaleControl.GetString(LocaleCodes.EXAMPLE_TEXT_PASSWORD);
 
 			PWNewReInput.text = string.Empty;
-			PWNewReHeader.text = LocaleControl.GetString(111303003);
-			PWNewReDummy.text = LocaleControl.GetString(111803002);
+			PWNewReHeader.text = LocaleControl.GetString(LocaleCodes.CHANGE_PASSWORD_POP_TEXT_NEW_RE_HEADER);
+			PWNewReDummy.text = LocaleControl.GetString(LocaleCodes.EXAMPLE_TEXT_PASSWORD);
 
 			Params param = (Params)ParamBuffer;
 			BtnChange.Text = param.btnChangeText;
@@ -75,7 +76,7 @@ namespace com.quaretra.superstar.app.popup
 
 			if (PWInput.text.IsValidLengthEx(min, max) == false)
 			{
-				Verify.text = LocaleControl.GetString(111703005);
+				Verify.text = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_CURRENT_PASSWORD_LENGTH_NOT_VALID);
 				BtnChange.IsEnable = false;
 				PWHeader.color = SignUpPopup.LabelColorInvalid;
 				return;
@@ -83,7 +84,7 @@ namespace com.quaretra.superstar.app.popup
 
 			if (string.IsNullOrEmpty(PWNewInput.text) || string.IsNullOrEmpty(PWNewReInput.text))
 			{
-				Verify.text = LocaleControl.GetString(111703007);
+				Verify.text = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_NEW_PASSWORD_LENGTH_NOT_VALID);
 				BtnChange.IsEnable = false;
 				return;
 			}
@@ -92,7 +93,7 @@ namespace com.quaretra.superstar.app.popup
 			// message.
 			if (PWNewInput.text != PWNewReInput.text)
 			{
-				Verify.text = LocaleControl.GetString(111703006);
+				Verify.text = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_NEW_PASSWORD_NOT_MATCH);
 				BtnChange.IsEnable = false;
 				PWNewHeader.color = SignUpPopup.LabelColorInvalid;
 				PWNewReHeader.color = SignUpPopup.LabelColorInvalid;
@@ -101,7 +102,7 @@ namespace com.quaretra.superstar.app.popup
 
 			if (PWNewInput.text.IsValidLengthEx(min, max) == false || PWNewReInput.text.IsValidLengthEx(min, max) == false)
 			{
-				Verify.text = LocaleControl.GetString(111703007);
+				Verify.text = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_NEW_PASSWORD_LENGTH_NOT_VALID);
 				BtnChange.IsEnable = false;
 				PWNewHeader.color = SignUpPopup.LabelColorInvalid;
 				PWNewReHeader.color = SignUpPopup.LabelColorInvalid;

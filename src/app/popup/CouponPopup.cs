@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Text;
 using System;
+using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.popup
 {
@@ -71,15 +72,15 @@ namespace com.quaretra.superstar.app.popup
 			this.Step2.gameObject.SetActive(false);
 			
 			var texts = new string[] {
-				LocaleControl.GetString(125003001),
-				LocaleControl.GetString(125003002),
-				LocaleControl.GetString(125003003),
+				LocaleControl.GetString(LocaleCodes.COUPON_INPUT_POP_MSG1),
+				LocaleControl.GetString(LocaleCodes.COUPON_INPUT_POP_MSG2),
+				LocaleControl.GetString(LocaleCodes.COUPON_INPUT_POP_MSG3),
 			};
 			for (int i = 0; i < this.Step1_Msg.Length; i++) {
 				this.Step1_Msg[i].text = texts[i];
 			}
 			foreach (var i in this.Step1_InputDummy) {
-				i.text = LocaleControl.GetString(125003004);
+				i.text = LocaleControl.GetString(LocaleCodes.COUPON_INPUT_POP_MSG_DUMMY);
 			}
 			foreach (var i in this.Step1_Input) {
 				i.text = string.Empty;
@@ -87,8 +88,8 @@ namespace com.quaretra.superstar.app.popup
 			// The OK button stays disabled until every box passes validation, because all boxes
 			// were just cleared.
 			this.Step1_BtnOk.IsEnable = false;
-			this.Step1_BtnOk.Text = LocaleControl.GetString(125004001);
-			this.Step1_BtnCancel.Text = LocaleControl.GetString(125004002);
+			this.Step1_BtnOk.Text = LocaleControl.GetString(LocaleCodes.COUPON_INPUT_POP_BTN1);
+			this.Step1_BtnCancel.Text = LocaleControl.GetString(LocaleCodes.COUPON_INPUT_POP_BTN2);
 		}
 		
 		private void ShowStep2(STATE state)
@@ -98,13 +99,13 @@ namespace com.quaretra.superstar.app.popup
 			this.Step2.gameObject.SetActive(true);
 			
 			switch (state) {
-				case STATE.Comfirm:                this.Step2_Msg.text = LocaleControl.GetString(125103001); break;
-				case STATE.AlreadyUsedCoupon:      this.Step2_Msg.text = LocaleControl.GetString(125103002); break;
-				case STATE.NotExistCoupon:         this.Step2_Msg.text = LocaleControl.GetString(125103003); break;
-				case STATE.ExpiredCoupon:          this.Step2_Msg.text = LocaleControl.GetString(125103004); break;
-				case STATE.AlreadyUsedSameCoupon:  this.Step2_Msg.text = LocaleControl.GetString(125103005); break;
+				case STATE.Comfirm:                this.Step2_Msg.text = LocaleControl.GetString(LocaleCodes.COUPON_POP_MSG_COMFIRM); break;
+				case STATE.AlreadyUsedCoupon:      this.Step2_Msg.text = LocaleControl.GetString(LocaleCodes.COUPON_POP_MSG_EXCEPTION1); break;
+				case STATE.NotExistCoupon:         this.Step2_Msg.text = LocaleControl.GetString(LocaleCodes.COUPON_POP_MSG_EXCEPTION2); break;
+				case STATE.ExpiredCoupon:          this.Step2_Msg.text = LocaleControl.GetString(LocaleCodes.COUPON_POP_MSG_EXCEPTION3); break;
+				case STATE.AlreadyUsedSameCoupon:  this.Step2_Msg.text = LocaleControl.GetString(LocaleCodes.COUPON_POP_MSG_EXCEPTION4); break;
 			}
-			this.Step2_BtnOk.Text = LocaleControl.GetString(125104001);
+			this.Step2_BtnOk.Text = LocaleControl.GetString(LocaleCodes.COUPON_POP_BTN1);
 		}
 
 		/// <summary>

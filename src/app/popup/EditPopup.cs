@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.popup
 {
@@ -85,14 +86,14 @@ namespace com.quaretra.superstar.app.popup
 			verify.text = string.Empty;
 			inputPop.BtnOkAsCommon.IsEnable = false;
 			InputPopup.Params param = new InputPopup.Params();
-			param.icon = LocaleControl.GetString(41201001);
-			param.title = LocaleControl.GetString(41202001);
-			param.message = LocaleControl.GetString(41203001);
+			param.icon = LocaleControl.GetString(LocaleCodes.EDIT_NICKNAME_POP_ICON);
+			param.title = LocaleControl.GetString(LocaleCodes.EDIT_NICKNAME_POP_TITLE);
+			param.message = LocaleControl.GetString(LocaleCodes.EDIT_NICKNAME_POP_MSG);
 			param.useVerify = true;
 			// The OK label depends on whether a free nickname ticket is held.
-			if (0 < UserControl.NicknameChanger) param.btnOkText = LocaleControl.GetString(41204001);
-			else                                  param.btnOkText = LocaleControl.GetString(41204003);
-			param.btnCancelText = LocaleControl.GetString(41204002);
+			if (0 < UserControl.NicknameChanger) param.btnOkText = LocaleControl.GetString(LocaleCodes.EDIT_NICKNAME_POP_BTN1);
+			else                                  param.btnOkText = LocaleControl.GetString(LocaleCodes.EDIT_NICKNAME_POP_BTN_BUY);
+			param.btnCancelText = LocaleControl.GetString(LocaleCodes.EDIT_NICKNAME_POP_BTN2);
 			param.isAutoTextClear = new bool[] { isAutoClear };
 			param.inputDefault = new string[] { firstName };
 			// Runs on every label update; OK is enabled only for a non-empty name within the
@@ -104,10 +105,10 @@ namespace com.quaretra.superstar.app.popup
 					verify.text = string.Empty;
 					inputPop.BtnOkAsCommon.IsEnable = false;
 				} else if (!MUtilString.IsValidLengthEx(inputPop.Input[0].text, min, max)) {
-					verify.text = LocaleControl.GetString(113303001);
+					verify.text = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_NICKNAME_LENGTH_NOT_VALID);
 					inputPop.BtnOkAsCommon.IsEnable = false;
 				} else if (inputPop.Input[0].text.Contains(" ")) {
-					verify.text = LocaleControl.GetString(113303002);
+					verify.text = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_NICKNAME_NOT_VALID);
 					inputPop.BtnOkAsCommon.IsEnable = false;
 				} else {
 					verify.text = string.Empty;
@@ -171,12 +172,12 @@ namespace com.quaretra.superstar.app.popup
 		{
 			// PopUp
 			Popup.Params param = new Params();
-			param.icon = LocaleControl.GetString(41301001);
-			param.title = LocaleControl.GetString(41302001);
-			param.messageList = new string[] { LocaleControl.GetString(41303001), name, LocaleControl.GetString(41303002) };
-			if (0 < UserControl.NicknameChanger) param.btnOkText = LocaleControl.GetString(41304001);
-			else                                  param.btnOkText = LocaleControl.GetString(41304003);
-			param.btnCancelText = LocaleControl.GetString(41304002);
+			param.icon = LocaleControl.GetString(LocaleCodes.EDIT_NICKNAME_POP_CONFIRM_ICON);
+			param.title = LocaleControl.GetString(LocaleCodes.EDIT_NICKNAME_POP_CONFIRM_TITLE);
+			param.messageList = new string[] { LocaleControl.GetString(LocaleCodes.EDIT_NICKNAME_POP_CONFIRM_MSG1), name, LocaleControl.GetString(LocaleCodes.EDIT_NICKNAME_POP_CONFIRM_MSG2) };
+			if (0 < UserControl.NicknameChanger) param.btnOkText = LocaleControl.GetString(LocaleCodes.EDIT_NICKNAME_POP_CONFIRM_BTN1);
+			else                                  param.btnOkText = LocaleControl.GetString(LocaleCodes.EDIT_NICKNAME_POP_CONFIRM_BTN_BUY);
+			param.btnCancelText = LocaleControl.GetString(LocaleCodes.EDIT_NICKNAME_POP_CONFIRM_BTN2);
 			Popup.Open("Popup_Notice_2Btn_3Msg", param, (popup, btn) =>
 			{
 				if (btn.isOk) {
@@ -220,8 +221,8 @@ namespace com.quaretra.superstar.app.popup
 
 						// 샵 팝업 파라미터를 설정합니다.
 						var param = new ShopPopup.Params();
-						param.icon = LocaleControl.GetString(60101001);
-						param.title = LocaleControl.GetString(60102001);
+						param.icon = LocaleControl.GetString(LocaleCodes.SHOP_POP_ICON);
+						param.title = LocaleControl.GetString(LocaleCodes.SHOP_POP_TITLE);
 						param.type = ShopPopup.TYPE.Cash;
 						// 샵 팝업을 엽니다.
 						Popup.OpenByScene("Popup_Shop", param, (pop, btn) =>
@@ -294,11 +295,11 @@ namespace com.quaretra.superstar.app.popup
 		{
 			// 셀렉트 팝업 파라미터를 설정합니다.
 			SelectPopup.Params param = new SelectPopup.Params();
-			param.icon = LocaleControl.GetString(40501001);
-			param.title = LocaleControl.GetString(40502001);
-			param.message = LocaleControl.GetString(40503001);
-			param.btnOkText = LocaleControl.GetString(40504001);
-			param.btnCancelText = LocaleControl.GetString(40504002);
+			param.icon = LocaleControl.GetString(LocaleCodes.SELECT_PROFILE_POP_ICON);
+			param.title = LocaleControl.GetString(LocaleCodes.SELECT_PROFILE_POP_TITLE);
+			param.message = LocaleControl.GetString(LocaleCodes.SELECT_PROFILE_POP_MSG);
+			param.btnOkText = LocaleControl.GetString(LocaleCodes.SELECT_PROFILE_POP_BTN1);
+			param.btnCancelText = LocaleControl.GetString(LocaleCodes.SELECT_PROFILE_POP_BTN2);
 			// Until the tutorial is complete, the close X button is hidden.
 			if (!TutorialControl.IsCompleted) {
 				param.useBtnX = false;

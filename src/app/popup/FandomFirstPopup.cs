@@ -4,6 +4,7 @@ using UnityEngine;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.view;
+using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.popup
 {
@@ -107,14 +108,14 @@ namespace com.quaretra.superstar.app.popup
 			UpdateList();
 
 			// タイトル
-			BtnCreateText.text		= LocaleControl.GetString( 140214002 );
-			BtnListText.text		= LocaleControl.GetString( 140214001 );
+			BtnCreateText.text		= LocaleControl.GetString( LocaleCodes.FANDOM_JOIN_POP_BTN_CREATE );
+			BtnListText.text		= LocaleControl.GetString( LocaleCodes.FANDOM_JOIN_POP_BTN_LIST );
 
 			// 検索窓のデフォルト値設定
-			SearchInputText.text	= LocaleControl.GetString( 140373001 );
-			SearchBtnText.text		= LocaleControl.GetString( 140374001 );
+			SearchInputText.text	= LocaleControl.GetString( LocaleCodes.FANDOM_FIRST_POP_SERCHE_MSG );
+			SearchBtnText.text		= LocaleControl.GetString( LocaleCodes.FANDOM_FIRST_POP_SERCHE_BTN );
 			// もっと見るテキスト
-			BtnListMoreLabel.text	= LocaleControl.GetString( 140374002 );
+			BtnListMoreLabel.text	= LocaleControl.GetString( LocaleCodes.FANDOM_FIRST_POP_SERCHE_MORE );
 
 			// Captured after the placeholder is localized so OnUpdateValidation compares against
 			// the displayed text.
@@ -181,7 +182,7 @@ namespace com.quaretra.superstar.app.popup
 			{
 				// 空表示
 				Empty.gameObject.SetActive( true );
-				EmptyText.text = LocaleControl.GetString( 140373002 );
+				EmptyText.text = LocaleControl.GetString( LocaleCodes.FANDOM_FIRST_POP_LIST_EMPTY );
 			}
 			else
 			{
@@ -398,8 +399,8 @@ namespace com.quaretra.superstar.app.popup
 				{
 					var param = new FandomJoinPopup.Params();
 
-					param.icon				= LocaleControl.GetString( 140101001 );
-					param.title				= LocaleControl.GetString( 140102001 );
+					param.icon				= LocaleControl.GetString( LocaleCodes.FANDOM_POP_ICON );
+					param.title				= LocaleControl.GetString( LocaleCodes.FANDOM_POP_TITLE );
 					param.fandomInfo		= info;
 
 					Popup.Open( "Popup_Fandom_join", param,
@@ -443,8 +444,8 @@ namespace com.quaretra.superstar.app.popup
 			Popup.Params param = new Popup.Params();
 			param.icon		= IconName;
 			param.title		= TitleText;
-			param.message	= LocaleControl.GetString( 141063001 );
-			param.btnOkText	= LocaleControl.GetString( 141064001 );
+			param.message	= LocaleControl.GetString( LocaleCodes.FANDOM_EXCEPT_NOT_EXIST_FANDOM_POP_MSG );
+			param.btnOkText	= LocaleControl.GetString( LocaleCodes.FANDOM_EXCEPT_NOT_EXIST_FANDOM_POP_BTN1 );
 
 			Popup.Open( "Popup_Notice_1Btn", param, ( pop, btn ) =>
 			{
@@ -511,8 +512,8 @@ namespace com.quaretra.superstar.app.popup
 			Popup.Params param = new Popup.Params();
 			param.icon		= IconName;
 			param.title		= TitleText;
-			param.message	= LocaleControl.GetString( 141023001 );
-			param.btnOkText	= LocaleControl.GetString( 141024001 );
+			param.message	= LocaleControl.GetString( LocaleCodes.FANDOM_EXCEPT_ALREADY_JOIN_FANDOM_POP_MSG );
+			param.btnOkText	= LocaleControl.GetString( LocaleCodes.FANDOM_EXCEPT_ALREADY_JOIN_FANDOM_POP_BTN1 );
 
 			Popup.Open( "Popup_Notice_1Btn", param, ( pop, btn ) =>
 			{

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.view;
+using com.quaretra.superstar.client.model.type;
 using fandom = com.quaretra.superstar.app.control.contents.FandomControl;
 
 namespace com.quaretra.superstar.app.popup
@@ -79,10 +80,10 @@ namespace com.quaretra.superstar.app.popup
 			DraggablePanel.panel.rectCulling.Padding = new Vector2(0f, 400f);
 
 
-			btnListText.text = LocaleControl.GetString(140214001);
-			btnCreateText.text = LocaleControl.GetString(140214002);
-			btnJoinText.text = LocaleControl.GetString(140214003);
-			JoinQueueText.text = LocaleControl.GetString(140213001);
+			btnListText.text = LocaleControl.GetString(LocaleCodes.FANDOM_JOIN_POP_BTN_LIST);
+			btnCreateText.text = LocaleControl.GetString(LocaleCodes.FANDOM_JOIN_POP_BTN_CREATE);
+			btnJoinText.text = LocaleControl.GetString(LocaleCodes.FANDOM_JOIN_POP_BTN_JOIN);
+			JoinQueueText.text = LocaleControl.GetString(LocaleCodes.FANDOM_JOIN_POP_MSG_JOIN_QUEUE);
 
 			SetGroupInfo (groupInfo);
 
@@ -156,7 +157,7 @@ namespace com.quaretra.superstar.app.popup
 			if (group.IsMaxLevel)
 			{
 				ExpMaxCount.enabled = true;
-				ExpMaxCount.text = LocaleControl.GetString(140103001);
+				ExpMaxCount.text = LocaleControl.GetString(LocaleCodes.FANDOM_INFO_POP_TEXT_MAX);
 			}
 			else
 			{
@@ -314,8 +315,8 @@ namespace com.quaretra.superstar.app.popup
 			Popup.Params param = new Popup.Params ();
 			param.icon = IconName;
 			param.title = TitleText;
-			param.message = LocaleControl.GetString (141023001);
-			param.btnOkText = LocaleControl.GetString (141024001);
+			param.message = LocaleControl.GetString (LocaleCodes.FANDOM_EXCEPT_ALREADY_JOIN_FANDOM_POP_MSG);
+			param.btnOkText = LocaleControl.GetString (LocaleCodes.FANDOM_EXCEPT_ALREADY_JOIN_FANDOM_POP_BTN1);
 			
 			Popup.Open("Popup_Notice_1Btn", param,
 			           (Popup pop, Popup.Result btn)=>
@@ -338,9 +339,9 @@ namespace com.quaretra.superstar.app.popup
 				Popup.Params param = new Popup.Params ();
 				param.icon = IconName;
 				param.title = TitleText;
-				param.message = string.Format (LocaleControl.GetString (140223001), groupInfo.Name);
-				param.btnOkText = LocaleControl.GetString (140224001);
-				param.btnCancelText = LocaleControl.GetString (140224002);
+				param.message = string.Format (LocaleControl.GetString (LocaleCodes.FANDOM_JOIN_CONFIRM_POP_MSG), groupInfo.Name);
+				param.btnOkText = LocaleControl.GetString (LocaleCodes.FANDOM_JOIN_CONFIRM_POP_BTN1);
+				param.btnCancelText = LocaleControl.GetString (LocaleCodes.FANDOM_JOIN_CONFIRM_POP_BTN2);
 
 				// Only confirming sends the join request. Cancelling just restores this popup.
 				Popup.Open ("Popup_Notice_2Btn", param,
@@ -416,8 +417,8 @@ namespace com.quaretra.superstar.app.popup
 			Popup.Params param = new Popup.Params ();
 			param.icon = IconName;
 			param.title = TitleText;
-			param.message = LocaleControl.GetString (141023001);
-			param.btnOkText = LocaleControl.GetString (141024001);
+			param.message = LocaleControl.GetString (LocaleCodes.FANDOM_EXCEPT_ALREADY_JOIN_FANDOM_POP_MSG);
+			param.btnOkText = LocaleControl.GetString (LocaleCodes.FANDOM_EXCEPT_ALREADY_JOIN_FANDOM_POP_BTN1);
 			
 			Popup.Open("Popup_Notice_1Btn", param,
 			           (Popup pop, Popup.Result btn)=>
@@ -436,8 +437,8 @@ namespace com.quaretra.superstar.app.popup
 			Popup.Params param = new Popup.Params ();
 			param.icon = IconName;
 			param.title = TitleText;
-			param.message = LocaleControl.GetString (141063001);
-			param.btnOkText = LocaleControl.GetString (141064001);
+			param.message = LocaleControl.GetString (LocaleCodes.FANDOM_EXCEPT_NOT_EXIST_FANDOM_POP_MSG);
+			param.btnOkText = LocaleControl.GetString (LocaleCodes.FANDOM_EXCEPT_NOT_EXIST_FANDOM_POP_BTN1);
 			
 			Popup.Open("Popup_Notice_1Btn", param,
 			           (Popup pop, Popup.Result btn)=>
@@ -454,8 +455,8 @@ namespace com.quaretra.superstar.app.popup
 			Popup.Params param = new Popup.Params ();
 			param.icon = IconName;
 			param.title = TitleText;
-			param.message = LocaleControl.GetString (141113001);
-			param.btnOkText = LocaleControl.GetString (141114001);
+			param.message = LocaleControl.GetString (LocaleCodes.FANDOM_EXCEPT_EXCEED_DAILY_MAX_POP_MSG);
+			param.btnOkText = LocaleControl.GetString (LocaleCodes.FANDOM_EXCEPT_EXCEED_DAILY_MAX_POP_BTN1);
 			
 			Popup.Open("Popup_Notice_1Btn", param,
 			           (Popup pop, Popup.Result btn)=>
@@ -471,8 +472,8 @@ namespace com.quaretra.superstar.app.popup
 			Popup.Params param = new Popup.Params ();
 			param.icon = IconName;
 			param.title = TitleText;
-			param.message = LocaleControl.GetString (141123001);
-			param.btnOkText = LocaleControl.GetString (141124001);
+			param.message = LocaleControl.GetString (LocaleCodes.FANDOM_EXCEPT_REJOIN_TERM_LIMIT_POP_MSG);
+			param.btnOkText = LocaleControl.GetString (LocaleCodes.FANDOM_EXCEPT_REJOIN_TERM_LIMIT_POP_BTN1);
 			
 			Popup.Open("Popup_Notice_1Btn", param,
 			           (Popup pop, Popup.Result btn)=>
@@ -488,8 +489,8 @@ namespace com.quaretra.superstar.app.popup
 			Popup.Params param = new Popup.Params ();
 			param.icon = IconName;
 			param.title = TitleText;
-			param.message = LocaleControl.GetString (141133001);
-			param.btnOkText = LocaleControl.GetString (141134001);
+			param.message = LocaleControl.GetString (LocaleCodes.FANDOM_EXCEPT_DUPLICATE_JOIN_POP_MSG);
+			param.btnOkText = LocaleControl.GetString (LocaleCodes.FANDOM_EXCEPT_DUPLICATE_JOIN_POP_BTN1);
 			
 			Popup.Open("Popup_Notice_1Btn", param,
 			           (Popup pop, Popup.Result btn)=>
@@ -509,8 +510,8 @@ namespace com.quaretra.superstar.app.popup
 			Popup.Params param = new Popup.Params ();
 			param.icon = IconName;
 			param.title = TitleText;
-			param.message = LocaleControl.GetString (141203001);
-			param.btnOkText = LocaleControl.GetString (141204001);
+			param.message = LocaleControl.GetString (LocaleCodes.FANDOM_EXCEPT_JOIN_WAIT_EXCEED_POP_MSG);
+			param.btnOkText = LocaleControl.GetString (LocaleCodes.FANDOM_EXCEPT_JOIN_WAIT_EXCEED_POP_BTN1);
 			
 			Popup.Open("Popup_Notice_1Btn", param,
 			           (Popup pop, Popup.Result btn)=>

@@ -12,6 +12,7 @@ using ApiExceptControl = com.quaretra.superstar.app.control.ApiExceptControl;
 
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.view;
+using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.popup
 {
@@ -78,12 +79,12 @@ namespace com.quaretra.superstar.app.popup
             DraggablePanel.panel.rectCulling.Padding = new Vector2(0.0f, 400.0f);
 
             // Button Default String
-            Menus[0].Text.text = LocaleApiControl.GetString(140173001);     // 정보
-            Menus[1].Text.text = LocaleApiControl.GetString(140173002);     // 후원하기
-            Menus[2].Text.text = LocaleApiControl.GetString(140173003);     // 응원하기
-            Menus[3].Text.text = LocaleApiControl.GetString(140173004);     // 상점
-            Menus[4].Text.text = LocaleApiControl.GetString(140173005);     // 가입 승인
-            Menus[5].Text.text = LocaleApiControl.GetString(140173006);     // 팬덤 검색
+            Menus[0].Text.text = LocaleApiControl.GetString(LocaleCodes.FANDOM_INFO_POP_TEXT_MENU_1);     // 정보
+            Menus[1].Text.text = LocaleApiControl.GetString(LocaleCodes.FANDOM_INFO_POP_TEXT_MENU_2);     // 후원하기
+            Menus[2].Text.text = LocaleApiControl.GetString(LocaleCodes.FANDOM_INFO_POP_TEXT_MENU_3);     // 응원하기
+            Menus[3].Text.text = LocaleApiControl.GetString(LocaleCodes.FANDOM_INFO_POP_TEXT_MENU_4);     // 상점
+            Menus[4].Text.text = LocaleApiControl.GetString(LocaleCodes.FANDOM_INFO_POP_TEXT_MENU_5);     // 가입 승인
+            Menus[5].Text.text = LocaleApiControl.GetString(LocaleCodes.FANDOM_INFO_POP_TEXT_MENU_6);     // 팬덤 검색
 
             SetState(TYPE.Info);
         }
@@ -222,11 +223,11 @@ namespace com.quaretra.superstar.app.popup
 
             FandomArtistPopup.Params param = new FandomArtistPopup.Params()
             {
-                icon = LocaleApiControl.GetString(140101001),
-                title = LocaleApiControl.GetString(140102001),
-                message = LocaleApiControl.GetString(140363001),
-                btnOkText = LocaleApiControl.GetString(140364001),
-                btnCancelText = LocaleApiControl.GetString(140364002),
+                icon = LocaleApiControl.GetString(LocaleCodes.FANDOM_POP_ICON),
+                title = LocaleApiControl.GetString(LocaleCodes.FANDOM_POP_TITLE),
+                message = LocaleApiControl.GetString(LocaleCodes.FANDOM_ARTIST_GROUP_LIST_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_ARTIST_GROUP_LIST_POP_OK),
+                btnCancelText = LocaleApiControl.GetString(LocaleCodes.FANDOM_ARTIST_GROUP_LIST_POP_CANCEL),
             };
 
             param.Ex.type = FandomArtistPopup.TYPE.Select;
@@ -277,8 +278,8 @@ namespace com.quaretra.superstar.app.popup
         {
             FandomFirstPopup.Params param = new FandomFirstPopup.Params()
             {
-                icon = LocaleApiControl.GetString(140101001),
-                title = LocaleApiControl.GetString(140102001),
+                icon = LocaleApiControl.GetString(LocaleCodes.FANDOM_POP_ICON),
+                title = LocaleApiControl.GetString(LocaleCodes.FANDOM_POP_TITLE),
             };
 
             Popup.Open("Popup_Fandom_First", param, (pop, btn) =>
@@ -385,9 +386,9 @@ namespace com.quaretra.superstar.app.popup
                     {
                         icon = IconName,
                         title = TitleText,
-                        message = string.Format(LocaleApiControl.GetString(140123001), memberInfo.Name),
-                        btnOkText = LocaleApiControl.GetString(140124001),
-                        btnCancelText = LocaleApiControl.GetString(140124002),
+                        message = string.Format(LocaleApiControl.GetString(LocaleCodes.FANDOM_APPOINT_POP_MSG), memberInfo.Name),
+                        btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_APPOINT_POP_BTN1),
+                        btnCancelText = LocaleApiControl.GetString(LocaleCodes.FANDOM_APPOINT_POP_BTN2),
                     };
 
                     Popup.Open("Popup_Notice_2Btn", param, (pop, btn) =>
@@ -451,9 +452,9 @@ namespace com.quaretra.superstar.app.popup
                 {
                     icon = IconName,
                     title = TitleText,
-                    message = string.Format(LocaleApiControl.GetString(140133001), memberInfo.Name),
-                    btnOkText = LocaleApiControl.GetString(140134001),
-                    btnCancelText = LocaleApiControl.GetString(140134002),
+                    message = string.Format(LocaleApiControl.GetString(LocaleCodes.FANDOM_DISMISSAL_POP_MSG), memberInfo.Name),
+                    btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_DISMISSAL_POP_BTN1),
+                    btnCancelText = LocaleApiControl.GetString(LocaleCodes.FANDOM_DISMISSAL_POP_BTN2),
                 };
 
                 Popup.Open("Popup_Notice_2Btn", param, (pop, btn) =>
@@ -521,9 +522,9 @@ namespace com.quaretra.superstar.app.popup
                 {
                     icon = IconName,
                     title = TitleText,
-                    message = string.Format(LocaleApiControl.GetString(140153001), info.Group.Name),
-                    btnOkText = LocaleApiControl.GetString(140154001),
-                    btnCancelText = LocaleApiControl.GetString(140154002),
+                    message = string.Format(LocaleApiControl.GetString(LocaleCodes.FANDOM_MEMBER_LEAVE_POP_MSG), info.Group.Name),
+                    btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_MEMBER_LEAVE_POP_BTN1),
+                    btnCancelText = LocaleApiControl.GetString(LocaleCodes.FANDOM_MEMBER_LEAVE_POP_BTN2),
                 };
 
                 Popup.Open("Popup_Notice_2Btn", param, (pop, btn) =>
@@ -571,12 +572,12 @@ namespace com.quaretra.superstar.app.popup
                     {
                         icon = IconName,
                         title = TitleText,
-                        message = LocaleApiControl.GetString(140183001),
-                        btnOkText = LocaleApiControl.GetString(140184001),
-                        btnCancelText = LocaleApiControl.GetString(140184002),
+                        message = LocaleApiControl.GetString(LocaleCodes.FANDOM_CHANGE_MASTER_POP_MSG),
+                        btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_CHANGE_MASTER_POP_BTN1),
+                        btnCancelText = LocaleApiControl.GetString(LocaleCodes.FANDOM_CHANGE_MASTER_POP_BTN2),
                         
-                        btnSelectText = LocaleApiControl.GetString(140184003),
-                        btnDselectText = LocaleApiControl.GetString(140184004),
+                        btnSelectText = LocaleApiControl.GetString(LocaleCodes.FANDOM_CHANGE_MASTER_POP_BTN_SELECT),
+                        btnDselectText = LocaleApiControl.GetString(LocaleCodes.FANDOM_CHANGE_MASTER_POP_BTN_DSELECT),
                     };
 
                     int selectIndex = -1;
@@ -630,9 +631,9 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = string.Format(LocaleApiControl.GetString(140163001), fandomName),
-                btnOkText = LocaleApiControl.GetString(140164001),
-                btnCancelText = LocaleApiControl.GetString(140164002),
+                message = string.Format(LocaleApiControl.GetString(LocaleCodes.FANDOM_MASTER_LEAVE_POP_MSG), fandomName),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_MASTER_LEAVE_POP_BTN1),
+                btnCancelText = LocaleApiControl.GetString(LocaleCodes.FANDOM_MASTER_LEAVE_POP_BTN2),
             };
 
             Popup.Open("Popup_Notice_2Btn", param, (pop, btn) =>
@@ -710,9 +711,9 @@ namespace com.quaretra.superstar.app.popup
                 {
                     icon = IconName,
                     title = TitleText,
-                    message = string.Format(LocaleApiControl.GetString(140203001), memberInfo.Name),
-                    btnOkText = LocaleApiControl.GetString(140204001),
-                    btnCancelText = LocaleApiControl.GetString(140204002),
+                    message = string.Format(LocaleApiControl.GetString(LocaleCodes.FANDOM_BAN_POP_MSG), memberInfo.Name),
+                    btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_BAN_POP_BTN1),
+                    btnCancelText = LocaleApiControl.GetString(LocaleCodes.FANDOM_BAN_POP_BTN2),
                 };
 
                 Popup.Open("Popup_Notice_2Btn", param, (pop, btn) =>
@@ -845,8 +846,8 @@ namespace com.quaretra.superstar.app.popup
                 {
                     icon = IconName,
                     title = TitleText,
-                    message = LocaleApiControl.GetString(140303001),
-                    btnCancelText = LocaleApiControl.GetString(140304001),
+                    message = LocaleApiControl.GetString(LocaleCodes.FANDOM_DONATE_CONFIRM_POP_MSG),
+                    btnCancelText = LocaleApiControl.GetString(LocaleCodes.FANDOM_DONATE_CONFIRM_POP_BTN_CANCEL),
 
                     exp = data.Quantity + data.BonusQuantity,
                     fandomPoint = data.Quantity + data.BonusQuantity,
@@ -882,7 +883,7 @@ namespace com.quaretra.superstar.app.popup
                                 switch (result)
                                 {
                                     case FandomControl.DONATE_RESULT.Ok:
-                                    Open_Result_Notice_Popup(LocaleApiControl.GetString(140313001));
+                                    Open_Result_Notice_Popup(LocaleApiControl.GetString(LocaleCodes.FANDOM_DONATE_SUCCEED_POP_MSG));
                                     break;
 
                                     case FandomControl.DONATE_RESULT.DiamondShortage: { Failed_Diamond_Shortage(); } break;
@@ -891,7 +892,7 @@ namespace com.quaretra.superstar.app.popup
                                     case FandomControl.DONATE_RESULT.NotExistMember: { Except_NotExistMember(); } break;
                                     case FandomControl.DONATE_RESULT.NotExistFandom: { Except_NotExistFandom(); } break;
                                     case FandomControl.DONATE_RESULT.DonateFrequencyExcess:
-                                    Open_Result_Notice_Popup(LocaleApiControl.GetString(140313002));
+                                    Open_Result_Notice_Popup(LocaleApiControl.GetString(LocaleCodes.FANDOM_DONATE_FAILED_POP_MSG));
                                     break;
 
                                     default:
@@ -941,8 +942,8 @@ namespace com.quaretra.superstar.app.popup
                 {
                     icon = IconName,
                     title = TitleText,
-                    message = LocaleApiControl.GetString(140333001),
-                    btnCancelText = LocaleApiControl.GetString(140334001),
+                    message = LocaleApiControl.GetString(LocaleCodes.FANDOM_CHEER_CONFIRM_POP_MSG),
+                    btnCancelText = LocaleApiControl.GetString(LocaleCodes.FANDOM_CHEER_CONFIRM_POP_BTN_CANCEL),
 
                     exp = data.Quantity + data.BonusQuantity,
                     fandomPoint = data.Quantity + data.BonusQuantity,
@@ -982,15 +983,15 @@ namespace com.quaretra.superstar.app.popup
                                     // Super first, then Special, then everyone else.
                                     if(UserControl.IsSuper)
                                     {
-                                        Open_Result_Notice_Popup(LocaleApiControl.GetString(140343001));
+                                        Open_Result_Notice_Popup(LocaleApiControl.GetString(LocaleCodes.FANDOM_CHEER_SUCCEED_POP_MSG1));
                                     }
                                     else if(UserControl.IsSpecial)
                                     {
-                                        Open_Result_Notice_Popup(LocaleApiControl.GetString(140343002));
+                                        Open_Result_Notice_Popup(LocaleApiControl.GetString(LocaleCodes.FANDOM_CHEER_SUCCEED_POP_MSG2));
                                     }
                                     else
                                     {
-                                        Open_Result_Notice_Popup(LocaleApiControl.GetString(140343003));
+                                        Open_Result_Notice_Popup(LocaleApiControl.GetString(LocaleCodes.FANDOM_CHEER_SUCCEED_POP_MSG3));
                                     }
                                     break;
 
@@ -1000,7 +1001,7 @@ namespace com.quaretra.superstar.app.popup
                                     case FandomControl.CHEER_RESULT.NotExistMember: { Except_NotExistMember(); } break;
                                     case FandomControl.CHEER_RESULT.NotExistFandom: { Except_NotExistFandom(); } break;
                                     case FandomControl.CHEER_RESULT.CheerFrequencyExcess:
-                                    Open_Result_Notice_Popup(LocaleApiControl.GetString(140343011));
+                                    Open_Result_Notice_Popup(LocaleApiControl.GetString(LocaleCodes.FANDOM_CHEER_FAILED_POP_MSG));
                                     break;
 
                                     default:
@@ -1018,7 +1019,7 @@ namespace com.quaretra.superstar.app.popup
             }
             else
             {
-                Open_Result_Notice_Popup(LocaleApiControl.GetString(140343011));
+                Open_Result_Notice_Popup(LocaleApiControl.GetString(LocaleCodes.FANDOM_CHEER_FAILED_POP_MSG));
             }
         }
 
@@ -1026,10 +1027,10 @@ namespace com.quaretra.superstar.app.popup
         {
             Popup.Params param = new Params()
             {
-                icon = LocaleApiControl.GetString(140101001),
-                title = LocaleApiControl.GetString(140102001),
+                icon = LocaleApiControl.GetString(LocaleCodes.FANDOM_POP_ICON),
+                title = LocaleApiControl.GetString(LocaleCodes.FANDOM_POP_TITLE),
                 message = msg,
-                btnOkText = LocaleApiControl.GetString(140314001),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_DONATE_RESULT_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn1) =>
@@ -1047,8 +1048,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(60403001),
-                btnOkText = LocaleApiControl.GetString(60404001),
+                message = LocaleApiControl.GetString(LocaleCodes.FAILED_BUY_POP_MSG_DIAMONDS),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FAILED_BUY_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1076,8 +1077,8 @@ namespace com.quaretra.superstar.app.popup
 
                 ShopPopup.Params param = new ShopPopup.Params()
                 {
-                    icon = LocaleApiControl.GetString(60101001),
-                    title = LocaleApiControl.GetString(60102001),
+                    icon = LocaleApiControl.GetString(LocaleCodes.SHOP_POP_ICON),
+                    title = LocaleApiControl.GetString(LocaleCodes.SHOP_POP_TITLE),
                     type = ShopPopup.TYPE.Cash,
                 };
 
@@ -1096,8 +1097,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(60403002),
-                btnOkText = LocaleApiControl.GetString(60404001),
+                message = LocaleApiControl.GetString(LocaleCodes.FAILED_BUY_POP_MSG_GOLDS),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FAILED_BUY_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1123,8 +1124,8 @@ namespace com.quaretra.superstar.app.popup
 
                 ShopPopup.Params param = new ShopPopup.Params()
                 {
-                    icon = LocaleApiControl.GetString(60101001),
-                    title = LocaleApiControl.GetString(60102001),
+                    icon = LocaleApiControl.GetString(LocaleCodes.SHOP_POP_ICON),
+                    title = LocaleApiControl.GetString(LocaleCodes.SHOP_POP_TITLE),
                     type = ShopPopup.TYPE.Gold,
                 };
 
@@ -1162,9 +1163,9 @@ namespace com.quaretra.superstar.app.popup
                     {
                         icon = IconName,
                         title = TitleText,
-                        message = LocaleApiControl.GetString(62703001),
-                        btnOkText = LocaleApiControl.GetString(62704001),
-                        btnCancelText = LocaleApiControl.GetString(62704002),
+                        message = LocaleApiControl.GetString(LocaleCodes.ITEM_BUY_CONFIRM_POP_MSG),
+                        btnOkText = LocaleApiControl.GetString(LocaleCodes.ITEM_BUY_CONFIRM_POP_BTN1),
+                        btnCancelText = LocaleApiControl.GetString(LocaleCodes.ITEM_BUY_CONFIRM_POP_BTN2),
                         itemPath = new TexturePath(data.ProductImageDownloadPath),
                     };
 
@@ -1195,9 +1196,9 @@ namespace com.quaretra.superstar.app.popup
                                             ProvideControl.Clear();
                                             ProvideControl.AddRewards(provides);
 
-                                            string icon = LocaleApiControl.GetString(140101001);
-                                            string title = LocaleApiControl.GetString(140102001);
-                                            string btnText = LocaleApiControl.GetString(60304001);
+                                            string icon = LocaleApiControl.GetString(LocaleCodes.FANDOM_POP_ICON);
+                                            string title = LocaleApiControl.GetString(LocaleCodes.FANDOM_POP_TITLE);
+                                            string btnText = LocaleApiControl.GetString(LocaleCodes.SUCCEED_BUY_POP_BTN1);
 
                                             ProvideControl.AddParams(new ProvideControl.Params(
                                                 ProvideControl.TYPE.All,
@@ -1246,8 +1247,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(140353001),
-                btnOkText = LocaleApiControl.GetString(140354001),
+                message = LocaleApiControl.GetString(LocaleCodes.FANDOM_BUY_FAILED_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_BUY_FAILED_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1260,10 +1261,10 @@ namespace com.quaretra.superstar.app.popup
         {
             Popup.Params param = new Popup.Params()
             {
-                icon = LocaleApiControl.GetString(140101001),
-                title = LocaleApiControl.GetString(140102001),
-                message = LocaleApiControl.GetString(60303001),
-                btnOkText = LocaleApiControl.GetString(60304001),
+                icon = LocaleApiControl.GetString(LocaleCodes.FANDOM_POP_ICON),
+                title = LocaleApiControl.GetString(LocaleCodes.FANDOM_POP_TITLE),
+                message = LocaleApiControl.GetString(LocaleCodes.SUCCEED_BUY_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.SUCCEED_BUY_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1283,8 +1284,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(141013001),
-                btnOkText = LocaleApiControl.GetString(141014001),
+                message = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_UNUSUAL_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_UNUSUAL_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1303,8 +1304,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(141023001),
-                btnOkText = LocaleApiControl.GetString(141024001),
+                message = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_ALREADY_JOIN_FANDOM_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_ALREADY_JOIN_FANDOM_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1324,8 +1325,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(141033001),
-                btnOkText = LocaleApiControl.GetString(141034001),
+                message = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_ALLOCATE_FAILED_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_ALLOCATE_FAILED_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1342,8 +1343,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(141043001),
-                btnOkText = LocaleApiControl.GetString(141044001),
+                message = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_NOT_EXIST_MEMBER_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_NOT_EXIST_MEMBER_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1362,8 +1363,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(141053001),
-                btnOkText = LocaleApiControl.GetString(141054001),
+                message = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_PERMISSION_DENIED_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_PERMISSION_DENIED_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1381,8 +1382,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(140143001),
-                btnOkText = LocaleApiControl.GetString(140144001),
+                message = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_EXCEED_MAX_STAFF_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_EXCEED_MAX_STAFF_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1399,8 +1400,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(141063001),
-                btnOkText = LocaleApiControl.GetString(141064001),
+                message = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_NOT_EXIST_FANDOM_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_NOT_EXIST_FANDOM_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1418,8 +1419,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(141073001),
-                btnOkText = LocaleApiControl.GetString(141074001),
+                message = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_MAX_MEMBER_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_MAX_MEMBER_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1436,8 +1437,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(141093001),
-                btnOkText = LocaleApiControl.GetString(141094001),
+                message = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_NOT_EXIST_JOIN_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_NOT_EXIST_JOIN_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1457,8 +1458,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(141103001),
-                btnOkText = LocaleApiControl.GetString(141104001),
+                message = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_ALREADY_ACCEPT_JOIN_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_ALREADY_ACCEPT_JOIN_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1476,8 +1477,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(141143001),
-                btnOkText = LocaleApiControl.GetString(141144001),
+                message = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_ALREADY_OTHER_FANDOM_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_ALREADY_OTHER_FANDOM_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1497,8 +1498,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(140193001),
-                btnOkText = LocaleApiControl.GetString(140194001),
+                message = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_MASTER_CAN_NOT_LEAVE_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_MASTER_CAN_NOT_LEAVE_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1515,8 +1516,8 @@ namespace com.quaretra.superstar.app.popup
             {
                 icon = IconName,
                 title = TitleText,
-                message = LocaleApiControl.GetString(141083001),
-                btnOkText = LocaleApiControl.GetString(141084001),
+                message = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_USER_NOT_FOUND_POP_MSG),
+                btnOkText = LocaleApiControl.GetString(LocaleCodes.FANDOM_EXCEPT_USER_NOT_FOUND_POP_BTN1),
             };
 
             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
@@ -1546,7 +1547,7 @@ namespace com.quaretra.superstar.app.popup
                 if (fandomInfo.Group.IsMaxLevel)
                 {
                     retVal.isMaxLevel = true;
-                    retVal.maxText = LocaleApiControl.GetString(140103001);
+                    retVal.maxText = LocaleApiControl.GetString(LocaleCodes.FANDOM_INFO_POP_TEXT_MAX);
                 }
                 else
                 {
@@ -1677,10 +1678,10 @@ namespace com.quaretra.superstar.app.popup
 
                 retVal.isExist = true;
 
-                retVal.verify = LocaleApiControl.GetString(140173007);
+                retVal.verify = LocaleApiControl.GetString(LocaleCodes.FANDOM_INFO_POP_TEXT_ACCEPT_VERIFY);
                 // The count line shows the current queue size against the server maximum, for
                 // example 3 of 10.
-                retVal.count = string.Format(LocaleApiControl.GetString(140383002), count, maxCount);
+                retVal.count = string.Format(LocaleApiControl.GetString(LocaleCodes.FANDOM_INFO_POP_TEXT_ACCEPT_COUNT), count, maxCount);
 
                 retVal.length = count;
 
@@ -1706,7 +1707,7 @@ namespace com.quaretra.superstar.app.popup
             else
             {
                 retVal.isExist = false;
-                retVal.empty = LocaleApiControl.GetString(140383001);
+                retVal.empty = LocaleApiControl.GetString(LocaleCodes.FANDOM_INFO_POP_TEXT_ACCEPT_NO_USER);
             }
 
             return retVal;
@@ -1734,10 +1735,10 @@ namespace com.quaretra.superstar.app.popup
         {
             FandomMenuDonate.Params retVal = new FandomMenuDonate.Params()
             {
-                infoStr = LocaleApiControl.GetString(140293001),
+                infoStr = LocaleApiControl.GetString(LocaleCodes.FANDOM_DONATE_POP_MSG_INFO),
 
-                decoStr = LocaleApiControl.GetString(140293002),
-                emptyStr = LocaleApiControl.GetString(140293003),
+                decoStr = LocaleApiControl.GetString(LocaleCodes.FANDOM_DONATE_POP_MSG_OR),
+                emptyStr = LocaleApiControl.GetString(LocaleCodes.FANDOM_DONATE_POP_MSG_CAN_NOT),
 
                 isAvailable = FandomControl.IsAvailableDonate,
             };
@@ -1769,12 +1770,12 @@ namespace com.quaretra.superstar.app.popup
                 // Any PaymentType other than 0 or 1 leaves the button text and price icon unset.
                 if(data.PaymentType == 0) // 골드
                 {
-                    retVal.btnStr = LocaleApiControl.GetString(140294001);
+                    retVal.btnStr = LocaleApiControl.GetString(LocaleCodes.FANDOM_DONATE_POP_BTN_PRAYER);
                     retVal.priceIconName = "price_gold";
                 }
                 else if(data.PaymentType == 1) // 캐시
                 {
-                    retVal.btnStr = LocaleApiControl.GetString(140294002);
+                    retVal.btnStr = LocaleApiControl.GetString(LocaleCodes.FANDOM_DONATE_POP_BTN_BLESS);
                     retVal.priceIconName = "price_cash";
                 }
             }
@@ -1786,8 +1787,8 @@ namespace com.quaretra.superstar.app.popup
         {
             FandomMenuCheer.Params retVal = new FandomMenuCheer.Params()
             {
-                infoStr = LocaleApiControl.GetString(140323002),
-                countStr = string.Format(LocaleApiControl.GetString(140323001), FandomControl.RemainingCheerCount),
+                infoStr = LocaleApiControl.GetString(LocaleCodes.FANDOM_CHEER_POP_MSG_INFO),
+                countStr = string.Format(LocaleApiControl.GetString(LocaleCodes.FANDOM_CHEER_POP_TEXT_COUNT), FandomControl.RemainingCheerCount),
 
                 refreshCallback = (idx) =>
                 {
@@ -1817,17 +1818,17 @@ namespace com.quaretra.superstar.app.popup
                 switch(data.PaymentType)
                 {
                     case com.quaretra.superstar.client.model.type.CheerType.FLOWER:
-                    retVal.btnStr = LocaleApiControl.GetString(140324001);
+                    retVal.btnStr = LocaleApiControl.GetString(LocaleCodes.FANDOM_CHEER_POP_BTN_FLOWER);
                     retVal.priceIconName = "price_gold";
                     break;
 
                     case com.quaretra.superstar.client.model.type.CheerType.FAN_LETTER:
-                    retVal.btnStr = LocaleApiControl.GetString(140324002);
+                    retVal.btnStr = LocaleApiControl.GetString(LocaleCodes.FANDOM_CHEER_POP_BTN_LETTER);
                     retVal.priceIconName = "price_cash";
                     break;
 
                     case com.quaretra.superstar.client.model.type.CheerType.HEART:
-                    retVal.btnStr = LocaleApiControl.GetString(140324003);
+                    retVal.btnStr = LocaleApiControl.GetString(LocaleCodes.FANDOM_CHEER_POP_BTN_HEART);
                     retVal.priceIconName = "price_cash";
                     break;
                 }
@@ -1840,7 +1841,7 @@ namespace com.quaretra.superstar.app.popup
         {
             FandomMenuShop.Params retVal = new FandomMenuShop.Params()
             {
-                pointHeader = LocaleApiControl.GetString(140243001),
+                pointHeader = LocaleApiControl.GetString(LocaleCodes.FANDOM_SHOP_POP_POINT_HEADER),
                 pointValue = UserControl.FandomPoint.ToCommaSeparatedString(),
             };
 
@@ -1870,7 +1871,7 @@ namespace com.quaretra.superstar.app.popup
                 if (myFandomLevel < data.LevelLimit)
                 {
                     retVal.isLocked = true;
-                    retVal.lockLevel = string.Format(LocaleApiControl.GetString(140243002), data.LevelLimit);
+                    retVal.lockLevel = string.Format(LocaleApiControl.GetString(LocaleCodes.FANDOM_SHOP_POP_TEXT_LOCK_LEVEL), data.LevelLimit);
                 }
                 else
                 {

@@ -56,7 +56,7 @@ namespace com.quaretra.superstar.app.popup
 
             // If the locale table has this string, the normal message is shown and OK is enabled.
             // If it comes back empty, OK and the X button are disabled instead.
-            string text = LocaleControl.GetString( 40803001 );
+            string text = LocaleControl.GetString( LocaleCodes.LANGUAGE_POP_MSG );
             if (!string.IsNullOrEmpty(text))
             {
                 MessageText = text;
@@ -67,7 +67,7 @@ namespace com.quaretra.superstar.app.popup
                 // Fallback when the locale string is empty: index 0 of the stored value is used on
                 // a Korean system language and index 1 otherwise. If no data is found, text stays
                 // empty.
-                LocaleData data = Storage<int, LocaleData>.Find(40803001);
+                LocaleData data = Storage<int, LocaleData>.Find(LocaleCodes.LANGUAGE_POP_MSG);
                 SystemLanguage systemLanguage = Application.systemLanguage;
                 if (systemLanguage == SystemLanguage.Korean)
                 {

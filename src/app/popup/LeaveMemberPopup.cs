@@ -44,7 +44,7 @@ namespace com.quaretra.superstar.app.popup
             Params param = ParamBuffer as Params;
 
             NicknameInput.text = string.Empty;
-            NicknameDummy.text = LocaleControl.GetString(112203002);
+            NicknameDummy.text = LocaleControl.GetString(LocaleCodes.DELETE_NICK_ACCOUNT_POP_TEXT_NICKEXAMPLE);
             BtnLeave.Text = param.btnDeleteText;
         }
 
@@ -64,12 +64,12 @@ namespace com.quaretra.superstar.app.popup
             }
             else if (!MUtilString.IsValidLengthEx(NicknameInput.text, LoginControl.NicknameMinLength, LoginControl.NicknameMaxLength))
             {
-                Verify.text = LocaleControl.GetString(113303001);
+                Verify.text = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_NICKNAME_LENGTH_NOT_VALID);
                 BtnLeave.IsEnable = false;
             }
             else if (NicknameInput.text.Contains(" "))
             {
-                Verify.text = LocaleControl.GetString(113303002);
+                Verify.text = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_NICKNAME_NOT_VALID);
                 BtnLeave.IsEnable = false;
             }
             else
@@ -107,10 +107,10 @@ namespace com.quaretra.superstar.app.popup
                         case LoginControl.DELETE_RESULT.Ok:
                             {
                                 Popup.Params param2 = new Popup.Params();
-                                param2.icon = LocaleControl.GetString(112001001);
-                                param2.title = LocaleControl.GetString(112002001);
-                                param2.message = LocaleControl.GetString(112003001);
-                                param2.btnOkText = LocaleControl.GetString(112004001);
+                                param2.icon = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_COMPLETE_POP_ICON);
+                                param2.title = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_COMPLETE_POP_TITLE);
+                                param2.message = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_COMPLETE_POP_MSG);
+                                param2.btnOkText = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_COMPLETE_POP_BTN1);
                                 Popup.Open("Popup_Notice_1Btn", param2, (pop2, btn2) =>
                                 {
                                     OnComplete();
@@ -129,10 +129,10 @@ namespace com.quaretra.superstar.app.popup
             else
             {
                 Popup.Params param = new Popup.Params();
-                param.icon = LocaleControl.GetString(112301001);
-                param.title = LocaleControl.GetString(112302001);
-                param.btnOkText = LocaleControl.GetString(112304001);
-                param.message = LocaleControl.GetString(112303001);
+                param.icon = LocaleControl.GetString(LocaleCodes.FAILED_DELETE_NICK_ACCOUNT_POP_ICON);
+                param.title = LocaleControl.GetString(LocaleCodes.FAILED_DELETE_NICK_ACCOUNT_POP_TITLE);
+                param.btnOkText = LocaleControl.GetString(LocaleCodes.FAILED_DELETE_NICK_ACCOUNT_POP_BTN1);
+                param.message = LocaleControl.GetString(LocaleCodes.FAILED_DELETE_NICK_ACCOUNT_POP_MSG);
                 Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
                 {
                     Show();

@@ -53,19 +53,19 @@ namespace com.quaretra.superstar.app.popup
         {
             base.OnBuild();
 
-            WarningMsg.text = LocaleControl.GetString(111903001);
-            BtnWarningOk.Text = LocaleControl.GetString(111904001);
-            BtnWarningCancel.Text = LocaleControl.GetString(111904002);
-            InputMsg.text = LocaleControl.GetString(111903002);
-            EmailHeader.text = LocaleControl.GetString(111903003);
+            WarningMsg.text = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_POP_WARNING_FULL);
+            BtnWarningOk.Text = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_POP_BTN1);
+            BtnWarningCancel.Text = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_POP_BTN2);
+            InputMsg.text = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_POP_WARNING_INPUT);
+            EmailHeader.text = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_POP_TEXT_EMAIL_HEADER);
             PWInput.text = string.Empty;
-            PWHeader.text = LocaleControl.GetString(111903004);
-            PWDummy.text = LocaleControl.GetString(111903006);
+            PWHeader.text = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_POP_TEXT_PASSWORD_HEADER);
+            PWDummy.text = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_POP_TEXT_PASSWORD_EXAMPLE);
             PWReInput.text = string.Empty;
-            PWReHeader.text = LocaleControl.GetString(111903005);
-            PWReDummy.text = LocaleControl.GetString(111903006);
-            BtnInputOk.Text = LocaleControl.GetString(111904001);
-            BtnInputCancel.Text = LocaleControl.GetString(111904002);
+            PWReHeader.text = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_POP_TEXT_PASSWORD_RE_HEADER);
+            PWReDummy.text = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_POP_TEXT_PASSWORD_EXAMPLE);
+            BtnInputOk.Text = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_POP_BTN1);
+            BtnInputCancel.Text = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_POP_BTN2);
 
             ShowStep(1);
         }
@@ -88,13 +88,13 @@ namespace com.quaretra.superstar.app.popup
             }
             else if (!PWInput.text.Equals(PWReInput.text))
             {
-                Verify.text = LocaleControl.GetString(111703003);
+                Verify.text = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_PASSWORD_NOT_MATCH);
                 BtnInputOk.IsEnable = false;
             }
             else if (!MUtilString.IsValidLengthEx(PWInput.text, passwordMinLength, passwordMaxLength)
                     || !MUtilString.IsValidLengthEx(PWReInput.text, passwordMinLength, passwordMaxLength))
             {
-                Verify.text = LocaleControl.GetString(111703004);
+                Verify.text = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_PASSWORD_LENGTH_NOT_VALID);
                 BtnInputOk.IsEnable = false;
             }
             else
@@ -148,10 +148,10 @@ namespace com.quaretra.superstar.app.popup
                     case LoginControl.DELETE_RESULT.Ok:
                         {
                             Popup.Params param2 = new Popup.Params();
-                            param2.icon = LocaleControl.GetString(112001001);
-                            param2.title = LocaleControl.GetString(112002001);
-                            param2.message = LocaleControl.GetString(112003001);
-                            param2.btnOkText = LocaleControl.GetString(112004001);
+                            param2.icon = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_COMPLETE_POP_ICON);
+                            param2.title = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_COMPLETE_POP_TITLE);
+                            param2.message = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_COMPLETE_POP_MSG);
+                            param2.btnOkText = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_COMPLETE_POP_BTN1);
                             Popup.Open("Popup_Notice_1Btn", param2, (pop2, btn2) =>
                             {
                                 OnComplete();
@@ -164,10 +164,10 @@ namespace com.quaretra.superstar.app.popup
                     default:
                         {
                             Popup.Params param = new Popup.Params();
-                            param.icon = LocaleControl.GetString(112101001);
-                            param.title = LocaleControl.GetString(112102001);
-                            param.message = LocaleControl.GetString(112103001);
-                            param.btnOkText = LocaleControl.GetString(112104001);
+                            param.icon = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_FAILURE_POP_ICON);
+                            param.title = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_FAILURE_POP_TITLE);
+                            param.message = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_FAILURE_POP_MSG);
+                            param.btnOkText = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_FAILURE_POP_BTN1);
                             Popup.Open("Popup_Notice_1Btn", param, (pop, btn) =>
                             {
                                 PWInput.text = string.Empty;

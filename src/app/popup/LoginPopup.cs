@@ -46,16 +46,16 @@ namespace com.quaretra.superstar.app.popup
 
             //Email Init.
             EmailInput.text = string.Empty;
-            EmailHeader.text = LocaleControl.GetString(110103001);
-            EmailDummy.text = LocaleControl.GetString(111803001);
+            EmailHeader.text = LocaleControl.GetString(LocaleCodes.LOGIN_POP_TEXT_EMAIL_HEADER);
+            EmailDummy.text = LocaleControl.GetString(LocaleCodes.EXAMPLE_TEXT_EMAIL);
 
             //Password Init.
             PWInput.text = string.Empty;
-            PWHeader.text = LocaleControl.GetString(110103002);
-            PWDummy.text = LocaleControl.GetString(111803002);
+            PWHeader.text = LocaleControl.GetString(LocaleCodes.LOGIN_POP_TEXT_PASSWORD_HEADER);
+            PWDummy.text = LocaleControl.GetString(LocaleCodes.EXAMPLE_TEXT_PASSWORD);
 
             //Button Init.
-            BtnLogin.Text = LocaleControl.GetString(110104001);
+            BtnLogin.Text = LocaleControl.GetString(LocaleCodes.LOGIN_POP_BTN1);
         }
 
         #region Validation
@@ -74,7 +74,7 @@ namespace com.quaretra.superstar.app.popup
             }
             else if (!EmailInput.text.IsValidEmail())
             {
-                Verify.text = LocaleControl.GetString(111703002);
+                Verify.text = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_EMAIL_NOT_VALID);
                 BtnLogin.IsEnable = false;
                 EmailHeader.color = SignUpPopup.LabelColorInvalid;
             }
@@ -90,7 +90,7 @@ namespace com.quaretra.superstar.app.popup
                 }
                 else if (!MUtilString.IsValidLengthEx(PWInput.text, passwordMinLength, passwordMaxLength))
                 {
-                    Verify.text = LocaleControl.GetString(111703004);
+                    Verify.text = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_PASSWORD_LENGTH_NOT_VALID);
                     BtnLogin.IsEnable = false;
                     PWHeader.color = SignUpPopup.LabelColorInvalid;
                 }

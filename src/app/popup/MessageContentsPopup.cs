@@ -3,6 +3,7 @@ using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.view;
 using UnityEngine;
+using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.popup
 {
@@ -274,9 +275,9 @@ namespace com.quaretra.superstar.app.popup
                     ProvideControl.Clear();
                     ProvideControl.AddRewards(list);
 
-                    string title = LocaleControl.GetString(70601001);
-                    string message = LocaleControl.GetString(70602001);
-                    string btnOkText = LocaleControl.GetString(70604001);
+                    string title = LocaleControl.GetString(LocaleCodes.MESSAGE_REWARD_POP_ICON);
+                    string message = LocaleControl.GetString(LocaleCodes.MESSAGE_REWARD_POP_TITLE);
+                    string btnOkText = LocaleControl.GetString(LocaleCodes.MESSAGE_REWARD_POP_BTN1);
                     ProvideControl.AddParams(new ProvideControl.Params(ProvideControl.TYPE.All, title, message, btnOkText));
 
                     ProvideControl.Open(() =>
@@ -290,10 +291,10 @@ namespace com.quaretra.superstar.app.popup
                 Hide();
 
                 Params param2 = new Params();
-                param2.icon = LocaleControl.GetString(70301001);
-                param2.title = LocaleControl.GetString(70302001);
-                param2.message = LocaleControl.GetString(70303001);
-                param2.btnOkText = LocaleControl.GetString(70304001);
+                param2.icon = LocaleControl.GetString(LocaleCodes.MESSAGE_EXPIRED_POP_ICON);
+                param2.title = LocaleControl.GetString(LocaleCodes.MESSAGE_EXPIRED_POP_TITLE);
+                param2.message = LocaleControl.GetString(LocaleCodes.MESSAGE_EXPIRED_POP_MSG);
+                param2.btnOkText = LocaleControl.GetString(LocaleCodes.MESSAGE_EXPIRED_POP_BTN1);
                 Popup.Open("Popup_Notice_1Btn", param2, (pop, btn) =>
                 {
                     ReceiptComplete();
@@ -306,10 +307,10 @@ namespace com.quaretra.superstar.app.popup
             Hide();
 
             Popup.Params param = new Popup.Params();
-            param.icon = LocaleControl.GetString(100601001);
-            param.title = LocaleControl.GetString(100602001);
-            param.message = LocaleControl.GetString(100603001);
-            param.btnOkText = LocaleControl.GetString(100604001);
+            param.icon = LocaleControl.GetString(LocaleCodes.REWARD_INVEN_FULL_POP_ICON);
+            param.title = LocaleControl.GetString(LocaleCodes.REWARD_INVEN_FULL_POP_TITLE);
+            param.message = LocaleControl.GetString(LocaleCodes.REWARD_INVEN_FULL_POP_MSG);
+            param.btnOkText = LocaleControl.GetString(LocaleCodes.REWARD_INVEN_FULL_POP_BTN1);
             param.texture = InventoryControl.InvenFullTexture;
             param.textureMakePixelPerfect = true;
             Popup.Open("Popup_Card_Full", param, (pop2, btn2) =>

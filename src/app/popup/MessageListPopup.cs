@@ -5,6 +5,7 @@ using System.Text;
 using com.quaretra.superstar.app.view;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
+using com.quaretra.superstar.client.model.type;
 
 using MessageObject = com.quaretra.superstar.app.view.MessageObject;
 
@@ -315,9 +316,9 @@ namespace com.quaretra.superstar.app.popup
                         // display closes.
                         ProvideControl.Clear();
                         ProvideControl.AddRewards(list);
-                        string title = LocaleControl.GetString(70601001);
-                        string ok    = LocaleControl.GetString(70602001);
-                        string more  = LocaleControl.GetString(70604001);
+                        string title = LocaleControl.GetString(LocaleCodes.MESSAGE_REWARD_POP_ICON);
+                        string ok    = LocaleControl.GetString(LocaleCodes.MESSAGE_REWARD_POP_TITLE);
+                        string more  = LocaleControl.GetString(LocaleCodes.MESSAGE_REWARD_POP_BTN1);
                         ProvideControl.AddParams(new ProvideControl.Params(ProvideControl.TYPE.All, title, ok, more));   
                         ProvideControl.Open(() => {
                             Show();
@@ -372,9 +373,9 @@ namespace com.quaretra.superstar.app.popup
             AssetControl.PreloadTexture(preloadPathList, () => {
                 LoadingIndicator.Complete();
                 MessageContentsPopup.Params param = new MessageContentsPopup.Params();
-                param.icon                        = LocaleControl.GetString(70501001);
-                param.title                       = (LocaleControl.GetString(70502001));
-                param.btnReceiptText              = LocaleControl.GetString(70504001);
+                param.icon                        = LocaleControl.GetString(LocaleCodes.MESSAGE_CONTENTS_POP_ICON);
+                param.title                       = (LocaleControl.GetString(LocaleCodes.MESSAGE_CONTENTS_POP_TITLE));
+                param.btnReceiptText              = LocaleControl.GetString(LocaleCodes.MESSAGE_CONTENTS_POP_BTN_GET_REWARD);
                 param.message                     = message;
                 param.imageDownloadPath           = imageDownloadPath;
 				param.imageURI = imageURI;
@@ -434,9 +435,9 @@ namespace com.quaretra.superstar.app.popup
 				// from cache.
 				ProvideControl.Clear();
 				ProvideControl.AddRewards(list);
-				string title = LocaleControl.GetString(70601001);
-				string ok    = LocaleControl.GetString(70602001);
-				string more  = LocaleControl.GetString(70604001);
+				string title = LocaleControl.GetString(LocaleCodes.MESSAGE_REWARD_POP_ICON);
+				string ok    = LocaleControl.GetString(LocaleCodes.MESSAGE_REWARD_POP_TITLE);
+				string more  = LocaleControl.GetString(LocaleCodes.MESSAGE_REWARD_POP_BTN1);
 				ProvideControl.AddParams(new ProvideControl.Params(ProvideControl.TYPE.All, title, ok, more));   
 				ProvideControl.Open(() => {
 				    Show();
@@ -453,10 +454,10 @@ namespace com.quaretra.superstar.app.popup
 		{
 			Hide();
             Popup.Params param = new Popup.Params();
-			param.icon      = LocaleControl.GetString(100601001);
-			param.title     = LocaleControl.GetString(100602001);
-			param.message   = LocaleControl.GetString(100603001);
-			param.btnOkText = LocaleControl.GetString(100604001);
+			param.icon      = LocaleControl.GetString(LocaleCodes.REWARD_INVEN_FULL_POP_ICON);
+			param.title     = LocaleControl.GetString(LocaleCodes.REWARD_INVEN_FULL_POP_TITLE);
+			param.message   = LocaleControl.GetString(LocaleCodes.REWARD_INVEN_FULL_POP_MSG);
+			param.btnOkText = LocaleControl.GetString(LocaleCodes.REWARD_INVEN_FULL_POP_BTN1);
 			param.texture = InventoryControl.InvenFullTexture;
 			param.textureMakePixelPerfect = true;
 			
@@ -506,7 +507,7 @@ namespace com.quaretra.superstar.app.popup
                 StringBuilder banner = new StringBuilder(1024);
                 if(msgData.IsManagerSend)
                 {
-                    banner.Append(LocaleControl.GetString(70403006));
+                    banner.Append(LocaleControl.GetString(LocaleCodes.MESSAGE_LIST_POP_TEXT_SUPERSTAR));
                 }
                 else
                 {
@@ -516,7 +517,7 @@ namespace com.quaretra.superstar.app.popup
                 }
                 
                             
-                string mail = LocaleControl.GetString(70403005);
+                string mail = LocaleControl.GetString(LocaleCodes.MESSAGE_LIST_POP_TEXT_FROM);
                 param.sender = banner.Append(mail).ToString();
                 
                 param.isReceipt = msgData.IsReceipt;

@@ -6,6 +6,7 @@ using com.quaretra.superstar.app.control.external;
 using com.quaretra.superstar.app.view;
 using com.quaretra.superstar.app.view.main;
 using sdkplugin;
+using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.popup
 {
@@ -17,16 +18,16 @@ namespace com.quaretra.superstar.app.popup
 			{
 				this.weeklyRanking = wk;
 				this.dailyRanking = dk;
-				this.icon = LocaleControl.GetString(40101001);
+				this.icon = LocaleControl.GetString(LocaleCodes.INFO_POP_ICON);
 				// isMe reads weeklyRanking and dailyRanking, so the title can only be chosen after
 				// both are assigned above.
 				if(this.isMe)
 				{
-					this.title = LocaleControl.GetString(40102001);
+					this.title = LocaleControl.GetString(LocaleCodes.INFO_POP_TITLE_MY);
 				}
 				else
 				{
-					this.title = LocaleControl.GetString(40102002);
+					this.title = LocaleControl.GetString(LocaleCodes.INFO_POP_TITLE_USER);
 				}
 				
 				useBtnX = true;
@@ -267,19 +268,19 @@ namespace com.quaretra.superstar.app.popup
 		{
 			if(isSuper)
 			{
-				Grade.text = LocaleControl.GetString(41403003);
+				Grade.text = LocaleControl.GetString(LocaleCodes.USER_GRADE_SUPER_MEMBER);
 				Grade.color = SSColor.Convert(255, 0, 170);
 				
 			}
 			else if(isSpecial)
 			{
-				Grade.text = LocaleControl.GetString(41403002);
+				Grade.text = LocaleControl.GetString(LocaleCodes.USER_GRADE_SPECIAL_MEMBER);
 				Grade.color = SSColor.Convert(0, 255, 60);
 				
 			}
 			else
 			{
-				Grade.text = LocaleControl.GetString(41403001);
+				Grade.text = LocaleControl.GetString(LocaleCodes.USER_GRADE_MEMBER);
 				Grade.color = Color.white;
 			}
 		}
@@ -341,28 +342,28 @@ namespace com.quaretra.superstar.app.popup
 			DraggableAreaBottomPadding = 20;
 			
 			BtnOkVisible = true;
-			BtnCoupon.Text = LocaleControl.GetString(40104011);
-			EmblemHeader.text = LocaleControl.GetString(40103002);
-			LeaderCardHeader.text = LocaleControl.GetString(40103001);
+			BtnCoupon.Text = LocaleControl.GetString(LocaleCodes.INFO_POP_BTN_COUPON);
+			EmblemHeader.text = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_EMBLEM_HEADER);
+			LeaderCardHeader.text = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_LEADER_HEADER);
 			
-			string topWeeklyScoreHeader = LocaleControl.GetString(40103003);
-			string topWeeklyTotalScoreHeader = LocaleControl.GetString(40103004);
+			string topWeeklyScoreHeader = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_WEEKLY_TOP_HEADER);
+			string topWeeklyTotalScoreHeader = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_TOTAL_SCORE_HEADER);
 			TopWeeklyRank.Init(topWeeklyScoreHeader, topWeeklyTotalScoreHeader);
 			
-			string topDailyScoreHeader = LocaleControl.GetString(40103019);
-			string topDailyTotalScoreHeader = LocaleControl.GetString(40103020);
+			string topDailyScoreHeader = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_DAILY_TOP_HEADER);
+			string topDailyTotalScoreHeader = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_DAILY_TOTAL_SCORE_HEADER);
 			TopDailyRank.Init(topDailyScoreHeader, topDailyTotalScoreHeader);
 			
-			BgmSyncHeader.text = LocaleControl.GetString(40103005);
-			BgmSyncTextDefault.text = LocaleControl.GetString(40103006);
-			BgmSyncTextSlower.text = LocaleControl.GetString(40103007);
-			BtnTouchSync.Text = LocaleControl.GetString(40104007);
-			TouchSyncHeader.text = LocaleControl.GetString(40103008);
+			BgmSyncHeader.text = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_BGM_SYNC_HEADER);
+			BgmSyncTextDefault.text = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_BGM_SYNC1);
+			BgmSyncTextSlower.text = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_BGM_SYNC2);
+			BtnTouchSync.Text = LocaleControl.GetString(LocaleCodes.INFO_POP_BTN_TOUCH_SYNC);
+			TouchSyncHeader.text = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_TOUCH_SYNC_HEADER);
 			
-			PerformanceHeader.text = LocaleControl.GetString(40103014);
-			PerformanceHighText.text = LocaleControl.GetString(40103015);
-			PerformanceLowText.text = LocaleControl.GetString(40103016);
-			CouponHeader.text = LocaleControl.GetString(40103021);
+			PerformanceHeader.text = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_QUALITY_HEADER);
+			PerformanceHighText.text = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_QUALITY_HIGHQ);
+			PerformanceLowText.text = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_QUALITY_LOWQ);
+			CouponHeader.text = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_COUPON_HEADER);
 	
 
 			// Runs after all static labels are set. UpdateLayout only fills the player-specific
@@ -595,32 +596,32 @@ namespace com.quaretra.superstar.app.popup
 		
 		void ShowAuthButtonLayout_SupportOnly()
 		{
-			BtnSupportOnly_Support.Text = LocaleControl.GetString(40104001);
+			BtnSupportOnly_Support.Text = LocaleControl.GetString(LocaleCodes.INFO_POP_BTN_SUPPORT);
 			this.SupportOnly.gameObject.SetActive(true);
 		}
 		
 		void ShowAuthButtonLayout_SupportAndLogout()
 		{
-			BtnSupportAndLogout_Support.Text = LocaleControl.GetString(40104001);
-			BtnSupportAndLogout_Logout.Text = LocaleControl.GetString(40104010);
+			BtnSupportAndLogout_Support.Text = LocaleControl.GetString(LocaleCodes.INFO_POP_BTN_SUPPORT);
+			BtnSupportAndLogout_Logout.Text = LocaleControl.GetString(LocaleCodes.INFO_POP_BTN_LOGOUT);
 			this.SupportAndLogout.gameObject.SetActive(true);
 		}
 		
 		void ShowAuthButtonLayout_SupportInfoLogout()
 		{
-			BtnSupportInfoLogout_Support.Text = LocaleControl.GetString(40104001);
-			BtnSupportInfoLogout_Info.Text = LocaleControl.GetString(40104012);
-			BtnSupportInfoLogout_Logout.Text = LocaleControl.GetString(40104010);
+			BtnSupportInfoLogout_Support.Text = LocaleControl.GetString(LocaleCodes.INFO_POP_BTN_SUPPORT);
+			BtnSupportInfoLogout_Info.Text = LocaleControl.GetString(LocaleCodes.INFO_POP_BTN_ACCOUNT_INFO);
+			BtnSupportInfoLogout_Logout.Text = LocaleControl.GetString(LocaleCodes.INFO_POP_BTN_LOGOUT);
 			this.SupportInfoLogout.gameObject.SetActive(true);
 		}
 		
 		void ShowAuthButtonLayout_SSNetRegular()
 		{
-			LoginHeader2.text = LocaleControl.GetString(40103013);
-			BtnLoginSupport.Text = LocaleControl.GetString(40104001);
-			BtnLoginChangeEmail.Text = LocaleControl.GetString(40104004);
-			BtnLoginChangePassword.Text = LocaleControl.GetString(40104005);
-			BtnLoginAnotherLogin.Text = LocaleControl.GetString(40104006);
+			LoginHeader2.text = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_LOGIN_HEADER);
+			BtnLoginSupport.Text = LocaleControl.GetString(LocaleCodes.INFO_POP_BTN_SUPPORT);
+			BtnLoginChangeEmail.Text = LocaleControl.GetString(LocaleCodes.INFO_POP_BTN_CHANGE_EMAIL);
+			BtnLoginChangePassword.Text = LocaleControl.GetString(LocaleCodes.INFO_POP_BTN_CHANGE_PASSWORD);
+			BtnLoginAnotherLogin.Text = LocaleControl.GetString(LocaleCodes.INFO_POP_BTN_ANOTHER_LOGIN);
 			
 			Login.gameObject.SetActive(true);
 			// The header shows the account code, set after the layout is activated.
@@ -629,11 +630,11 @@ namespace com.quaretra.superstar.app.popup
 		
 		void ShowAuthButtonLayout_SSNetGuest()
 		{
-			GuestHeader1.text = LocaleControl.GetString(40103011);
-			GuestHeader2.text = LocaleControl.GetString(40103012);
-			BtnGuestSupport.Text = LocaleControl.GetString(40104001);
-			BtnGuestLogin.Text = LocaleControl.GetString(40104002);
-			BtnGuestSignUp.Text = LocaleControl.GetString(40104003);
+			GuestHeader1.text = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_GUEST_HEADER1);
+			GuestHeader2.text = LocaleControl.GetString(LocaleCodes.INFO_POP_TEXT_GUEST_HEADER2);
+			BtnGuestSupport.Text = LocaleControl.GetString(LocaleCodes.INFO_POP_BTN_SUPPORT);
+			BtnGuestLogin.Text = LocaleControl.GetString(LocaleCodes.INFO_POP_BTN_LOGIN);
+			BtnGuestSignUp.Text = LocaleControl.GetString(LocaleCodes.INFO_POP_BTN_SIGN_UP);
 			
 			Guest.gameObject.SetActive(true);
 			
@@ -665,11 +666,11 @@ namespace com.quaretra.superstar.app.popup
 			
 			EditPopup.Params param = new EditPopup.Params();
 			
-			param.icon = LocaleControl.GetString(40201001);
-			param.title = LocaleControl.GetString(40202001);
-			param.message = LocaleControl.GetString(40203001);
-			param.btnNameText = LocaleControl.GetString(40204001);
-			param.btnProfileText = LocaleControl.GetString(40204002);
+			param.icon = LocaleControl.GetString(LocaleCodes.EDIT_INFO_POP_ICON);
+			param.title = LocaleControl.GetString(LocaleCodes.EDIT_INFO_POP_TITLE);
+			param.message = LocaleControl.GetString(LocaleCodes.EDIT_INFO_POP_MSG);
+			param.btnNameText = LocaleControl.GetString(LocaleCodes.EDIT_INFO_POP_BTN_NICKNAME);
+			param.btnProfileText = LocaleControl.GetString(LocaleCodes.EDIT_INFO_POP_BTN_PROFILE);
 			
 			Popup.Open("Popup_Info_Edit", param,
 			           (Popup pop, Popup.Result btn) =>
@@ -822,12 +823,12 @@ namespace com.quaretra.superstar.app.popup
 
 			Popup.Params popupParam = new Popup.Params();
 			
-			popupParam.icon = LocaleControl.GetString(40701001);
-			popupParam.title = LocaleControl.GetString(40702001);
-			popupParam.message = LocaleControl.GetString(40703001);
+			popupParam.icon = LocaleControl.GetString(LocaleCodes.SUPPORT_POP_ICON);
+			popupParam.title = LocaleControl.GetString(LocaleCodes.SUPPORT_POP_TITLE);
+			popupParam.message = LocaleControl.GetString(LocaleCodes.SUPPORT_POP_MSG_ANDROID);
 			
-			popupParam.btnOkText = LocaleControl.GetString(40704001);
-			popupParam.btnCancelText = LocaleControl.GetString(40704002);
+			popupParam.btnOkText = LocaleControl.GetString(LocaleCodes.SUPPORT_POP_BTN1_ANDROID);
+			popupParam.btnCancelText = LocaleControl.GetString(LocaleCodes.SUPPORT_POP_BTN2_ANDROID);
 		
 			Hide();
 			
@@ -837,7 +838,7 @@ namespace com.quaretra.superstar.app.popup
 					// The phone call is placed only on OK. This popup is shown again either way.
 					if(btn.isOk)
 					{
-						PluginBridge.callPhone(LocaleControl.GetString(40705001));
+						PluginBridge.callPhone(LocaleControl.GetString(LocaleCodes.SUPPORT_POP_CALL_NUM));
 					}
 					
 					Show();
@@ -850,8 +851,8 @@ namespace com.quaretra.superstar.app.popup
 			
 			Popup.Params popupParam = new Popup.Params();
 			
-			popupParam.icon = LocaleControl.GetString(110101001);
-			popupParam.title = LocaleControl.GetString(110102001);
+			popupParam.icon = LocaleControl.GetString(LocaleCodes.LOGIN_POP_ICON);
+			popupParam.title = LocaleControl.GetString(LocaleCodes.LOGIN_POP_TITLE);
 			
 			Hide();
 			
@@ -868,8 +869,8 @@ namespace com.quaretra.superstar.app.popup
 			
 			SignUpPopup.Params popupParam = new SignUpPopup.Params();
 			
-			popupParam.icon = LocaleControl.GetString(110401001);
-			popupParam.title = LocaleControl.GetString(110402001);
+			popupParam.icon = LocaleControl.GetString(LocaleCodes.SIGN_UP_POP_ICON);
+			popupParam.title = LocaleControl.GetString(LocaleCodes.SIGN_UP_POP_TITLE);
 			// After a successful sign-up the whole layout is rebuilt, so the auth buttons switch
 			// from the guest set to the member set.
 			popupParam.loginCallback = () =>
@@ -892,9 +893,9 @@ namespace com.quaretra.superstar.app.popup
 			
 			ChangeEmailPopup.Params popupParam = new ChangeEmailPopup.Params();
 			
-			popupParam.icon = LocaleControl.GetString(111001001);
-			popupParam.title = LocaleControl.GetString(111002001);
-			popupParam.btnChangeText = LocaleControl.GetString(111004001);
+			popupParam.icon = LocaleControl.GetString(LocaleCodes.CHANGE_EMAIL_POP_ICON);
+			popupParam.title = LocaleControl.GetString(LocaleCodes.CHANGE_EMAIL_POP_TITLE);
+			popupParam.btnChangeText = LocaleControl.GetString(LocaleCodes.CHANGE_EMAIL_POP_BTN1);
 			// Rebuilds the layout after a change, so the header account code is current.
 			popupParam.changeCallback = () =>
 			{
@@ -916,9 +917,9 @@ namespace com.quaretra.superstar.app.popup
 			
 			ChangePasswordPopup.Params popupParam = new ChangePasswordPopup.Params();
 			
-			popupParam.icon = LocaleControl.GetString(111301001);
-			popupParam.title = LocaleControl.GetString(111302001);
-			popupParam.btnChangeText = LocaleControl.GetString(111304001);
+			popupParam.icon = LocaleControl.GetString(LocaleCodes.CHANGE_PASSWORD_POP_ICON);
+			popupParam.title = LocaleControl.GetString(LocaleCodes.CHANGE_PASSWORD_POP_TITLE);
+			popupParam.btnChangeText = LocaleControl.GetString(LocaleCodes.CHANGE_PASSWORD_POP_BTN1);
 			// Same refresh as for the email change.
 			popupParam.changeCallback = () =>
 			{
@@ -940,8 +941,8 @@ namespace com.quaretra.superstar.app.popup
 			
 			Popup.Params popupParam = new Popup.Params();
 			
-			popupParam.icon = LocaleControl.GetString(111601001);
-			popupParam.title = LocaleControl.GetString(111602001);
+			popupParam.icon = LocaleControl.GetString(LocaleCodes.ANOTHER_LOGIN_POP_ICON);
+			popupParam.title = LocaleControl.GetString(LocaleCodes.ANOTHER_LOGIN_POP_TITLE);
 			
 			Hide();
 			
@@ -986,8 +987,8 @@ namespace com.quaretra.superstar.app.popup
 			Hide();
 			Popup.Params param = new Popup.Params();
 			
-			param.icon = LocaleControl.GetString(125001001);
-			param.title = LocaleControl.GetString(125002001);
+			param.icon = LocaleControl.GetString(LocaleCodes.COUPON_POP_ICON);
+			param.title = LocaleControl.GetString(LocaleCodes.COUPON_POP_TITLE);
 			// The coupon popup gets an X close button; the other child popups here do not set one.
 			param.useBtnX = true;
 			
