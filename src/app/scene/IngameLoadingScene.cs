@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading;
+using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.scene
 {
@@ -154,9 +155,9 @@ namespace com.quaretra.superstar.app.scene
 				string difficultRecommandedLevelString = string.Empty;
 				switch(control.contents.GameControl.SelectedDifficult)
 				{	
-				case client.model.type.Difficult.EASY:		difficultRecommandedLevelString = control.LocaleControl.GetString(90103001); break;
-				case client.model.type.Difficult.NORMAL:	difficultRecommandedLevelString = control.LocaleControl.GetString(90103002); break;
-				case client.model.type.Difficult.HARD:		difficultRecommandedLevelString = control.LocaleControl.GetString(90103003); break;
+				case client.model.type.Difficult.EASY:		difficultRecommandedLevelString = control.LocaleControl.GetString(LocaleCodes.INGAME_LOADING_TEXT_DIFFICULT_EASY); break;
+				case client.model.type.Difficult.NORMAL:	difficultRecommandedLevelString = control.LocaleControl.GetString(LocaleCodes.INGAME_LOADING_TEXT_DIFFICULT_NORMAL); break;
+				case client.model.type.Difficult.HARD:		difficultRecommandedLevelString = control.LocaleControl.GetString(LocaleCodes.INGAME_LOADING_TEXT_DIFFICULT_HARD); break;
 				}
 				Color32 bgColor = musicData.AlbumColorBg;
 				Color32 fontColor = musicData.AlbumColorFont;
@@ -237,8 +238,8 @@ namespace com.quaretra.superstar.app.scene
 			viewParams.profileTierColor = SSColor.RGB_255_241_0;
 			viewParams.nicknameColor = SSColor.RGB_255_241_0;
 			viewParams.scoreColor = SSColor.RGB_255_241_0;
-			viewParams.header = control.LocaleControl.GetString(90803010);
-			string zeroString = control.LocaleControl.GetString(80303002);
+			viewParams.header = control.LocaleControl.GetString(LocaleCodes.INGAME_LOADING_TEXT_WORLD_HEADER);
+			string zeroString = control.LocaleControl.GetString(LocaleCodes.RECORD_TEXT_NO_RECORD);
 			
 			// 육성 3D를 위한 카드 아이템 정보는 넣지만 실제 사용하는지는 미지수
 			if(wr != null)
@@ -260,7 +261,7 @@ namespace com.quaretra.superstar.app.scene
 				// emblem.
 				viewParams.profilePath = control.ViewControl.ToProfilePath(-1);
 				viewParams.isMark = false;
-				viewParams.nickname = control.LocaleControl.GetString(80303001);
+				viewParams.nickname = control.LocaleControl.GetString(LocaleCodes.RECORD_TEXT_NO_USER);
 				viewParams.isNumberScore = false;
 				viewParams.score = zeroString;
 				viewParams.emblemPath = control.ViewControl.ToEmblemPath(-1);
@@ -277,7 +278,7 @@ namespace com.quaretra.superstar.app.scene
 			viewParams.profileTierColor = Color.white;
 			viewParams.nicknameColor = Color.white;
 			viewParams.scoreColor = Color.white;
-			viewParams.header = control.LocaleControl.GetString(90903011);
+			viewParams.header = control.LocaleControl.GetString(LocaleCodes.INGAME_LOADING_TEXT_MY_HEADER);
 			
 			// ID 정보
 			if(control.contents.UserControl.IsOpened)
@@ -292,13 +293,13 @@ namespace com.quaretra.superstar.app.scene
 			{
 				viewParams.profilePath = control.ViewControl.ToProfilePath(-1);
 				viewParams.isMark = false;
-				viewParams.nickname = control.LocaleControl.GetString(80303001);
+				viewParams.nickname = control.LocaleControl.GetString(LocaleCodes.RECORD_TEXT_NO_USER);
 			}
 			
 			// 기록이 있다면
 			bool isNumberScore = (record != null);
 			viewParams.isNumberScore = (isNumberScore);
-			viewParams.score = (isNumberScore) ? record.highscore.ToCommaSeparatedString() : control.LocaleControl.GetString(80303002);
+			viewParams.score = (isNumberScore) ? record.highscore.ToCommaSeparatedString() : control.LocaleControl.GetString(LocaleCodes.RECORD_TEXT_NO_RECORD);
 			
 			// 육성 3D를 위한 카드 아이템 정보는 넣지만 실제 사용하는지는 미지수
 			var rankingWeekly = control.contents.LeagueWeeklyControl.MyRanking;
@@ -319,7 +320,7 @@ namespace com.quaretra.superstar.app.scene
 		void UpdateMission(control.contents.MusicControl.Data musicData)
 		{
 			// 임무 제목 문자열
-			MainView.Mission.Header.text = control.LocaleControl.GetString(91203009);
+			MainView.Mission.Header.text = control.LocaleControl.GetString(LocaleCodes.INGAME_LOADING_TEXT_MISSION_HEADER);
 			if(musicData == null)
 			{
 				return;
@@ -342,22 +343,22 @@ namespace com.quaretra.superstar.app.scene
 						var conditionValue = gad.Value;
 						switch(condition)
 						{
-						case client.model.type.StarAchieveType.CLEAR:	conditionTitles[i] = control.LocaleControl.GetString(91203001); break;
-						case client.model.type.StarAchieveType.COMBO:	conditionTitles[i] = string.Format(control.LocaleControl.GetString(91203003), conditionValue.ToCommaSeparatedString()); break;
-						case client.model.type.StarAchieveType.SCORE:	conditionTitles[i] = string.Format(control.LocaleControl.GetString(91203004), conditionValue.ToCommaSeparatedString()); break;
-						case client.model.type.StarAchieveType.SPERFECT:	conditionTitles[i] = string.Format(control.LocaleControl.GetString(91203005), conditionValue.ToCommaSeparatedString()); break;
-						case client.model.type.StarAchieveType.PERFECT:	conditionTitles[i] = string.Format(control.LocaleControl.GetString(91203006), conditionValue.ToCommaSeparatedString()); break;
-						case client.model.type.StarAchieveType.GOOD:		conditionTitles[i] = string.Format(control.LocaleControl.GetString(91203007), conditionValue.ToCommaSeparatedString()); break;
+						case client.model.type.StarAchieveType.CLEAR:	conditionTitles[i] = control.LocaleControl.GetString(LocaleCodes.INGAME_LOADING_MISSION_TYPE_CLEAR); break;
+						case client.model.type.StarAchieveType.COMBO:	conditionTitles[i] = string.Format(control.LocaleControl.GetString(LocaleCodes.INGAME_LOADING_MISSION_TYPE_COMBO), conditionValue.ToCommaSeparatedString()); break;
+						case client.model.type.StarAchieveType.SCORE:	conditionTitles[i] = string.Format(control.LocaleControl.GetString(LocaleCodes.INGAME_LOADING_MISSION_TYPE_SCORE), conditionValue.ToCommaSeparatedString()); break;
+						case client.model.type.StarAchieveType.SPERFECT:	conditionTitles[i] = string.Format(control.LocaleControl.GetString(LocaleCodes.INGAME_LOADING_MISSION_TYPE_SPERFECT), conditionValue.ToCommaSeparatedString()); break;
+						case client.model.type.StarAchieveType.PERFECT:	conditionTitles[i] = string.Format(control.LocaleControl.GetString(LocaleCodes.INGAME_LOADING_MISSION_TYPE_PERFECT), conditionValue.ToCommaSeparatedString()); break;
+						case client.model.type.StarAchieveType.GOOD:		conditionTitles[i] = string.Format(control.LocaleControl.GetString(LocaleCodes.INGAME_LOADING_MISSION_TYPE_GOOD), conditionValue.ToCommaSeparatedString()); break;
 						case client.model.type.StarAchieveType.MISS:
 							// A MISS condition of zero uses its own string instead of the counted
 							// format.
 							if(0 < conditionValue)
 							{
-								conditionTitles[i] = string.Format(control.LocaleControl.GetString(91203008), conditionValue.ToCommaSeparatedString());
+								conditionTitles[i] = string.Format(control.LocaleControl.GetString(LocaleCodes.INGAME_LOADING_MISSION_TYPE_MISS), conditionValue.ToCommaSeparatedString());
 							}
 							else
 							{
-								conditionTitles[i] = control.LocaleControl.GetString(91203002);
+								conditionTitles[i] = control.LocaleControl.GetString(LocaleCodes.INGAME_LOADING_MISSION_TYPE_ALL_COMBO);
 							}
 							break;
 						}
@@ -371,7 +372,7 @@ namespace com.quaretra.superstar.app.scene
 		void UpdateAchieve(control.contents.MusicControl.Data musicData)
 		{
 			// 달성 제목 문자열
-			MainView.Achieve.Header.text = control.LocaleControl.GetString(91203010);
+			MainView.Achieve.Header.text = control.LocaleControl.GetString(LocaleCodes.INGAME_LOADING_TEXT_ACHIEVE_HEADER);
 			if(musicData == null)
 			{
 				return;

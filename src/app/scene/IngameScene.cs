@@ -108,9 +108,9 @@ namespace com.quaretra.superstar.app.scene
                 IsDoneGiveUpChallenge = true;
             }
 
-            MainView.BtnGameOverLobby.Text = LocaleControl.GetString(124503001);//로비
-            MainView.BtnGameOverSelectMusic.Text = LocaleControl.GetString(124503002);//다시하기
-            MainView.BtnGameOverForceClear.Text = LocaleControl.GetString(124503003);//강제클리어
+            MainView.BtnGameOverLobby.Text = LocaleControl.GetString(LocaleCodes.INGAME_BTN_LOBBY);//로비
+            MainView.BtnGameOverSelectMusic.Text = LocaleControl.GetString(LocaleCodes.INGAME_BTN_SELECT_MUSIC);//다시하기
+            MainView.BtnGameOverForceClear.Text = LocaleControl.GetString(LocaleCodes.INGAME_BTN_FORCE_CLEAR);//강제클리어
             
             // Setup force clear item
             
@@ -121,9 +121,9 @@ namespace com.quaretra.superstar.app.scene
                 MainView.BtnGameOverForceClear.PriceLabel.text = forceClearItem.Price.ToCommaSeparatedString();
             }
 
-            MainView.BtnPauseText.text = LocaleControl.GetString(10800001);//01. PAUSE
-            MainView.BtnLeaveText.text = LocaleControl.GetString(10800002);//02. LOBBY
-            MainView.BtnResumeText.text = LocaleControl.GetString(10800003);//03. CONTINUE
+            MainView.BtnPauseText.text = LocaleControl.GetString(LocaleCodes.INGAME_BTN_PAUSED);//01. PAUSE
+            MainView.BtnLeaveText.text = LocaleControl.GetString(LocaleCodes.INGAME_BTN_MENU);//02. LOBBY
+            MainView.BtnResumeText.text = LocaleControl.GetString(LocaleCodes.INGAME_BTN_RESUME);//03. CONTINUE
 
             MainView.AddEvent(0, (int evt, GameObject go) =>
             {
@@ -177,11 +177,11 @@ namespace com.quaretra.superstar.app.scene
 
                     // 팝업을 열자..
                     ConfirmPurchasePopup.Params param = new ConfirmPurchasePopup.Params();
-                    param.icon = LocaleControl.GetString(62701001);
-                    param.title = LocaleControl.GetString(62702001);
-                    param.message = LocaleControl.GetString(62703001);
-                    param.btnOkText = LocaleControl.GetString(62704001);
-                    param.btnCancelText = LocaleControl.GetString(62704002);
+                    param.icon = LocaleControl.GetString(LocaleCodes.ITEM_BUY_CONFIRM_POP_ICON);
+                    param.title = LocaleControl.GetString(LocaleCodes.ITEM_BUY_CONFIRM_POP_TITLE);
+                    param.message = LocaleControl.GetString(LocaleCodes.ITEM_BUY_CONFIRM_POP_MSG);
+                    param.btnOkText = LocaleControl.GetString(LocaleCodes.ITEM_BUY_CONFIRM_POP_BTN1);
+                    param.btnCancelText = LocaleControl.GetString(LocaleCodes.ITEM_BUY_CONFIRM_POP_BTN2);
                     // forceClearItem is read without a null check, so this path relies on event 7
                     // only firing when a force-clear item exists for the channel.
                     param.itemPath = new TexturePath(forceClearItem.ProductImageDownloadPath);

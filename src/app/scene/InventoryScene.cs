@@ -181,10 +181,10 @@ namespace com.quaretra.superstar.app.scene
 
 		private void InitGroupObject()
 		{
-			string textRecords = LocaleControl.GetString(50103001);
-			string textPower = LocaleControl.GetString(50103002);
-			string textUpgrade = LocaleControl.GetString(50103003);
-			string textRating = LocaleControl.GetString(50103004);
+			string textRecords = LocaleControl.GetString(LocaleCodes.INVENTORY_TEXT_GRADE_EMPTY);
+			string textPower = LocaleControl.GetString(LocaleCodes.INVENTORY_TEXT_GRADE_HEADER);
+			string textUpgrade = LocaleControl.GetString(LocaleCodes.INVENTORY_TEXT_THEME_EMPTY);
+			string textRating = LocaleControl.GetString(LocaleCodes.INVENTORY_TEXT_THEME_HEADER);
 			for (int i = 0; i < MainView.GroupObjectList.Length; i++)
 			{
 				MainView.GroupObjectList[i].Init(textRecords, textPower, textUpgrade, textRating);
@@ -193,10 +193,10 @@ namespace com.quaretra.superstar.app.scene
 		
 		private void InitCardSort()
 		{
-			string textHead = LocaleControl.GetString(50203001);
-			string textNewest = LocaleControl.GetString(50203002);
-			string textHigh = LocaleControl.GetString(50203003);
-			string textLow = LocaleControl.GetString(50203004);
+			string textHead = LocaleControl.GetString(LocaleCodes.INVENTORY_SORT_TEXT_GROUP);
+			string textNewest = LocaleControl.GetString(LocaleCodes.INVENTORY_SORT_TEXT_NEWSET);
+			string textHigh = LocaleControl.GetString(LocaleCodes.INVENTORY_SORT_TEXT_HIGH_GRADE);
+			string textLow = LocaleControl.GetString(LocaleCodes.INVENTORY_SORT_TEXT_LOW_GRADE);
 			string textFirst = null;
 			switch (Sort)
 			{
@@ -216,17 +216,17 @@ namespace com.quaretra.superstar.app.scene
 		
 		private void InitCardNone()
 		{
-			string textMessage = LocaleControl.GetString(50303004);
+			string textMessage = LocaleControl.GetString(LocaleCodes.INVENTORY_INFO_TEXT_SELECTED_CARD_NONE);
 			
 			MainView.CardNone.Init(textMessage);
 		}
 		
 		private void InitCardInfo()
 		{
-			string textHead = LocaleControl.GetString(50303001);
-			string textPoint = LocaleControl.GetString(50304001);
-			string textEnergy = LocaleControl.GetString(50304002);
-			string textSell = LocaleControl.GetString(50303002);
+			string textHead = LocaleControl.GetString(LocaleCodes.INVENTORY_INFO_TEXT_THEME_HEADER);
+			string textPoint = LocaleControl.GetString(LocaleCodes.INVENTORY_INFO_BTN_EQUIP);
+			string textEnergy = LocaleControl.GetString(LocaleCodes.INVENTORY_INFO_BTN_CANCEL);
+			string textSell = LocaleControl.GetString(LocaleCodes.INVENTORY_INFO_TEXT_THEME_EMPTY);
 			
 			MainView.SelectedCard.Init(textHead, textPoint, textEnergy, textSell);
 			MainView.CardEquip.Init(textHead, textPoint, textEnergy, textSell);
@@ -234,20 +234,20 @@ namespace com.quaretra.superstar.app.scene
 		
 		private void InitCardMain()
 		{
-			string textBirthday = LocaleControl.GetString(50403001);
-			string textDebut = LocaleControl.GetString(50403002);
-			string textDebutAlbum = LocaleControl.GetString(50403003);
-			string textPowerup = LocaleControl.GetString(50404001);
-			string textUpgrade = LocaleControl.GetString(50404002);
+			string textBirthday = LocaleControl.GetString(LocaleCodes.INVENTORY_MAIN_TEXT_BIRTHDAY);
+			string textDebut = LocaleControl.GetString(LocaleCodes.INVENTORY_MAIN_TEXT_DEBUT);
+			string textDebutAlbum = LocaleControl.GetString(LocaleCodes.INVENTORY_MAIN_TEXT_DEBUT_ALBUM);
+			string textPowerup = LocaleControl.GetString(LocaleCodes.INVENTORY_MAIN_BTN_EQUIP);
+			string textUpgrade = LocaleControl.GetString(LocaleCodes.INVENTORY_MAIN_BTN_UNEQUIP);
 			
 			MainView.CardMain.Init(textBirthday, textDebut, textDebutAlbum, textPowerup, textUpgrade);
 		}
 		
 		private void InitCardIntensify()
 		{
-			string textUpgrade = LocaleControl.GetString(50503001);
-			string textUpgraderes = LocaleControl.GetString(50504001);
-			string textMessage = LocaleControl.GetString(50504002);
+			string textUpgrade = LocaleControl.GetString(LocaleCodes.INVENTORY_MATERIAL_TEXT_HEADER);
+			string textUpgraderes = LocaleControl.GetString(LocaleCodes.INVENTORY_MATERIAL_BTN_RECOMMEND);
+			string textMessage = LocaleControl.GetString(LocaleCodes.INVENTORY_MATERIAL_BTN_TRY);
 			
 			MainView.CardIntensify.Init(textUpgrade, textUpgraderes, textMessage);
 		}
@@ -303,7 +303,7 @@ namespace com.quaretra.superstar.app.scene
 			MainView.PageMaxCount = groupCount;
 			MainView.CardMaxCount = cardMaxCount;
 			MainView.CardCount = cardCount;
-			MainView.BtnShop.Text = LocaleControl.GetString(50104001);
+			MainView.BtnShop.Text = LocaleControl.GetString(LocaleCodes.INVENTORY_BTN_SHOP);
 			MainView.Block.gameObject.SetActive(false);
 
 			// 튜토리얼 체크.
@@ -628,8 +628,8 @@ namespace com.quaretra.superstar.app.scene
 		private void OnShop(ShopPopup.TYPE type, Action callback)
 		{
 			ShopPopup.Params param = new ShopPopup.Params();
-			param.icon = LocaleControl.GetString(60101001);
-			param.title = LocaleControl.GetString(60102001);
+			param.icon = LocaleControl.GetString(LocaleCodes.SHOP_POP_ICON);
+			param.title = LocaleControl.GetString(LocaleCodes.SHOP_POP_TITLE);
 			param.type = type;
 
 			Popup.OpenByScene("Popup_Shop", param, delegate(Popup pop, Popup.Result btn) {
@@ -748,11 +748,11 @@ namespace com.quaretra.superstar.app.scene
 				{
 					LoadingIndicator.Complete();
 					CardSellPopup.Params param = new CardSellPopup.Params();
-					param.icon = LocaleControl.GetString(50601001);
-					param.title = LocaleControl.GetString(50602001);
-					param.message = LocaleControl.GetString(50603001);
-					param.btnOkText = LocaleControl.GetString(50604001);
-					param.btnCancelText = LocaleControl.GetString(50604002);
+					param.icon = LocaleControl.GetString(LocaleCodes.CARD_SELL_POP_ICON);
+					param.title = LocaleControl.GetString(LocaleCodes.CARD_SELL_POP_TITLE);
+					param.message = LocaleControl.GetString(LocaleCodes.CARD_SELL_POP_MSG);
+					param.btnOkText = LocaleControl.GetString(LocaleCodes.CARD_SELL_POP_BTN1);
+					param.btnCancelText = LocaleControl.GetString(LocaleCodes.CARD_SELL_POP_BTN2);
 					param.cardParam = ViewControl.GetCardViewData(CardControl.SIZE.Large, SelectedCardItem);
 					param.price = SelectedCardItem.SellPrice;
 					
@@ -919,9 +919,9 @@ namespace com.quaretra.superstar.app.scene
 					
 						LoadingIndicator.Complete();
 						CardIntensifyPopup.Params param = new CardIntensifyPopup.Params();
-						param.icon = LocaleControl.GetString(120201001);
-						param.btnOkText = LocaleControl.GetString(120204001);
-						param.btnCancelText = LocaleControl.GetString(120204002);
+						param.icon = LocaleControl.GetString(LocaleCodes.CARD_INTENSIFY_POP_ICON);
+						param.btnOkText = LocaleControl.GetString(LocaleCodes.CARD_INTENSIFY_POP_BTN1);
+						param.btnCancelText = LocaleControl.GetString(LocaleCodes.CARD_INTENSIFY_POP_BTN2);
                         param.succeedPath = (TexturePath)(SelectedCardItem.IsRCard ? InventoryControl.IntensifySucceedRImageDownloadPath : InventoryControl.IntensifySucceedImageDownloadPath);
 						param.failedPath = (TexturePath)InventoryControl.IntensifyFailedImageDownloadPath;
 						param.selectCardItem = SelectedCardItem;
@@ -930,16 +930,16 @@ namespace com.quaretra.superstar.app.scene
                         {
                             if (!SelectedCardItem.IsMaxLevel)
                             {
-                                param.title = LocaleControl.GetString(120202001);
+                                param.title = LocaleControl.GetString(LocaleCodes.CARD_INTENSIFY_POP_TITLE_POWERUP);
                             }
                             else
                             {
-                                param.title = LocaleControl.GetString(120202002);
+                                param.title = LocaleControl.GetString(LocaleCodes.CARD_INTENSIFY_POP_TITLE_UPGRADE);
                             }
                         }
                         else 
                         {
-                            param.title = LocaleControl.GetString(120202003);
+                            param.title = LocaleControl.GetString(LocaleCodes.CARD_INTENSIFY_POP_TITLE_RATINGUP);
                         }
 						
 						// One price per material. Materials with no intensify table entry add no
@@ -995,10 +995,10 @@ namespace com.quaretra.superstar.app.scene
 		void NeedGoldPopup()
 		{
 			Popup.Params param = new Popup.Params();
-			param.icon = LocaleControl.GetString(60401001);
-			param.title = LocaleControl.GetString(60402001);
-			param.message = LocaleControl.GetString(60403002);
-			param.btnOkText = LocaleControl.GetString(60404001);
+			param.icon = LocaleControl.GetString(LocaleCodes.FAILED_BUY_POP_ICON);
+			param.title = LocaleControl.GetString(LocaleCodes.FAILED_BUY_POP_TITLE);
+			param.message = LocaleControl.GetString(LocaleCodes.FAILED_BUY_POP_MSG_GOLDS);
+			param.btnOkText = LocaleControl.GetString(LocaleCodes.FAILED_BUY_POP_BTN1);
 
 			Popup.Open("Popup_Notice_1Btn", param, delegate(Popup pop, Popup.Result btn)
 			{
@@ -1204,13 +1204,13 @@ namespace com.quaretra.superstar.app.scene
 					switch (groupItem.ThemeLevel)
 					{
 						case 1:
-							data.themeText = LocaleControl.GetString(10600101);
+							data.themeText = LocaleControl.GetString(LocaleCodes.THEME_RAVE_1);
 							break;
 						case 2:
-							data.themeText = LocaleControl.GetString(10600102);
+							data.themeText = LocaleControl.GetString(LocaleCodes.THEME_RAVE_2);
 							break;
 						case 3:
-							data.themeText = LocaleControl.GetString(10600103);
+							data.themeText = LocaleControl.GetString(LocaleCodes.THEME_RAVE_3);
 							break;
 					}
 				}
@@ -1227,13 +1227,13 @@ namespace com.quaretra.superstar.app.scene
 					switch (sum)
 					{
 						case PositionType.VOCAL:
-							data.summary.Add(LocaleControl.GetString(51003001));
+							data.summary.Add(LocaleControl.GetString(LocaleCodes.INVENTORY_SUMMARY_VOCAL));
 							break;
 						case PositionType.DANCE:
-							data.summary.Add(LocaleControl.GetString(51003002));
+							data.summary.Add(LocaleControl.GetString(LocaleCodes.INVENTORY_SUMMARY_DANCE));
 							break;
 						case PositionType.RHYTHM:
-							data.summary.Add(LocaleControl.GetString(51003003));
+							data.summary.Add(LocaleControl.GetString(LocaleCodes.INVENTORY_SUMMARY_RHYTHM));
 							break;
 					}
 				}
@@ -1254,10 +1254,10 @@ namespace com.quaretra.superstar.app.scene
 				data.isMaxLevel = cardItem.IsMaxLevel;
 				data.isEquip = cardItem.IsEquip;
 			}
-			data.maxLevelText = LocaleControl.GetString(50404006);
-			data.ratingupText = LocaleControl.GetString(50404005);
-			data.upgradeText = LocaleControl.GetString(50404004);
-			data.powerupText = LocaleControl.GetString(50404003);
+			data.maxLevelText = LocaleControl.GetString(LocaleCodes.INVENTORY_MAIN_BTN_MAXLEVEL);
+			data.ratingupText = LocaleControl.GetString(LocaleCodes.INVENTORY_MAIN_BTN_RATINGUP);
+			data.upgradeText = LocaleControl.GetString(LocaleCodes.INVENTORY_MAIN_BTN_UPGRADE);
+			data.powerupText = LocaleControl.GetString(LocaleCodes.INVENTORY_MAIN_BTN_POWERUP);
 			
 			return data;
 		}
@@ -1356,18 +1356,18 @@ namespace com.quaretra.superstar.app.scene
                 {
                     if (!cardItem.IsMaxLevel)
                     {
-                        data.probabilityHeaderText = LocaleControl.GetString(50503002);
+                        data.probabilityHeaderText = LocaleControl.GetString(LocaleCodes.INVENTORY_MATERIAL_TEXT_PROBABILITY_POWERUP);
                         ProbabilityPercent(rateSum, materialCardItems.Count, out data.probabilityText, out data.isLow);
                     }
                     else
                     {
-                        data.probabilityHeaderText = LocaleControl.GetString(50503003);
-                        data.probabilityText = LocaleControl.GetString(50503005);
+                        data.probabilityHeaderText = LocaleControl.GetString(LocaleCodes.INVENTORY_MATERIAL_TEXT_PROBABILITY_UPGRADE);
+                        data.probabilityText = LocaleControl.GetString(LocaleCodes.INVENTORY_MATERIAL_TEXT_PROBABILITY_UPGRADE_PERFECT);
                     }
                 }
                 else
                 {
-                    data.probabilityHeaderText = LocaleControl.GetString(50503004);
+                    data.probabilityHeaderText = LocaleControl.GetString(LocaleCodes.INVENTORY_MATERIAL_TEXT_PROBABILITY_RATINGUP);
                     ProbabilityPercent(rateSum, materialCardItems.Count, out data.probabilityText, out data.isLow);
                 }
 			}
@@ -1391,22 +1391,22 @@ namespace com.quaretra.superstar.app.scene
 			// text stays empty and isLow stays false.
 			if (percent <= InventoryControl.Intensify_Percent_1)
 			{
-				probabilityText = LocaleControl.GetString(50703001);
+				probabilityText = LocaleControl.GetString(LocaleCodes.GOTCHA_PERCENT_TEXT_1);
 				isLow = true;
 			}
 			else if (InventoryControl.Intensify_Percent_1 < percent && percent <= InventoryControl.Intensify_Percent_2)
 			{
-				probabilityText = LocaleControl.GetString(50703002);
+				probabilityText = LocaleControl.GetString(LocaleCodes.GOTCHA_PERCENT_TEXT_2);
 				isLow = true;
 			}
 			else if (InventoryControl.Intensify_Percent_2 < percent && percent <= InventoryControl.Intensify_Percent_3)
 			{
-				probabilityText = LocaleControl.GetString(50703003);
+				probabilityText = LocaleControl.GetString(LocaleCodes.GOTCHA_PERCENT_TEXT_3);
 				isLow = false;
 			}
 			else if (InventoryControl.Intensify_Percent_3 < percent && percent <= InventoryControl.Intensify_Percent_4)
 			{
-				probabilityText = LocaleControl.GetString(50703004);
+				probabilityText = LocaleControl.GetString(LocaleCodes.GOTCHA_PERCENT_TEXT_4);
 				isLow = false;
 			}
 		}

@@ -105,7 +105,7 @@ namespace com.quaretra.superstar.app.scene
 				MainView.OpMenu.SetActive(false);
 			}
 			
-			MainView.BtnNext.Text = LocaleControl.GetString(30103001);
+			MainView.BtnNext.Text = LocaleControl.GetString(LocaleCodes.LOBBY_BTN_READY);
 			
 			// 이벤트 버튼 활성화 여부
 			if (PromotionControl.IsEvent)
@@ -252,7 +252,7 @@ namespace com.quaretra.superstar.app.scene
 				// up by this id, so the list must not be reordered or filtered after this point.
 				param.newsParams.ids = i;
 				param.newsParams.path = element.ImageDownloadPath;
-				param.newsParams.loadingText = LocaleControl.GetString(30103004);
+				param.newsParams.loadingText = LocaleControl.GetString(LocaleCodes.NEWS_LOADING);
 
 				MainView.groupView.ParamsList.Add(param);
 			}
@@ -363,9 +363,9 @@ namespace com.quaretra.superstar.app.scene
 
 				#region default popup params
 
-				param.icon = LocaleControl.GetString(100301001);
-				param.title = LocaleControl.GetString(30112001);
-				param.btnOkText = LocaleControl.GetString(100304001);
+				param.icon = LocaleControl.GetString(LocaleCodes.RESULT_WEEKLY_REWARD_POP_ICON);
+				param.title = LocaleControl.GetString(LocaleCodes.TEMP_TITLE_30112001);
+				param.btnOkText = LocaleControl.GetString(LocaleCodes.RESULT_WEEKLY_REWARD_POP_BTN1);
 				param.useBtnX = true;
 
 				#endregion
@@ -414,9 +414,9 @@ namespace com.quaretra.superstar.app.scene
 
 					#region default popup params
 
-					param.icon = LocaleControl.GetString(100301001);
-					param.title = LocaleControl.GetString(30112001);
-					param.btnOkText = LocaleControl.GetString(100304001);
+					param.icon = LocaleControl.GetString(LocaleCodes.RESULT_WEEKLY_REWARD_POP_ICON);
+					param.title = LocaleControl.GetString(LocaleCodes.TEMP_TITLE_30112001);
+					param.btnOkText = LocaleControl.GetString(LocaleCodes.RESULT_WEEKLY_REWARD_POP_BTN1);
 
 					#endregion
 
@@ -470,9 +470,9 @@ namespace com.quaretra.superstar.app.scene
             ProvideControl.Clear();
             ProvideControl.AddRewards(reward.ProvideList);
 
-			string title = LocaleControl.GetString(100501001);
-			string desc = LocaleControl.GetString(100502001);
-			string btn = LocaleControl.GetString(100504001);
+			string title = LocaleControl.GetString(LocaleCodes.RESULT_GAME_REWARDS_POP_ICON);
+			string desc = LocaleControl.GetString(LocaleCodes.RESULT_GAME_REWARDS_POP_TITLE);
+			string btn = LocaleControl.GetString(LocaleCodes.RESULT_GAME_REWARDS_POP_BTN1);
 			ProvideControl.AddParams(new ProvideControl.Params(ProvideControl.TYPE.All, title, desc, btn));
 
             ProvideControl.Open(() => {
@@ -532,9 +532,9 @@ namespace com.quaretra.superstar.app.scene
 
 				#region default popup params
 
-				param.icon = LocaleControl.GetString(100301001);
-				param.title = LocaleControl.GetString(30112002);
-				param.btnOkText = LocaleControl.GetString(100304001);
+				param.icon = LocaleControl.GetString(LocaleCodes.RESULT_WEEKLY_REWARD_POP_ICON);
+				param.title = LocaleControl.GetString(LocaleCodes.TEMP_TITLE_30112002);
+				param.btnOkText = LocaleControl.GetString(LocaleCodes.RESULT_WEEKLY_REWARD_POP_BTN1);
 
 				#endregion
 
@@ -558,9 +558,9 @@ namespace com.quaretra.superstar.app.scene
             ProvideControl.Clear();
             ProvideControl.AddRewards(reward.ProvideList);
 
-			string title = LocaleControl.GetString(100501001);
-			string desc = LocaleControl.GetString(100502001);
-			string btn = LocaleControl.GetString(100504001);
+			string title = LocaleControl.GetString(LocaleCodes.RESULT_GAME_REWARDS_POP_ICON);
+			string desc = LocaleControl.GetString(LocaleCodes.RESULT_GAME_REWARDS_POP_TITLE);
+			string btn = LocaleControl.GetString(LocaleCodes.RESULT_GAME_REWARDS_POP_BTN1);
 			ProvideControl.AddParams(new ProvideControl.Params(ProvideControl.TYPE.All, title, desc,btn));
 
 			// After the rewards, fetches the weekly rank if a weekly reward is still flagged,
@@ -600,10 +600,10 @@ namespace com.quaretra.superstar.app.scene
 
 			#region default popup params
 
-			param.icon = LocaleControl.GetString(121211001);
-			param.title = LocaleControl.GetString(121212001);
-			param.message = LocaleControl.GetString(121213001);
-			param.btnOkText = LocaleControl.GetString(121214001);
+			param.icon = LocaleControl.GetString(LocaleCodes.LEAGUE_EXCEPT_NOT_REWARD_TIMING_POP_ICON);
+			param.title = LocaleControl.GetString(LocaleCodes.LEAGUE_EXCEPT_NOT_REWARD_TIMING_POP_TITLE);
+			param.message = LocaleControl.GetString(LocaleCodes.LEAGUE_EXCEPT_NOT_REWARD_TIMING_POP_MSG);
+			param.btnOkText = LocaleControl.GetString(LocaleCodes.LEAGUE_EXCEPT_NOT_REWARD_TIMING_POP_BTN1);
 
 			#endregion
 
@@ -619,10 +619,10 @@ namespace com.quaretra.superstar.app.scene
 
 			#region default popup params
 
-			param.icon = LocaleControl.GetString(121221001);
-			param.title = LocaleControl.GetString(121222001);
-			param.message = LocaleControl.GetString(121223001);
-			param.btnOkText = LocaleControl.GetString(121224001);
+			param.icon = LocaleControl.GetString(LocaleCodes.LEAGUE_EXCEPT_REWARD_PERIOD_OVER_POP_ICON);
+			param.title = LocaleControl.GetString(LocaleCodes.LEAGUE_EXCEPT_REWARD_PERIOD_OVER_POP_TITLE);
+			param.message = LocaleControl.GetString(LocaleCodes.LEAGUE_EXCEPT_REWARD_PERIOD_OVER_POP_MSG);
+			param.btnOkText = LocaleControl.GetString(LocaleCodes.LEAGUE_EXCEPT_REWARD_PERIOD_OVER_POP_BTN1);
 
 			#endregion
 
@@ -638,10 +638,10 @@ namespace com.quaretra.superstar.app.scene
 
 			#region default popup params
 
-			param.icon = LocaleControl.GetString(121231001);
-			param.title = LocaleControl.GetString(121232001);
-			param.message = LocaleControl.GetString(121233001);
-			param.btnOkText = LocaleControl.GetString(121234001);
+			param.icon = LocaleControl.GetString(LocaleCodes.LEAGUE_EXCEPT_HAVE_REWARD_POP_ICON);
+			param.title = LocaleControl.GetString(LocaleCodes.LEAGUE_EXCEPT_HAVE_REWARD_POP_TITLE);
+			param.message = LocaleControl.GetString(LocaleCodes.LEAGUE_EXCEPT_HAVE_REWARD_POP_MSG);
+			param.btnOkText = LocaleControl.GetString(LocaleCodes.LEAGUE_EXCEPT_HAVE_REWARD_POP_BTN1);
 
 			#endregion
 
@@ -868,8 +868,8 @@ namespace com.quaretra.superstar.app.scene
 				LoadingIndicator.Complete();
 
 				ShopPopup.Params param = new ShopPopup.Params();
-				param.icon = LocaleControl.GetString(60101001);
-				param.title = LocaleControl.GetString(60102001);
+				param.icon = LocaleControl.GetString(LocaleCodes.SHOP_POP_ICON);
+				param.title = LocaleControl.GetString(LocaleCodes.SHOP_POP_TITLE);
 				param.type = ShopPopup.TYPE.MonthlyFree;
 
 				Popup.OpenByScene("Popup_Shop", param);
@@ -893,16 +893,16 @@ namespace com.quaretra.superstar.app.scene
 
 				MessageListPopup.Params param = new MessageListPopup.Params();
 
-				param.icon = LocaleControl.GetString(70401001);
-				param.title = LocaleControl.GetString(70402001);
-				param.emptyText = LocaleControl.GetString(70403009);
-				param.notifyText = LocaleControl.GetString(70403008);
-				param.receiptText = LocaleControl.GetString(70504002);
-				param.daysText = LocaleControl.GetString(70403001);
-				param.hoursText = LocaleControl.GetString(70403002);
-				param.minutesText = LocaleControl.GetString(70403003);
-				param.secondsText = LocaleControl.GetString(70403004);
-				param.expiredText = LocaleControl.GetString(70403007);
+				param.icon = LocaleControl.GetString(LocaleCodes.MESSAGE_LIST_POP_ICON);
+				param.title = LocaleControl.GetString(LocaleCodes.MESSAGE_LIST_POP_TITLE);
+				param.emptyText = LocaleControl.GetString(LocaleCodes.MESSAGE_NOT);
+				param.notifyText = LocaleControl.GetString(LocaleCodes.MESSAGE_LIST_POP_TEXT_NOTIFY);
+				param.receiptText = LocaleControl.GetString(LocaleCodes.MESSAGE_CONTENTS_POP_BTN_GET_REWARD_ALL);
+				param.daysText = LocaleControl.GetString(LocaleCodes.MESSAGE_LIST_POP_TEXT_REMAINING_D);
+				param.hoursText = LocaleControl.GetString(LocaleCodes.MESSAGE_LIST_POP_TEXT_REMAINING_H);
+				param.minutesText = LocaleControl.GetString(LocaleCodes.MESSAGE_LIST_POP_TEXT_REMAINING_M);
+				param.secondsText = LocaleControl.GetString(LocaleCodes.MESSAGE_LIST_POP_TEXT_REMAINING_S);
+				param.expiredText = LocaleControl.GetString(LocaleCodes.MESSAGE_LIST_POP_TEXT_EXPIRED);
 
 				Popup.Open("Popup_Message_List", param, null);
 
@@ -976,8 +976,8 @@ namespace com.quaretra.superstar.app.scene
 
 			#region default popup params
 
-			param.icon = LocaleControl.GetString(140101001);
-			param.title = LocaleControl.GetString(140102001);
+			param.icon = LocaleControl.GetString(LocaleCodes.FANDOM_POP_ICON);
+			param.title = LocaleControl.GetString(LocaleCodes.FANDOM_POP_TITLE);
 			param.backBtnIsOk = true;
 
 			#endregion
@@ -991,10 +991,10 @@ namespace com.quaretra.superstar.app.scene
 
 			#region default popup params
 
-			param.icon = LocaleControl.GetString(140101001);
-			param.title = LocaleControl.GetString(140102001);
-			param.message = LocaleControl.GetString(141063001);
-			param.btnOkText = LocaleControl.GetString(141064001);
+			param.icon = LocaleControl.GetString(LocaleCodes.FANDOM_POP_ICON);
+			param.title = LocaleControl.GetString(LocaleCodes.FANDOM_POP_TITLE);
+			param.message = LocaleControl.GetString(LocaleCodes.FANDOM_EXCEPT_NOT_EXIST_FANDOM_POP_MSG);
+			param.btnOkText = LocaleControl.GetString(LocaleCodes.FANDOM_EXCEPT_NOT_EXIST_FANDOM_POP_BTN1);
 
 			#endregion
 
@@ -1022,11 +1022,11 @@ namespace com.quaretra.superstar.app.scene
 
 							#region default popup params
 
-							param.icon = LocaleControl.GetString(140101001);
-							param.title = LocaleControl.GetString(140102001);
-                            param.message = LocaleControl.GetString(140363001);
-							param.btnOkText = LocaleControl.GetString(140364001);
-							param.btnCancelText = LocaleControl.GetString(140364002);
+							param.icon = LocaleControl.GetString(LocaleCodes.FANDOM_POP_ICON);
+							param.title = LocaleControl.GetString(LocaleCodes.FANDOM_POP_TITLE);
+                            param.message = LocaleControl.GetString(LocaleCodes.FANDOM_ARTIST_GROUP_LIST_POP_MSG);
+							param.btnOkText = LocaleControl.GetString(LocaleCodes.FANDOM_ARTIST_GROUP_LIST_POP_OK);
+							param.btnCancelText = LocaleControl.GetString(LocaleCodes.FANDOM_ARTIST_GROUP_LIST_POP_CANCEL);
 
 							#endregion
 
@@ -1082,8 +1082,8 @@ namespace com.quaretra.superstar.app.scene
 
 			#region default popup params
 
-			param.icon = LocaleControl.GetString(140101001);
-			param.title = LocaleControl.GetString(140102001);
+			param.icon = LocaleControl.GetString(LocaleCodes.FANDOM_POP_ICON);
+			param.title = LocaleControl.GetString(LocaleCodes.FANDOM_POP_TITLE);
 
 
 			#endregion
@@ -1319,8 +1319,8 @@ namespace com.quaretra.superstar.app.scene
 		private void popupEventInLobby()
 		{
 			CKEventPopup.Params param = new CKEventPopup.Params();
-			param.icon = LocaleControl.GetString(140041001);
-			param.title = LocaleControl.GetString(140042001);
+			param.icon = LocaleControl.GetString(LocaleCodes.EVENT_ICON);
+			param.title = LocaleControl.GetString(LocaleCodes.EVENT_TITLE);
 			param.useBtnX = true;
 			
 			param.menuDatas = new EventMenu.Param[PromotionControl.EventList.Count];
@@ -1328,7 +1328,7 @@ namespace com.quaretra.superstar.app.scene
 			{
 				param.menuDatas[i] = new EventMenu.Param();
 				// Event numbers are shown one-based, so Index 0 is displayed as 1.
-				param.menuDatas[i].eventName = string.Format(LocaleControl.GetString(140044001) + "{0}", (PromotionControl.EventList[i].Data.Index + 1));
+				param.menuDatas[i].eventName = string.Format(LocaleControl.GetString(LocaleCodes.EVENT_TAB_BTN) + "{0}", (PromotionControl.EventList[i].Data.Index + 1));
                 param.menuDatas[i].ing = PromotionControl.EventList[i].isIng;
                 param.menuDatas[i].receipt = PromotionControl.EventList[i].IsReceipt;
                 param.menuDatas[i].allGet = PromotionControl.EventList[i].isAllGet;
@@ -1338,7 +1338,7 @@ namespace com.quaretra.superstar.app.scene
 			// The popup opens with the first event selected.
 			PromotionControl.EventItem item = PromotionControl.EventList[0];
 			param.desc = item.Data.TitleDesc;
-			param.date = string.Format(LocaleControl.GetString(140013001), item.Data.StartTime.Month, item.Data.StartTime.Day, item.Data.StartTime.Hour, item.Data.StartTime.Minute,item.Data.EndTime.Month,item.Data.EndTime.Day,item.Data.EndTime.Hour,item.Data.EndTime.Minute);
+			param.date = string.Format(LocaleControl.GetString(LocaleCodes.EVENT_TIME_TEXT), item.Data.StartTime.Month, item.Data.StartTime.Day, item.Data.StartTime.Hour, item.Data.StartTime.Minute,item.Data.EndTime.Month,item.Data.EndTime.Day,item.Data.EndTime.Hour,item.Data.EndTime.Minute);
 			param.state = string.Format(item.Data.TargetText, item.Value);
 			param.refresh = item.RefreshTime;
 			param.countDown = item.isDailyEvent;

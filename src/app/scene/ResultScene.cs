@@ -100,7 +100,7 @@ namespace com.quaretra.superstar.app.scene {
 			GameControl.Results result = GameControl.ResultsInstance;
 			MusicControl.Data music = GameControl.SelectedMusic;
 
-			string title = LocaleControl.GetString(100703002);
+			string title = LocaleControl.GetString(LocaleCodes.RESULT_TEXT_TOTAL_SCORE);
 			WWWFile.DownloadPath clearedPath = ResultControl.ClearedImageDownloadPath;
 			WWWFile.DownloadPath failedPath = ResultControl.FailedImageDownloadPath;
 			MainView.ResultScore.Init(title, clearedPath, failedPath);
@@ -174,8 +174,8 @@ namespace com.quaretra.superstar.app.scene {
 			// count first.
 			MainView.ResultListPanel.OnEventUpdateData = new UIDraggableCircularPanel.OnEventUpdateDataCallback(ResultUpdateData);
 			MainView.ResultListPanel.SetItemCount(num, 0);
-			MainView.BtnMenu.Text = LocaleControl.GetString(100704002);
-			MainView.BtnNext.Text = LocaleControl.GetString(100704001);
+			MainView.BtnMenu.Text = LocaleControl.GetString(LocaleCodes.RESULT_BTN_RETRY);
+			MainView.BtnNext.Text = LocaleControl.GetString(LocaleCodes.RESULT_BTN_NEXT);
 			MainView.BtnNext.IsEnable = false;
 
 			MainView.ShowCardList();
@@ -417,8 +417,8 @@ namespace com.quaretra.superstar.app.scene {
 					LoadingIndicator.Complete();
 
 					NewRecordPopup.Params popupParam = new NewRecordPopup.Params();
-					popupParam.icon = LocaleControl.GetString(100101001);
-					popupParam.btnOkText = LocaleControl.GetString(100104001);
+					popupParam.icon = LocaleControl.GetString(LocaleCodes.RESULT_NEW_RECORD_POP_ICON);
+					popupParam.btnOkText = LocaleControl.GetString(LocaleCodes.RESULT_NEW_RECORD_POP_BTN1);
 					popupParam.profilePath = meProfilePath;
 					popupParam.isMark = UserControl.IsSuper;
 					popupParam.nickname = UserControl.Nickname;
@@ -431,11 +431,11 @@ namespace com.quaretra.superstar.app.scene {
 					// world record. A tie counts as a world record too.
 					if(WorldRanker == null || WorldRanker.Score <= gameResult.TotalScore) {
 						// 世界新
-						popupParam.title = LocaleControl.GetString(100102001);
+						popupParam.title = LocaleControl.GetString(LocaleCodes.RESULT_NEW_RECORD_POP_TITLE_WORLD);
 						popupParam.isWorldRecord = true;
 					} else {
 						// 自己新
-						popupParam.title = LocaleControl.GetString(100102002);
+						popupParam.title = LocaleControl.GetString(LocaleCodes.RESULT_NEW_RECORD_POP_TITLE_MY);
 						popupParam.isWorldRecord = false;
 					}
 					Popup.Open("Popup_New_Record", popupParam, (pop, btn) => {
@@ -479,9 +479,9 @@ namespace com.quaretra.superstar.app.scene {
 					LoadingIndicator.Complete();
 
 					RankingLeaderCardPopup.Params param = new RankingLeaderCardPopup.Params();
-					param.icon = LocaleControl.GetString(100401001);
-					param.title = LocaleControl.GetString(100402001);
-					param.btnOkText = LocaleControl.GetString(100404001);
+					param.icon = LocaleControl.GetString(LocaleCodes.RESULT_RANKING_LEADER_CARD_POP_ICON);
+					param.title = LocaleControl.GetString(LocaleCodes.RESULT_RANKING_LEADER_CARD_POP_TITLE);
+					param.btnOkText = LocaleControl.GetString(LocaleCodes.RESULT_RANKING_LEADER_CARD_POP_BTN1);
 					param.profilePath = ViewControl.ToProfilePath(myRanking.ProfileArtistCode);
 					param.isMark = myRanking.IsSuper;
 					param.nickname = UserControl.Nickname;
@@ -504,13 +504,13 @@ namespace com.quaretra.superstar.app.scene {
 
 			GameControl.Results gameResult = GameControl.ResultsInstance;
 
-			string cardTitle = LocaleControl.GetString(120101001);
-			string cardIcon = LocaleControl.GetString(120102001);
-			string cardMessage = LocaleControl.GetString(120104001);
+			string cardTitle = LocaleControl.GetString(LocaleCodes.OPEN_CARD_POP_ICON);
+			string cardIcon = LocaleControl.GetString(LocaleCodes.OPEN_CARD_POP_TITLE);
+			string cardMessage = LocaleControl.GetString(LocaleCodes.OPEN_CARD_POP_BTN1);
 
-			string sliverTitle = LocaleControl.GetString(100501001);
-			string sliverIcon = LocaleControl.GetString(100502001);
-			string sliverMessage = LocaleControl.GetString(100504001);
+			string sliverTitle = LocaleControl.GetString(LocaleCodes.RESULT_GAME_REWARDS_POP_ICON);
+			string sliverIcon = LocaleControl.GetString(LocaleCodes.RESULT_GAME_REWARDS_POP_TITLE);
+			string sliverMessage = LocaleControl.GetString(LocaleCodes.RESULT_GAME_REWARDS_POP_BTN1);
 
 			// Only super or special users get a gold border type and message. Everyone else gets
 			// -1 and null.
@@ -518,10 +518,10 @@ namespace com.quaretra.superstar.app.scene {
 			int goldBorderType = -1;
 			if(UserControl.IsSuper) {
 				goldBorderType = 0;
-				goldMessage = LocaleControl.GetString(100703016);
+				goldMessage = LocaleControl.GetString(LocaleCodes.REWARD_POP_TEXT_SUBSCRIBE_SUPER);
 			} else if(UserControl.IsSpecial) {
 				goldBorderType = 1;
-				goldMessage = LocaleControl.GetString(100703017);
+				goldMessage = LocaleControl.GetString(LocaleCodes.REWARD_POP_TEXT_SUBSCRIBE_SPECIAL);
 			}
 
 			ProvideControl.AddParams(new ProvideControl.Params(ProvideControl.TYPE.Card, cardTitle, cardIcon, cardMessage, null, -1, null));
@@ -597,9 +597,9 @@ namespace com.quaretra.superstar.app.scene {
 					LoadingIndicator.Complete();
 
 					RankingReversalPopup.Params param = new RankingReversalPopup.Params();
-					param.icon = LocaleControl.GetString(100201001);
-					param.title = LocaleControl.GetString(100202001);
-					param.btnOkText = LocaleControl.GetString(100204001);
+					param.icon = LocaleControl.GetString(LocaleCodes.RESULT_RANKING_REVERSAL_POP_ICON);
+					param.title = LocaleControl.GetString(LocaleCodes.RESULT_RANKING_REVERSAL_POP_TITLE);
+					param.btnOkText = LocaleControl.GetString(LocaleCodes.RESULT_RANKING_REVERSAL_POP_BTN1);
 					param.myRankingParams = GetRankingReversalViewData(myRanking);
 					param.highRankingParams = GetRankingReversalViewData(highRanking);
 					Popup.Open("Popup_Ranking_Reversal", param, (pop, btn) => {
@@ -760,29 +760,29 @@ namespace com.quaretra.superstar.app.scene {
 				MusicControl.Data.StarAcquireData data = sortStarData[i];
 				switch(data.Condition) {
 				case StarAchieveType.CLEAR:
-					text[i] = LocaleControl.GetString(91204001);
+					text[i] = LocaleControl.GetString(LocaleCodes.RESULT_MISSION_TYPE_CLEAR);
 					break;
 				case StarAchieveType.COMBO:
-					text[i] = string.Format(LocaleControl.GetString(91204003), data.Value.ToCommaSeparatedString());
+					text[i] = string.Format(LocaleControl.GetString(LocaleCodes.RESULT_MISSION_TYPE_COMBO), data.Value.ToCommaSeparatedString());
 					break;
 				case StarAchieveType.SCORE:
-					text[i] = string.Format(LocaleControl.GetString(91204004), data.Value.ToCommaSeparatedString());
+					text[i] = string.Format(LocaleControl.GetString(LocaleCodes.RESULT_MISSION_TYPE_SCORE), data.Value.ToCommaSeparatedString());
 					break;
 				case StarAchieveType.SPERFECT:
-					text[i] = string.Format(LocaleControl.GetString(91204005), data.Value.ToCommaSeparatedString());
+					text[i] = string.Format(LocaleControl.GetString(LocaleCodes.RESULT_MISSION_TYPE_SPERFECT), data.Value.ToCommaSeparatedString());
 					break;
 				case StarAchieveType.PERFECT:
-					text[i] = string.Format(LocaleControl.GetString(91204006), data.Value.ToCommaSeparatedString());
+					text[i] = string.Format(LocaleControl.GetString(LocaleCodes.RESULT_MISSION_TYPE_PERFECT), data.Value.ToCommaSeparatedString());
 					break;
 				case StarAchieveType.GOOD:
-					text[i] = string.Format(LocaleControl.GetString(91204007), data.Value.ToCommaSeparatedString());
+					text[i] = string.Format(LocaleControl.GetString(LocaleCodes.RESULT_MISSION_TYPE_GOOD), data.Value.ToCommaSeparatedString());
 					break;
 				case StarAchieveType.MISS:
 					// A miss limit of zero uses a separate text without a number.
 					if(0 < data.Value) {
-						text[i] = string.Format(LocaleControl.GetString(91204008), data.Value.ToCommaSeparatedString());
+						text[i] = string.Format(LocaleControl.GetString(LocaleCodes.RESULT_MISSION_TYPE_MISS), data.Value.ToCommaSeparatedString());
 					} else {
-						text[i] = LocaleControl.GetString(91204002);
+						text[i] = LocaleControl.GetString(LocaleCodes.RESULT_MISSION_TYPE_ALL_COMBO);
 					}
 					break;
 				}
@@ -806,7 +806,7 @@ namespace com.quaretra.superstar.app.scene {
 				param.isMark = ranking.IsSuper;
 				param.nickname = ranking.Name;
 				param.isNumberScore = isNumberScore;
-				param.score = (isNumberScore) ? ranking.Score.ToCommaSeparatedString() : LocaleControl.GetString(80303002);
+				param.score = (isNumberScore) ? ranking.Score.ToCommaSeparatedString() : LocaleControl.GetString(LocaleCodes.RECORD_TEXT_NO_RECORD);
 				param.cardParams = ViewControl.GetCardViewData(CardControl.SIZE.Small, ranking.CardItem, null, null);
 			}
 

@@ -9,6 +9,7 @@ using com.quaretra.superstar.app.view.main;
 using com.quaretra.superstar.app.view;
 using com.quaretra.superstar.app.popup;
 using com.quaretra.superstar.app.util;
+using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.scene
 {
@@ -47,23 +48,23 @@ namespace com.quaretra.superstar.app.scene
         private string               VersionString;
 
         private string[] termsTexts = new string[] {
-            LocaleControl.GetString(200103004),
-            LocaleControl.GetString(200103008)
+            LocaleControl.GetString(LocaleCodes.TERMS_TERMS_TEXT),
+            LocaleControl.GetString(LocaleCodes.TERMS_POLICY_TEXT)
         };
         private string[] termsUrls = new string[]
         {
-            LocaleControl.GetString(200103005),
-            LocaleControl.GetString(200103009)
+            LocaleControl.GetString(LocaleCodes.TERMS_TERMS_URL),
+            LocaleControl.GetString(LocaleCodes.TERMS_POLICY_URL)
         };
         private string[] termsCheckSprites = new string[]
         {
-            LocaleControl.GetString(200103006),
-            LocaleControl.GetString(200103010),
+            LocaleControl.GetString(LocaleCodes.TERMS_TERMS_SPRITE_AGREE),
+            LocaleControl.GetString(LocaleCodes.TERMS_POLICY_SPRITE_AGREE),
         };
         private string[] termsUncheckSprites = new string[]
         {
-            LocaleControl.GetString(200103007),
-            LocaleControl.GetString(200103011),
+            LocaleControl.GetString(LocaleCodes.TERMS_TERMS_SPRITE_DISAGREE),
+            LocaleControl.GetString(LocaleCodes.TERMS_POLICY_SPRITE_DISAGREE),
         };
         private int currentTermsPage = 0;
 
@@ -492,10 +493,10 @@ namespace com.quaretra.superstar.app.scene
             SetState((int)STATE.NewGame);
 
             Popup.Params popParams = new Popup.Params();
-            popParams.icon            = LocaleControl.GetString(20101001);
-            popParams.title           = LocaleControl.GetString(20102001);
-            popParams.message         = LocaleControl.GetString(20103001);
-            popParams.btnOkText       = LocaleControl.GetString(20104001);
+            popParams.icon            = LocaleControl.GetString(LocaleCodes.NEW_GAME_WELCOME_POP_ICON);
+            popParams.title           = LocaleControl.GetString(LocaleCodes.NEW_GAME_WELCOME_POP_TITLE);
+            popParams.message         = LocaleControl.GetString(LocaleCodes.NEW_GAME_WELCOME_POP_MSG);
+            popParams.btnOkText       = LocaleControl.GetString(LocaleCodes.NEW_GAME_WELCOME_POP_BTN1);
 
             Popup.Open("Popup_Welcome_1Btn", popParams, (Popup pop, Popup.Result btn) => {
                 if (btn.isOk)
@@ -525,11 +526,11 @@ namespace com.quaretra.superstar.app.scene
             // text passes every check.
             inputPop.BtnOkAsCommon.IsEnable     = false;
 
-            input_popParams.icon                = LocaleControl.GetString(21001001);
-            input_popParams.title               = LocaleControl.GetString(21002001);
-            input_popParams.message             = LocaleControl.GetString(21003001);
-            input_popParams.btnOkText           = LocaleControl.GetString(21004001);
-            input_popParams.inputBackground     = new string[] { LocaleControl.GetString(111803003) };
+            input_popParams.icon                = LocaleControl.GetString(LocaleCodes.NEW_GAME_NICKNAME_POP_ICON);
+            input_popParams.title               = LocaleControl.GetString(LocaleCodes.NEW_GAME_NICKNAME_POP_TITLE);
+            input_popParams.message             = LocaleControl.GetString(LocaleCodes.NEW_GAME_NICKNAME_POP_MSG);
+            input_popParams.btnOkText           = LocaleControl.GetString(LocaleCodes.NEW_GAME_NICKNAME_POP_BTN1);
+            input_popParams.inputBackground     = new string[] { LocaleControl.GetString(LocaleCodes.EXAMPLE_TEXT_NICKNAME) };
             input_popParams.inputDefault        = new string[] { oldNickname };
             input_popParams.isAutoDisableIfEmpty= true;
             input_popParams.useVerify           = true;
@@ -551,12 +552,12 @@ namespace com.quaretra.superstar.app.scene
                     }
                     else if (!MUtilString.IsValidLengthEx(inputPop.Input[0].text, min, max))
                     {
-                        verify.text                     = LocaleControl.GetString(113303001);
+                        verify.text                     = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_NICKNAME_LENGTH_NOT_VALID);
                         inputPop.BtnOkAsCommon.IsEnable = false;
                     }
                     else if(inputPop.Input[0].text.Contains(" "))
                     {
-                        verify.text                     = LocaleControl.GetString(113303002);
+                        verify.text                     = LocaleControl.GetString(LocaleCodes.VERIFY_TEXT_NICKNAME_NOT_VALID);
                         inputPop.BtnOkAsCommon.IsEnable = false;
                     }
                     else
@@ -576,10 +577,10 @@ namespace com.quaretra.superstar.app.scene
                 if (WordFilterControl.IsBadNickname(nick))
                 {
                     Popup.Params popup_popParams    = new Popup.Params();
-                    popup_popParams.icon            = LocaleControl.GetString(124201001);
-                    popup_popParams.title           = LocaleControl.GetString(124202001);
-                    popup_popParams.message         = LocaleControl.GetString(124203001);
-                    popup_popParams.btnOkText       = LocaleControl.GetString(124204001);
+                    popup_popParams.icon            = LocaleControl.GetString(LocaleCodes.FAILED_NICKNAME_POP_ICON);
+                    popup_popParams.title           = LocaleControl.GetString(LocaleCodes.FAILED_NICKNAME_POP_TITLE);
+                    popup_popParams.message         = LocaleControl.GetString(LocaleCodes.FAILED_NICKNAME_POP_MSG_BAD);
+                    popup_popParams.btnOkText       = LocaleControl.GetString(LocaleCodes.FAILED_NICKNAME_POP_BTN1);
 
 
                     pop.Hide();
@@ -612,15 +613,15 @@ namespace com.quaretra.superstar.app.scene
         {
             // An InputPopup.Params instance is used here through its base Popup.Params type.
             Popup.Params popParams      = new InputPopup.Params();
-            popParams.icon              = LocaleControl.GetString(20901001);
-            popParams.title             = LocaleControl.GetString(20902001);
+            popParams.icon              = LocaleControl.GetString(LocaleCodes.NEW_GAME_NICKNAME_CONFIRM_POP_ICON);
+            popParams.title             = LocaleControl.GetString(LocaleCodes.NEW_GAME_NICKNAME_CONFIRM_POP_TITLE);
             popParams.messageList       = new string[] {
-                LocaleControl.GetString(20903001),
+                LocaleControl.GetString(LocaleCodes.NEW_GAME_NICKNAME_CONFIRM_POP_MSG1),
                 nickname,
-                LocaleControl.GetString(20903002)
+                LocaleControl.GetString(LocaleCodes.NEW_GAME_NICKNAME_CONFIRM_POP_MSG2)
             };
-            popParams.btnOkText         = LocaleControl.GetString(20904001);
-            popParams.btnCancelText     = LocaleControl.GetString(20904002);
+            popParams.btnOkText         = LocaleControl.GetString(LocaleCodes.NEW_GAME_NICKNAME_CONFIRM_POP_BTN1);
+            popParams.btnCancelText     = LocaleControl.GetString(LocaleCodes.NEW_GAME_NICKNAME_CONFIRM_POP_BTN2);
 
             Popup.Open("Popup_Notice_2Btn_3Msg", popParams, (Popup pop, Popup.Result btn) =>
             {
@@ -665,29 +666,29 @@ namespace com.quaretra.superstar.app.scene
                     // result fall through to the generic message.
                     default:
                         Popup.Params popup_popParams    = new Popup.Params();
-                        popup_popParams.icon            = LocaleControl.GetString(124201001);
-                        popup_popParams.title           = LocaleControl.GetString(124202001);
+                        popup_popParams.icon            = LocaleControl.GetString(LocaleCodes.FAILED_NICKNAME_POP_ICON);
+                        popup_popParams.title           = LocaleControl.GetString(LocaleCodes.FAILED_NICKNAME_POP_TITLE);
 
                         switch (result)
                         {
                         case LoginControl.SIGNUP_RESULT.Duplicated:
-                            popup_popParams.message = string.Format("{0} {1}", nickname, LocaleControl.GetString(124203002));
+                            popup_popParams.message = string.Format("{0} {1}", nickname, LocaleControl.GetString(LocaleCodes.FAILED_NICKNAME_POP_MSG_EXISTS));
                             break;
 
                         case LoginControl.SIGNUP_RESULT.BadNickname:
-                            popup_popParams.message = LocaleControl.GetString(124203001);
+                            popup_popParams.message = LocaleControl.GetString(LocaleCodes.FAILED_NICKNAME_POP_MSG_BAD);
                             break;
 
                         case LoginControl.SIGNUP_RESULT.CreateFailed:
-                            popup_popParams.message = LocaleControl.GetString(110313001);
+                            popup_popParams.message = LocaleControl.GetString(LocaleCodes.FAILED_NICKNAME_POP_MSG_FAILED);
                             break;
 
                         case LoginControl.SIGNUP_RESULT.AuthFailed:
-                            popup_popParams.message = LocaleControl.GetString(110803002);
+                            popup_popParams.message = LocaleControl.GetString(LocaleCodes.SIGN_UP_FAIL_POP_MSG2);
                             break;
 
                         default:
-                            popup_popParams.message = LocaleControl.GetString(110803001);
+                            popup_popParams.message = LocaleControl.GetString(LocaleCodes.SIGN_UP_FAIL_POP_MSG1);
                             break;
                         }
 
@@ -695,8 +696,8 @@ namespace com.quaretra.superstar.app.scene
                         // failure sends the player back to nickname entry.
                         if (result == LoginControl.SIGNUP_RESULT.AuthFailed)
                         {
-                            popup_popParams.btnOkText       = LocaleControl.GetString(110804003);
-                            popup_popParams.btnCancelText   = LocaleControl.GetString(110804002);
+                            popup_popParams.btnOkText       = LocaleControl.GetString(LocaleCodes.SIGN_UP_FAIL_POP_BTN3);
+                            popup_popParams.btnCancelText   = LocaleControl.GetString(LocaleCodes.SIGN_UP_FAIL_POP_BTN2);
 
                             Popup.Open("Popup_Notice_2Btn", popup_popParams, (Popup pop, Popup.Result btn) =>
                             {
@@ -712,7 +713,7 @@ namespace com.quaretra.superstar.app.scene
                         }
                         else
                         {
-                            popup_popParams.btnOkText       = LocaleControl.GetString(124204001);
+                            popup_popParams.btnOkText       = LocaleControl.GetString(LocaleCodes.FAILED_NICKNAME_POP_BTN1);
 
                             Popup.Open("Popup_Notice_1Btn", popup_popParams, (Popup pop, Popup.Result btn) =>
                             {
@@ -747,9 +748,9 @@ namespace com.quaretra.superstar.app.scene
                             ProvideControl.Clear();
                             ProvideControl.AddRewards(list);
                             {
-                                string title            = LocaleControl.GetString(30121001);
-                                string msgTop           = LocaleControl.GetString(30122001);
-                                string btnOk            = LocaleControl.GetString(30124001);
+                                string title            = LocaleControl.GetString(LocaleCodes.REWARD_POP_ICON);
+                                string msgTop           = LocaleControl.GetString(LocaleCodes.REWARD_POP_TITLE);
+                                string btnOk            = LocaleControl.GetString(LocaleCodes.REWARD_POP_BTN1);
 
                                 ProvideControl.AddParams(new ProvideControl.Params(ProvideControl.TYPE.All, title, msgTop, btnOk));
                             }
