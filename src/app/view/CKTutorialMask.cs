@@ -475,76 +475,76 @@ namespace com.quaretra.superstar.app.view
 				// change this not to be hard code 
 				if (step == MASKSTEP.POPUP_GOLD_1) {
 					Param.type = 1;		// ok btn
-					Param.btnOkText = LocaleControl.GetString (21104001);
-					Param.content1Text = LocaleControl.GetString (21103001);
-					Param.content2Text = LocaleControl.GetString (21103002);
+					Param.btnOkText = LocaleControl.GetString (LocaleCodes.TEMP_BTN_OK_21104001);
+					Param.content1Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT1_21103001);
+					Param.content2Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT2_21103002);
 				} else if (step == MASKSTEP.POPUP_GOLD_2) {
 					Param.type = 1;		// ok btn
-					Param.btnOkText = LocaleControl.GetString (21104001);
-					Param.content1Text = LocaleControl.GetString (21103003);
-					Param.content2Text = LocaleControl.GetString (21103004);
+					Param.btnOkText = LocaleControl.GetString (LocaleCodes.TEMP_BTN_OK_21104001);
+					Param.content1Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT1_21103003);
+					Param.content2Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT2_21103004);
 
 				} else if (step == MASKSTEP.POPUP_GOLD_3) {
 					Param.type = 1;		// ok btn
-					Param.btnOkText = LocaleControl.GetString (21104002);
-					Param.content1Text = LocaleControl.GetString (21103005);
-					Param.content2Text = LocaleControl.GetString (21103006);
+					Param.btnOkText = LocaleControl.GetString (LocaleCodes.TEMP_BTN_OK_21104002);
+					Param.content1Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT1_21103005);
+					Param.content2Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT2_21103006);
 
 				} else if (step == MASKSTEP.POPUP_EQUIP_COURSE) {
 					Param.type = 1;		// ok btn
-					Param.btnOkText = LocaleControl.GetString (21104002);
-					Param.content1Text = LocaleControl.GetString (21203001);
-					Param.content2Text = LocaleControl.GetString (21203002);
+					Param.btnOkText = LocaleControl.GetString (LocaleCodes.TEMP_BTN_OK_21104002);
+					Param.content1Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT1_21203001);
+					Param.content2Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT2_21203002);
 
 				} else if (step == MASKSTEP.POPUP_EQUIP_COURSE1) {
 					Param.type = 1;		// ok btn
-					Param.btnOkText = LocaleControl.GetString (21104002);
-					Param.content1Text = LocaleControl.GetString (21203003);
-					Param.content2Text = LocaleControl.GetString (21203004);
+					Param.btnOkText = LocaleControl.GetString (LocaleCodes.TEMP_BTN_OK_21104002);
+					Param.content1Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT1_21203003);
+					Param.content2Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT2_21203004);
 
 				} else if (step == MASKSTEP.BACK_POPUP_PLAY) {
 					Param.type = 1;		// ok btn
-					Param.btnOkText = LocaleControl.GetString (21104002);
-					Param.content1Text = LocaleControl.GetString (21203005);
-					Param.content2Text = LocaleControl.GetString (21203006);
+					Param.btnOkText = LocaleControl.GetString (LocaleCodes.TEMP_BTN_OK_21104002);
+					Param.content1Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT1_21203005);
+					Param.content2Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT2_21203006);
 
 				} else if (step == MASKSTEP.POPUP_CARD_INTENSIFY) {
 					Param.type = 1;		// ok btn
-					Param.btnOkText = LocaleControl.GetString (21104001);
-					Param.content1Text = LocaleControl.GetString (21203007);
-					Param.content2Text = LocaleControl.GetString (21203008);
+					Param.btnOkText = LocaleControl.GetString (LocaleCodes.TEMP_BTN_OK_21104001);
+					Param.content1Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT1_21203007);
+					Param.content2Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT2_21203008);
 
 				} else if (step == MASKSTEP.SHOW_CARD_PACKAGE_REWARD_TIPS) {
 					Param.type = 1;		// ok btn
-					Param.btnOkText = LocaleControl.GetString (21104002);
-					Param.content1Text = LocaleControl.GetString (21403001);
-					Param.content2Text = LocaleControl.GetString (21403002);
+					Param.btnOkText = LocaleControl.GetString (LocaleCodes.TEMP_BTN_OK_21104002);
+					Param.content1Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT1_21403001);
+					Param.content2Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT2_21403002);
 
 				} else if (step == MASKSTEP.SHOW_SHOP_BUY_CARD_TIPS1) {
 					Param.type = 1;		// ok btn
-					Param.btnOkText = LocaleControl.GetString (21104001);
-					Param.content1Text = LocaleControl.GetString (21103007);
-					Param.content2Text = LocaleControl.GetString (21103008);
+					Param.btnOkText = LocaleControl.GetString (LocaleCodes.TEMP_BTN_OK_21104001);
+					Param.content1Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT1_21103007);
+					Param.content2Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT2_21103008);
 
 				} else if (step == MASKSTEP.EQUIP_CARD_TIPS) {
 					// donut card 3 success bonus complete card set
 
 					Param.type = 1;		// ok btn
-					Param.btnOkText = LocaleControl.GetString (21104002);
-					Param.content1Text = LocaleControl.GetString (21103010);
-					Param.content2Text = LocaleControl.GetString (21103011);
+					Param.btnOkText = LocaleControl.GetString (LocaleCodes.TEMP_BTN_OK_21104002);
+					Param.content1Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT1_21103010);
+					Param.content2Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT2_21103011);
 
 				} else if (step == MASKSTEP.POPUP_PLAY_COURSE) {
 					// guide menu information 
 					Param.type = 2;		// ok btn
-					Param.btnOkText = LocaleControl.GetString (21104001);
-					Param.content1Text = LocaleControl.GetString (21503001);
+					Param.btnOkText = LocaleControl.GetString (LocaleCodes.TEMP_BTN_OK_21104001);
+					Param.content1Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT2_21503001);
 
 				}else if( step == MASKSTEP.POPUP_SCORE_COURSE ){
 					// guide result index
 					Param.type = 3;		// ok btn
-					Param.btnOkText = LocaleControl.GetString (21104002);
-					Param.content1Text = LocaleControl.GetString (21503002);
+					Param.btnOkText = LocaleControl.GetString (LocaleCodes.TEMP_BTN_OK_21104002);
+					Param.content1Text = LocaleControl.GetString (LocaleCodes.TEMP_CONTENT2_21503002);
 
 			}else {
 				}
@@ -554,8 +554,8 @@ namespace com.quaretra.superstar.app.view
 				// open reward
 				RewardPopup.Params Param = new RewardPopup.Params();
 				Param.icon = "icon_reward";
-				Param.title = LocaleControl.GetString(21102002);
-				Param.btnOkText = LocaleControl.GetString(21104002);
+				Param.title = LocaleControl.GetString(LocaleCodes.TEMP_TITLE_21102002);
+				Param.btnOkText = LocaleControl.GetString(LocaleCodes.TEMP_BTN_OK_21104002);
 				Param.reward = ProvideControl.TYPE.Gold;
 				// The popup shows 9000 gold, and the same 9000 is added locally when it closes,
 				// whichever button is pressed.
@@ -569,8 +569,8 @@ namespace com.quaretra.superstar.app.view
 				// play buy alert shop
 				ShopBuyTipsPopup.Params Param = new ShopBuyTipsPopup.Params();
 				Param.title = LocaleControl.GetString(21102001);
-				Param.message = LocaleControl.GetString(21103009);
-				Param.btnOkText = LocaleControl.GetString(21104002);
+				Param.message = LocaleControl.GetString(LocaleCodes.TEMP_MESSAGE_21103009);
+				Param.btnOkText = LocaleControl.GetString(LocaleCodes.TEMP_BTN_OK_21104002);
 				Param.messageHeight = 139;
 				Param.isFastRepaint = true;
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using com.quaretra.superstar.app.control;
+using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.view {
 /// <summary>
@@ -33,7 +34,7 @@ public class CardGetObject : View
 		UpdateLayout();
 
 		// Set after Open so each opening resets the touch prompt.
-		TouchCardLabel.text = LocaleControl.GetString(120103001);
+		TouchCardLabel.text = LocaleControl.GetString(LocaleCodes.OPEN_CARD_POP_TEXT_TOUCHPACK);
 	}
 
 	public void Close()

@@ -1,5 +1,6 @@
 using UnityEngine;
 using com.quaretra.superstar.app.control;
+using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.view {
 /// <summary>
@@ -64,16 +65,16 @@ public class CardNewPageObject : View
 		// with equip on the last page.
 		if(isNonEquip)
 		{
-			BtnNext.Text = LocaleControl.GetString(isNext ? 120104002 : 120104001);
+			BtnNext.Text = LocaleControl.GetString(isNext ? LocaleCodes.OPEN_CARD_POP_BTN2 : LocaleCodes.OPEN_CARD_POP_BTN1);
 			BtnNext.gameObject.SetActive(true);
 			BtnOk.gameObject.SetActive(false);
 			BtnEquip.gameObject.SetActive(false);
 		}
 		else
 		{
-			BtnNext.Text = LocaleControl.GetString(120104002);
-			BtnOk.Text = LocaleControl.GetString(120104001);
-			BtnEquip.Text = LocaleControl.GetString(120104003);
+			BtnNext.Text = LocaleControl.GetString(LocaleCodes.OPEN_CARD_POP_BTN2);
+			BtnOk.Text = LocaleControl.GetString(LocaleCodes.OPEN_CARD_POP_BTN1);
+			BtnEquip.Text = LocaleControl.GetString(LocaleCodes.OPEN_CARD_POP_BTN3);
 			BtnNext.gameObject.SetActive(isNext);
 			BtnOk.gameObject.SetActive(! isNext);
 			BtnEquip.gameObject.SetActive(! isNext);

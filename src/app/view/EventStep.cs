@@ -58,7 +58,7 @@ namespace com.quaretra.superstar.app.view
         }
         else if (p.state == 1)
         {
-            this.list_msg.text = LocaleControl.GetString(140043001);
+            this.list_msg.text = LocaleControl.GetString(LocaleCodes.EVENT_REWARD_RECEIPT_TEXT);
             this.front.color = YELLOW_GAUGE_FRONT;
             this.back.color = YELLOW_GAUGE_BACK;
             this.gift.textureBoxCllider.enabled = (p.giftType == IconType.GIFT_BOX);
@@ -66,7 +66,7 @@ namespace com.quaretra.superstar.app.view
         else if (p.state == 2)
         {
 
-            this.list_msg.text = LocaleControl.GetString(140043002);
+            this.list_msg.text = LocaleControl.GetString(LocaleCodes.EVENT_REWARD_COMPLETE_TEXT);
             this.front.color = GRAY_GAUGE_FRONT;
             this.back.color = GRAY_GAUGE_BACK;
             // Finished steps fade the reward to an alpha of 70 out of 255 and turn off taps on it.

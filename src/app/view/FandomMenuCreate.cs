@@ -4,6 +4,7 @@ using UnityEngine;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.popup;
+using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.view
 {
@@ -21,11 +22,11 @@ namespace com.quaretra.superstar.app.view
 			Callback = callback;
 			
 			FandomArtistPopup.Params param = new FandomArtistPopup.Params();
-			param.icon = LocaleControl.GetString( 140101001 );
-			param.title = LocaleControl.GetString( 140102001 );
-			param.message = LocaleControl.GetString( 140363001 );
-			param.btnOkText = LocaleControl.GetString( 140364001 );
-			param.btnCancelText = LocaleControl.GetString( 140364002 );
+			param.icon = LocaleControl.GetString( LocaleCodes.FANDOM_POP_ICON );
+			param.title = LocaleControl.GetString( LocaleCodes.FANDOM_POP_TITLE );
+			param.message = LocaleControl.GetString( LocaleCodes.FANDOM_ARTIST_GROUP_LIST_POP_MSG );
+			param.btnOkText = LocaleControl.GetString( LocaleCodes.FANDOM_ARTIST_GROUP_LIST_POP_OK );
+			param.btnCancelText = LocaleControl.GetString( LocaleCodes.FANDOM_ARTIST_GROUP_LIST_POP_CANCEL );
 			param.Ex.type = FandomArtistPopup.TYPE.Select;
 			
 			Popup.Open( "Popup_Fandom_Artist", param, 
@@ -55,12 +56,12 @@ namespace com.quaretra.superstar.app.view
 			InputPopup input_popup = ( InputPopup )Popup.Get( "Popup_Input_2Btn" );
 			
 			InputPopup.Params param = new InputPopup.Params();
-			param.icon = LocaleControl.GetString( 140101001 );
-			param.title = LocaleControl.GetString( 140102001 );
-			param.message = LocaleControl.GetString( 140253001 );
-			param.btnOkText = LocaleControl.GetString( 140254001 );
-			param.btnCancelText = LocaleControl.GetString( 140254002 );
-			param.inputBackground = new string[] { LocaleControl.GetString( 140253002 ) };
+			param.icon = LocaleControl.GetString( LocaleCodes.FANDOM_POP_ICON );
+			param.title = LocaleControl.GetString( LocaleCodes.FANDOM_POP_TITLE );
+			param.message = LocaleControl.GetString( LocaleCodes.FANDOM_CREATE_POP_MSG );
+			param.btnOkText = LocaleControl.GetString( LocaleCodes.FANDOM_CREATE_POP_BTN1 );
+			param.btnCancelText = LocaleControl.GetString( LocaleCodes.FANDOM_CREATE_POP_BTN2 );
+			param.inputBackground = new string[] { LocaleControl.GetString( LocaleCodes.FANDOM_CREATE_POP_TEXT_DUMMY ) };
 			param.isAutoDisableIfEmpty = true;
 			// Runs on each label update: OK stays disabled unless the name is non-empty and its
 			// length lies between MinFandomName and MaxFandomName.
@@ -126,11 +127,11 @@ namespace com.quaretra.superstar.app.view
 		private void Create_Step2( string fandomName, short groupCode )
 		{
 			FandomCreateConfirmPopup.Params param = new FandomCreateConfirmPopup.Params();
-			param.icon = LocaleControl.GetString( 140101001 );
-			param.title = LocaleControl.GetString( 140102001 );
-			param.message = LocaleControl.GetString( 140263001 );
-			param.btnOkText = LocaleControl.GetString( 140264001 );
-			param.btnCancelText = LocaleControl.GetString( 140264002 );
+			param.icon = LocaleControl.GetString( LocaleCodes.FANDOM_POP_ICON );
+			param.title = LocaleControl.GetString( LocaleCodes.FANDOM_POP_TITLE );
+			param.message = LocaleControl.GetString( LocaleCodes.FANDOM_CREATE_CONFIRM_POP_MSG );
+			param.btnOkText = LocaleControl.GetString( LocaleCodes.FANDOM_CREATE_CONFIRM_POP_BTN1 );
+			param.btnCancelText = LocaleControl.GetString( LocaleCodes.FANDOM_CREATE_CONFIRM_POP_BTN2 );
 			param.fandomName = fandomName;
 			param.emblemPath = ViewControl.ToEmblemPath( groupCode );
 			param.price = FandomControl.CreatePrice;
@@ -187,10 +188,10 @@ namespace com.quaretra.superstar.app.view
 		private void Create_Except_NotEnough()
 		{
 			Popup.Params popParam = new Popup.Params();
-			popParam.icon = LocaleControl.GetString( 140101001 );
-			popParam.title = LocaleControl.GetString( 140102001 );
-			popParam.message = LocaleControl.GetString( 60403001 );
-			popParam.btnOkText = LocaleControl.GetString( 60404001 );
+			popParam.icon = LocaleControl.GetString( LocaleCodes.FANDOM_POP_ICON );
+			popParam.title = LocaleControl.GetString( LocaleCodes.FANDOM_POP_TITLE );
+			popParam.message = LocaleControl.GetString( LocaleCodes.FAILED_BUY_POP_MSG_DIAMONDS );
+			popParam.btnOkText = LocaleControl.GetString( LocaleCodes.FAILED_BUY_POP_BTN1 );
 			
 			Popup.Open( "Popup_Notice_1Btn", popParam,
 						delegate(Popup pop, Popup.Result btn)
@@ -221,8 +222,8 @@ namespace com.quaretra.superstar.app.view
 					LoadingIndicator.Complete();
 					
 					ShopPopup.Params popParams = new ShopPopup.Params();
-					popParams.icon = LocaleControl.GetString( 60101001 );
-					popParams.title = LocaleControl.GetString( 60102001 );
+					popParams.icon = LocaleControl.GetString( LocaleCodes.SHOP_POP_ICON );
+					popParams.title = LocaleControl.GetString( LocaleCodes.SHOP_POP_TITLE );
 					popParams.type = ShopPopup.TYPE.Cash;
 					
 					Popup.OpenByScene( "Popup_Shop", popParams,
@@ -236,10 +237,10 @@ namespace com.quaretra.superstar.app.view
 		private void Create_Except_Duplicate( short groupCode )
 		{
 			Popup.Params popParam = new Popup.Params();
-			popParam.icon = LocaleControl.GetString( 140101001 );
-			popParam.title = LocaleControl.GetString( 140102001 );
-			popParam.message = LocaleControl.GetString( 140273001 );
-			popParam.btnOkText = LocaleControl.GetString( 140274001 );
+			popParam.icon = LocaleControl.GetString( LocaleCodes.FANDOM_POP_ICON );
+			popParam.title = LocaleControl.GetString( LocaleCodes.FANDOM_POP_TITLE );
+			popParam.message = LocaleControl.GetString( LocaleCodes.FANDOM_CREATE_DUPLICATE_POP_MSG );
+			popParam.btnOkText = LocaleControl.GetString( LocaleCodes.FANDOM_CREATE_DUPLICATE_POP_BTN1 );
 			
 			Popup.Open( "Popup_Notice_1Btn", popParam,
 						delegate(Popup pop, Popup.Result btn)
@@ -255,10 +256,10 @@ namespace com.quaretra.superstar.app.view
 		private void Create_Except_AleadyJoinFandom()
 		{
 			Popup.Params popParam = new Popup.Params();
-			popParam.icon = LocaleControl.GetString( 140101001 );
-			popParam.title = LocaleControl.GetString( 140102001 );
-			popParam.message = LocaleControl.GetString( 140283001 );
-			popParam.btnOkText = LocaleControl.GetString( 140284001 );
+			popParam.icon = LocaleControl.GetString( LocaleCodes.FANDOM_POP_ICON );
+			popParam.title = LocaleControl.GetString( LocaleCodes.FANDOM_POP_TITLE );
+			popParam.message = LocaleControl.GetString( LocaleCodes.FANDOM_CREATE_ALEADY_JOIN_FANDOM_POP_MSG );
+			popParam.btnOkText = LocaleControl.GetString( LocaleCodes.FANDOM_CREATE_ALEADY_JOIN_FANDOM_POP_BTN1 );
 			
 			Popup.Open( "Popup_Notice_1Btn", popParam,
 						delegate(Popup pop, Popup.Result btn)

@@ -2,6 +2,7 @@ using System.Text;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.popup;
+using com.quaretra.superstar.client.model.type;
 
 namespace com.quaretra.superstar.app.view
 {
@@ -61,7 +62,7 @@ namespace com.quaretra.superstar.app.view
 			AlbumEmptyBox.gameObject.SetActive( true );
 			AlbumEmptyName.gameObject.SetActive( true );
 			
-			AlbumEmptyName.label.text = LocaleControl.GetString( 80303002 );
+			AlbumEmptyName.label.text = LocaleControl.GetString( LocaleCodes.RECORD_TEXT_NO_RECORD );
 			
 			Score.label.text = "-";
 		}
