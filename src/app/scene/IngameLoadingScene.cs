@@ -1517,7 +1517,7 @@ namespace com.quaretra.superstar.app.scene
 		{
 			var wfef = new WaitForEndOfFrame();
 			
-			bool[] usedChannels = new bool[13];
+			bool[] usedChannels = new bool[view.main.IngameView.TRACK_MAX_NUM];
 			OnLoading_10_PlayNotes_UnsafeCode_Step1(usedChannels);
 			
 			// 노트 구분
