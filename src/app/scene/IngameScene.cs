@@ -475,10 +475,18 @@ namespace com.quaretra.superstar.app.scene
             results.GameMoney = 0;
             results.GameMoneyLevelBonus = 0;
 
-            // The experience rating uses the star count of this play, with a force clear counting
-            // as one star.
-            int playStarCount = results.IsForceClear ? 1 : GameControl.CalcMusicStarCount(music, results, GameControl.SelectedDifficult);
-            int addExpRating = playStarCount == 1 ? GameControl.Star1_Exp : playStarCount == 2 ? GameControl.Star2_Exp : GameControl.Star3_Exp;
+            // A force clear always counts as one star, whatever the score.
+            if (results.IsForceClear)
+            {
+                results.StarCount = 1;
+            }
+            else
+            {
+                results.StarCount = GameControl.CalcMusicStarCount(music, results, GameControl.SelectedDifficult);
+            }
+
+            // The experience rating uses the star count of this play, set just above.
+            int addExpRating = results.StarCount == 1 ? GameControl.Star1_Exp : results.StarCount == 2 ? GameControl.Star2_Exp : GameControl.Star3_Exp;
             // Example: a base rating of 100 with a difficulty bonus of 1.5 gives AddExp 150; the
             // double cast truncates toward zero, so 1.99 becomes 1.
             results.AddExp = (int)(float)(addExpRating * IngameView.ScoreData.DifficultyBonus[(int)GameControl.SelectedDifficult]);
@@ -490,16 +498,6 @@ namespace com.quaretra.superstar.app.scene
             ScoreGrade? tutorialGrade = null;
             ScoreGrade? normalGrade = null;
             ScoreGrade? hardGrade = null;
-
-            // A force clear always counts as one star, whatever the score.
-            if (results.IsForceClear)
-            {
-                results.StarCount = 1;
-            }
-            else
-            {
-                results.StarCount = GameControl.CalcMusicStarCount(music, results, GameControl.SelectedDifficult);
-            }
 
             // .Value assumes ToScoreGrade returns a grade for every star count and difficulty
             // reached here; a null result throws before any record is saved.
