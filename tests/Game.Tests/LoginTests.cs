@@ -1,7 +1,12 @@
 using System.IO;
+using System.Net.Http;
+using System.Text;
 using com.quaretra.superstar.app.control;
 using com.quaretra.superstar.app.control.contents;
 using com.quaretra.superstar.app.control.external;
+using com.quaretra.superstar.client;
+using com.quaretra.superstar.client.model.type;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using static Game.Tests.StartedProgram;
 
@@ -34,6 +39,30 @@ namespace Game.Tests
             Assert.Equal("newcomer", UserControl.Nickname);
             UnityEngine.Debug.LogError("after the restart");
             Assert.Contains("after the restart", File.ReadAllText(UnityPath.DocumentPath + "/ss_error.txt"));
+        }
+
+        // Logged in on another device, which takes the session and deletes the account, a request's expired token
+        // can't be refreshed: the request ends at the restart popup, which holds the client, and is not sent again.
+        [Fact]
+        public void ARequestWhoseTokenCantBeRefreshedEndsAtTheRestartPopup()
+        {
+            SignUpAndLogIn("elsewhere");
+            var otherDevice = new HttpClient();
+            JObject Send(string method, params object[] paramz)
+            {
+                var body = new JObject { ["class"] = "Account", ["method"] = method, ["params"] = JArray.FromObject(paramz) };
+                var reply = otherDevice.PostAsync(Client.endpoint, new StringContent(body.ToString(), Encoding.UTF8, "application/json")).Result;
+                return JObject.Parse(reply.Content.ReadAsStringAsync().Result);
+            }
+            var login = Send("login", (int)AuthProvider.TEMP, LoginControl.AccountCode, LoginControl.LoginAccessToken, LoginControl.ChannelIdNumber, true);
+            Assert.Equal(0, (int)Send("delete", (long)login["result"]["user"]["objectID"], (string)login["invoke"][0]["params"][0])["code"]);
+
+            bool answered = false;
+            MessageControl.GetMessageList(true, r => answered = true);
+            Assert.True(StartedProgram.Frames(() => Client.instance.isPaused, 300));
+            Assert.False(answered);
+            Assert.False(UserControl.IsOpened);
+            Client.instance.pause(false);
         }
 
         // The Title's nickname check refuses a nickname shorter than the minimum the server's config sets, so

@@ -115,6 +115,13 @@ namespace com.quaretra.superstar.app.control
                         var oldAccessToken = Client.accessToken;
                         System.Action<LoginControl.UPDATE_ACCESSTOKEN_RESULT> accessTokenCallback = (result) =>
                         {
+                            // A failed refresh ends in the restart popup, since a retry would carry the old
+                            // token again.
+                            if (LoginControl.UPDATE_ACCESSTOKEN_RESULT.Ok != result)
+                            {
+                                Except(handle.code);
+                                return;
+                            }
                             if ((null != oldAccessToken) && (null != handle.request) && (null != handle.request.paramz))
                             {
                                 var paramz = handle.request.paramz;
