@@ -124,7 +124,7 @@ public class Tutorial : MonoBehaviour {
 							step.popcontent = new PopupContent{title = "赠送卡包", content = "赠送新手卡包" };
 								break;
 						case TutorialStepIndex.SelectCardPack:
-							step.position = new Vector4(0, 200, 300, 132);
+							step.position = new Vector4(0, 200, 300, 332);
 							step.popup = true;
 							step.fingerdir = PointType.Up;
 							step.poptime = 0.5f;
@@ -134,7 +134,7 @@ public class Tutorial : MonoBehaviour {
 						case TutorialStepIndex.OpenGiftCardPack:
 								break;
 						case TutorialStepIndex.SelectStrengtheningMaterial:
-							step.position = new Vector4(0, 200, 300, 132);
+							step.position = new Vector4(0, 200, 300, 332);
 							step.popup = true;
 							step.fingerdir = PointType.Down;
 							step.poptime = 0.5f;
@@ -210,7 +210,7 @@ public class Tutorial : MonoBehaviour {
 		void CalBlockArea(Vector4 rect){
 
 				List<Pair<Vector3,Vector3>> areaPair = new List<Pair<Vector3, Vector3>> ();
-				// Bottom-left corner block: for rect (0,200,300,132) this is centre (0,100) and
+				// Bottom-left corner block: for rect (0,200,300,332) this is centre (0,100) and
 				// size (0,200).
 				Pair<Vector3,Vector3> pair = new Pair<Vector3, Vector3> (new Vector3(rect[0]/2, rect[1]/2, 0), new Vector3(rect[0], rect[1], 0));
 				areaPair.Add (pair);
