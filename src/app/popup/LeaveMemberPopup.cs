@@ -91,7 +91,7 @@ namespace com.quaretra.superstar.app.popup
             // UserControl.Nickname exactly, case included.
             string userName = NicknameLabel.text;
             // Hidden before the server call. The Ok path leaves it hidden until OnComplete, and
-            // the mismatch path calls Show again from its notice callback.
+            // the failure and mismatch paths call Show again from their notice callbacks.
             Hide();
             if (UserControl.Nickname.Equals(userName))
             {
@@ -100,8 +100,8 @@ namespace com.quaretra.superstar.app.popup
                 {
                     LoadingIndicator.Complete();
 
-                    // Only Ok shows feedback. On the other results the popup stays hidden and the
-                    // loading indicator is already complete.
+                    // Every result other than Ok shares one failure notice, which shows this popup
+                    // again.
                     switch (result)
                     {
                         case LoginControl.DELETE_RESULT.Ok:
@@ -118,10 +118,19 @@ namespace com.quaretra.superstar.app.popup
                             }
                             break;
                         case LoginControl.DELETE_RESULT.InvalidSession:
-                            break;
                         case LoginControl.DELETE_RESULT.NotMatchPassword:
-                            break;
                         case LoginControl.DELETE_RESULT.Except:
+                            {
+                                Popup.Params param3 = new Popup.Params();
+                                param3.icon = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_FAILURE_POP_ICON);
+                                param3.title = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_FAILURE_POP_TITLE);
+                                param3.message = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_FAILURE_POP_MSG);
+                                param3.btnOkText = LocaleControl.GetString(LocaleCodes.DELETE_ACCOUNT_FAILURE_POP_BTN1);
+                                Popup.Open("Popup_Notice_1Btn", param3, (pop3, btn3) =>
+                                {
+                                    Show();
+                                });
+                            }
                             break;
                     }
                 });
