@@ -270,8 +270,15 @@ namespace com.quaretra.superstar.app.popup
                 {
                     LoadingIndicator.Complete();
 
+                    // A failed claim shows the popup again with the button still active.
+                    if (MessageControl.TAKE_ATTACHMENT_RESULT.Ok != result)
+                    {
+                        Show();
+                        return;
+                    }
+
                     // The reward queue is cleared first so rewards from an earlier claim are not
-                    // shown again. The list is added whatever the result value is.
+                    // shown again.
                     ProvideControl.Clear();
                     ProvideControl.AddRewards(list);
 

@@ -431,6 +431,9 @@ namespace com.quaretra.superstar.app.popup
                 
 				LoadingIndicator.Complete();
 				
+				// A failed claim shows the list again, reloaded, as the claim-all does.
+				if (MessageControl.TAKE_ATTACHMENT_RESULT.Ok != result) { Show(); Refresh(true); return; }
+				
 				// The reward list from this single claim is shown. Afterwards the list is redrawn
 				// from cache.
 				ProvideControl.Clear();
